@@ -1,0 +1,23 @@
+using System.Linq;
+
+using Seldavex.Common.CalibrationUiWpf.MenuControl;
+using SELDAVEX.Common.UI.Controls;
+using ZALNERO.Common.CommonTools.CollectionTools;
+
+namespace Seldavex.Common.CalibrationUiWpf.Extentions
+{
+	public static class CalibrationGroupExtentions
+	{
+		public static MainMenuItem CreateMenu(this ICalibrationGroup calibrationGroup)
+		{
+			var masterMenu = new MainMenuItem { Header = calibrationGroup.Name, Tag = calibrationGroup };
+			// Entries that are null or have no calibration control are skipped, so every sub-item
+			// Tag is a non-null control.
+			masterMenu.Items.AddRange(
+				calibrationGroup.Controls
+					.Where(controlItem => controlItem?.CalibrationControl != null)
+					.Select(controlItem => new MainMenuItem { Header = controlItem.Name, Tag = controlItem.CalibrationControl }));
+			return masterMenu;
+		}
+	}
+}

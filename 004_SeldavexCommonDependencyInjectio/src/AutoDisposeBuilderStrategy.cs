@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ZALNERO.Common.CommonTools.CollectionTools;
+using Unity.Builder;
+using Unity.Strategies;
+using SystemTrace = System.Diagnostics.Trace;
+
+namespace Seldavex.Common.DependencyInjectionTools
+{
+	/// <summary>
+	/// Tracks every disposable object the container builds so they can all be disposed together
+	/// when the strategy itself is disposed.
+	/// </summary>
+	internal class AutoDisposeBuilderStrategy : BuilderStrategy, IDisposable
+	{
+		public override void PostBuildUp(ref BuilderContext context)
+		{
+			if (context.Existing is IDisposable disposable)
+			{
+				lock (this.disposeList)
+				{
+					this.disposeList.Add(disposable);
+				}
+			}
+			base.PostBuildUp(ref context);
+		}
+
+		private readonly List<IDisposable> disposeList = new List<IDisposable>(70000);
+
+		public void Dispose()
+		{
+			List<IDisposable> copy;
+			lock (this.disposeList)
+			{
+				// Disposes in reverse build order, so objects built later, which may depend on
+				// earlier ones, go first; one failing Dispose is traced and does not stop the
+				// rest.
+				copy = this.disposeList.AllNotNull().ToList();
+				copy.Reverse();
+				this.disposeList.Clear();
+			}
+
+			foreach (var disposable in copy)
+			{
+				try
+				{
+					disposable.Dispose();
+				}
+				catch (Exception e)
+				{
+					SystemTrace.WriteLine(e.ToString());
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
+{
+    /// <summary>
+    /// Raised when calibration data changes.
+    /// </summary>
+    delegate void CalibrationChangedDelegate();
+}
