@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALNERO.Common.CommonTools.CollectionTools;
 using Unity.Builder;
+using Unity.Lifetime;
 using Unity.Strategies;
 using SystemTrace = System.Diagnostics.Trace;
 
@@ -20,13 +21,19 @@ namespace Seldavex.Common.DependencyInjectionTools
 			{
 				lock (this.disposeList)
 				{
-					this.disposeList.Add(disposable);
+					// Objects that a container-controlled registration holds, also when they are
+					// handed on under another registration, are disposed by the container.
+					if (context.Registration?.Get(typeof(LifetimeManager)) is ContainerControlledLifetimeManager)
+						this.containerOwned.Add(disposable);
+					else if (!this.containerOwned.Contains(disposable))
+						this.disposeList.Add(disposable);
 				}
 			}
 			base.PostBuildUp(ref context);
 		}
 
 		private readonly List<IDisposable> disposeList = new List<IDisposable>(70000);
+		private readonly HashSet<IDisposable> containerOwned = new HashSet<IDisposable>();
 
 		public void Dispose()
 		{
@@ -36,7 +43,7 @@ namespace Seldavex.Common.DependencyInjectionTools
 				// Disposes in reverse build order, so objects built later, which may depend on
 				// earlier ones, go first; one failing Dispose is traced and does not stop the
 				// rest.
-				copy = this.disposeList.AllNotNull().ToList();
+				copy = this.disposeList.AllNotNull().Distinct().ToList();
 				copy.Reverse();
 				this.disposeList.Clear();
 			}

@@ -16,9 +16,9 @@ namespace Seldavex.Common.DependencyInjectionTools
 
 		protected override void Initialize()
 		{
-			// Registers the strategy as an instance so it can be resolved later; the container may
-			// then dispose it with itself.
-			this.Context.Container.RegisterInstance(this.builderStrategy);
+			// Registers the strategy as an instance under its own type so it can be resolved later;
+			// the container may then dispose it with itself.
+			this.Context.Container.RegisterInstance(this.builderStrategy.GetType(), this.builderStrategy);
 			this.Context.Strategies.Add(this.builderStrategy, UnityBuildStage.Lifetime);
 		}
 	}

@@ -1,5 +1,6 @@
 using Unity;
 using Unity.Builder;
+using Unity.Lifetime;
 using Unity.Strategies;
 
 namespace Seldavex.Common.DependencyInjectionTools
@@ -16,9 +17,10 @@ namespace Seldavex.Common.DependencyInjectionTools
 		public override void PostBuildUp(ref BuilderContext context)
 		{
 			// The first type built under a registration type is pinned as an instance, so later
-			// resolves return that same object.
+			// resolves return that same object. The container does not dispose it: what was built is
+			// disposed by the auto-dispose strategy, once.
 			if (!this.unityContainer.IsRegistered(context.RegistrationType))
-				unityContainer.RegisterInstance(context.RegistrationType, context.Existing);
+				unityContainer.RegisterInstance(context.RegistrationType, null, context.Existing, new ExternallyControlledLifetimeManager());
 
 			base.PostBuildUp(ref context);
 		}

@@ -1,4 +1,5 @@
 using System.IO.Pipes;
+using System.Threading;
 using ZALNERO.Common.CommunicationTools;
 
 namespace Seldavex.Common.ProcessCommunicationLibrary
@@ -25,24 +26,51 @@ namespace Seldavex.Common.ProcessCommunicationLibrary
             private set { _isConnected = value; }
         }
 
+        /// <summary>
+        /// Connects to the server's pipes: the server's writing pipe is this side's reading pipe.
+        /// </summary>
         public bool Open()
         {
-            // Currently reports success without opening either pipe.
+            _readingPipe = new NamedPipeClientStream(".", _uniqueName + "_ServerToClient", PipeDirection.In);
+            _writingPipe = new NamedPipeClientStream(".", _uniqueName + "_ClientToServer", PipeDirection.Out);
+            try
+            {
+                _readingPipe.Connect(ConnectTimeout);
+                _writingPipe.Connect(ConnectTimeout);
+            }
+            catch (System.Exception)
+            {
+                Close();
+                return false;
+            }
+
+            _reader = new CommunciationStreamReader(_readingPipe, new ManualResetEvent(false), null);
+            IsConnected = true;
             return true;
         }
 
         public void Close()
         {
+            IsConnected = false;
+            _writingPipe?.Dispose();
+            _readingPipe?.Dispose();
+            _writingPipe = null;
+            _readingPipe = null;
         }
 
         public void Write(byte[] data)
         {
+            CommunciationStreamReader.WriteMessage(_writingPipe, data);
         }
 
+        /// <summary>
+        /// Waits for the next message from the server; null once the connection has ended.
+        /// </summary>
         public byte[] Read()
         {
-            // Currently returns null in every case.
-            return null;
+            return _reader?.Read();
         }
+
+        private const int ConnectTimeout = 5000;
     }
 }

@@ -28,11 +28,9 @@ namespace Seldavex.Common.ProcessCommunicationServer
             }
         }
 
-        /// <summary>
-        /// Disposing does not close the connected client stream.
-        /// </summary>
         public void Dispose()
         {
+            _namedPipe.Dispose();
         }
     }
 
@@ -59,18 +57,51 @@ namespace Seldavex.Common.ProcessCommunicationServer
 
         public void Write(byte[] data)
         {
-           
+            CommunciationStreamReader.WriteMessage(_writingPipe, data);
         }
 
+        /// <summary>
+        /// Waits until the client has connected both pipes, or until the quit event is set.
+        /// </summary>
         public void Start()
         {
-            
+            _writingPipe = new NamedPipeServerStream(_uniqueName + "_ServerToClient", PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+            _readingPipe = new NamedPipeServerStream(_uniqueName + "_ClientToServer", PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+            var writingConnected = _writingPipe.BeginWaitForConnection(null, null);
+            var readingConnected = _readingPipe.BeginWaitForConnection(null, null);
+            if (!WaitOrQuit(writingConnected.AsyncWaitHandle) || !WaitOrQuit(readingConnected.AsyncWaitHandle))
+            {
+                // Completes the pending waits, so that the pipes can be released.
+                using (new DummyPipe(_uniqueName + "_ServerToClient", PipeDirection.In))
+                using (new DummyPipe(_uniqueName + "_ClientToServer", PipeDirection.Out))
+                {
+                    writingConnected.AsyncWaitHandle.WaitOne(1000);
+                    readingConnected.AsyncWaitHandle.WaitOne(1000);
+                }
+                return;
+            }
+            _writingPipe.EndWaitForConnection(writingConnected);
+            _readingPipe.EndWaitForConnection(readingConnected);
+            _reader = new CommunciationStreamReader(_readingPipe, _dataAvailableEvent, () =>
+            {
+                if (_readingPipe != null)
+                    _serverDisconnectedAction?.Invoke();
+            });
         }
 
+        /// <summary>
+        /// Waits for the next message from the client; null when the client has gone or the quit event is set.
+        /// </summary>
         public byte[] Read()
         {
-            // Currently returns null in every case.
-            return null;
+            if (_reader == null || !WaitOrQuit(_dataAvailableEvent))
+                return null;
+            return _reader.Read();
+        }
+
+        private bool WaitOrQuit(WaitHandle waitHandle)
+        {
+            return WaitHandle.WaitAny(QuitEvent == null ? new[] { waitHandle } : new[] { waitHandle, QuitEvent }) == 0;
         }
 
         /// <summary>
@@ -84,11 +115,19 @@ namespace Seldavex.Common.ProcessCommunicationServer
 
         public void Dispose()
         {
+            ClosePipeAndRelease(ref _writingPipe);
+            ClosePipeAndRelease(ref _readingPipe);
         }
 
         private static void ClosePipeAndRelease(ref NamedPipeServerStream pipe)
         {
-           
+            var closing = pipe;
+            pipe = null;
+            if (closing == null)
+                return;
+            if (closing.IsConnected)
+                closing.Disconnect();
+            closing.Dispose();
         }
     }
 }

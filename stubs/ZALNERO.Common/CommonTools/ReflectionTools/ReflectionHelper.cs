@@ -1,0 +1,21 @@
+// Stand-in for the maker's ZALNERO.Common.CommonTools.ReflectionTools.ReflectionHelper (library not in this repository).
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace ZALNERO.Common.CommonTools.ReflectionTools
+{
+    public static class ReflectionHelper
+    {
+        /// <summary>Calls target's parameterless generic method methodName with the given type arguments.</summary>
+        public static object CallGeneric(object target, string methodName, Type[] typeArguments)
+        {
+            var method = target.GetType()
+                               .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                               .Single(info => info.Name == methodName && info.IsGenericMethodDefinition &&
+                                               info.GetGenericArguments().Length == typeArguments.Length &&
+                                               info.GetParameters().Length == 0);
+            return method.MakeGenericMethod(typeArguments).Invoke(target, null);
+        }
+    }
+}
