@@ -261,7 +261,7 @@ namespace ZALNERO.Mars.CalibrationAD226
 				currentCalibrationControl.Deactivate();
 			}
 			mainControl.Save();
-			valuesChanged = false;
+			NotifyValuesUnchanged();
 		}
 
 		void MainForm_Load(object sender, EventArgs e)

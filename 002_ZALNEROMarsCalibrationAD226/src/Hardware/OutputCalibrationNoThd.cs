@@ -105,9 +105,9 @@ namespace ZALNERO.Mars.CalibrationAD226.Hardware
         private void adjustControlGain_ValueChanged(object sender, EventArgs e)
         {
             float newOutputGain = (float)adjustControlGain.Value;
-            // The tolerance equals the gain step of 0.001. A float gain compared with a double
-            // value would seldom match exactly.
-            if (Math.Abs(newOutputGain - measurement.Gain) > 0.001)
+            // The tolerance is half the gain step of 0.001: a float gain compared with a double
+            // value would seldom match exactly, and a one-step change must still be written.
+            if (Math.Abs(newOutputGain - measurement.Gain) > 0.0005)
             {
                 measurement.Gain = newOutputGain;
                 ValuesChanged();

@@ -1,0 +1,202 @@
+// Stand-in for the audiometer part of the maker's ZALNERO.Common.GeneralHardware library (not in this repository):
+// the enums, data types and interfaces of an audiometer's standards, transducer setup and transducer calibration.
+// Only the members that the AD226 calibration pages and the Jalbetor library (011) call. Names that the callers use
+// for one value (aliases) share that value.
+using System;
+using System.Collections.Generic;
+
+namespace ZALNERO.Common.GeneralHardware.Audiometer
+{
+    /// <summary>An audiometer output. Each line holds the names the callers use for one output.</summary>
+    public enum OutputTransducer
+    {
+        None = 0, Off = 0,
+        PhoneLeft = 1, LeftPhone = 1, TDH39 = 1,
+        PhoneRight = 2, RightPhone = 2, TDH39Diffuse = 2, Right = 2,
+        Bone = 3, Bc = 3, TDH39Left = 3,
+        MaskingLeft = 4, PhoneLink = 4, TDH39Right = 4,
+        InsertLeft = 5, LeftEarphone = 5, Ear2Ear = 5, MiniSpeakerRight = 5,
+        InsertRight = 6, RightEarphone = 6, MiniSpeakerLeft = 6,
+        FreeFieldInternal = 7, LeftFreeField = 7, FreeFieldLeft = 7, Tdh49 = 7,
+        FreeFieldExternal = 8, RightFreeField = 8, FreeFieldRight = 8, Tdh49Diffuse = 8,
+        Headset1 = 9,
+        Headset2 = 10
+    }
+
+    /// <summary>The stimulus of an audiometer output.</summary>
+    public enum SignalType
+    {
+        None = 0,
+        Tone = 1, PureTone = 1,
+        Warble = 2, WarbleTone = 2, Bc250 = 2,
+        Narrow = 3,
+        Crescendo = 4,
+        NarrowCrescendo = 5,
+        Speech = 6
+    }
+
+    /// <summary>The filter (weighting) a signal is calibrated with.</summary>
+    public enum FilterType
+    {
+        Off = 0,
+        Octave1,
+        Linearized,
+        Peaked,
+        UnweightedLinearized,
+        A
+    }
+
+    /// <summary>How a transducer is calibrated: Auto (= DbSpl) shows the calibration level in dB SPL,
+    /// Manual (= SplByLevelId) in dB HL. The device keeps it as a byte.</summary>
+    public enum LevelMode : byte
+    {
+        Auto = 0, DbSpl = 0,
+        Manual = 1, SplByLevelId = 1
+    }
+}
+
+namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
+{
+    /// <summary>The kind of transducer on an output (the names that the device's transducer codes pair with by name
+    /// included).</summary>
+    public enum TransducerType
+    {
+        Undefined = 0,
+        None,
+        Puretone,
+        Conventional,
+        Extended,
+        Jalbetor,
+        TDH39,
+        HDA280,
+        B71,
+        EAR3A,
+        EAR5A,
+        CIR22,
+        Holmco8103,
+        DD45,
+        IP30,
+        B81,
+        DD65,
+        DD450,
+        HDA300,
+        DD65v2,
+        FreeFieldLine
+    }
+
+    /// <summary>Free field presentation; it matters only for free field transducers.</summary>
+    public enum FreeFieldMode
+    {
+        Off = 0,
+        Direct,
+        Plug
+    }
+
+    public enum PreferredCalibrationLevel
+    {
+        Db60Hl = 0,
+        PeakDbSpl
+    }
+
+    public enum ExtendedRangeMode
+    {
+        Disabled = 0,
+        Enabled
+    }
+
+    /// <summary>The standard's values for one signal, frequency and filter of a transducer.</summary>
+    public class CalibrationInfo
+    {
+        public SignalType Signal { get; set; }
+        public int Frequency { get; set; }
+        public FilterType Filter { get; set; }
+
+        /// <summary>dB SPL at 0 dB HL (the reference equivalent threshold).</summary>
+        public double HlSplConversion { get; set; }
+        public double MaxLevelHL { get; set; }
+        public double MinLevelHL { get; set; }
+        public double MaxLevelSPL => MaxLevelHL + HlSplConversion;
+        public double MinLevelSPL => MinLevelHL + HlSplConversion;
+    }
+
+    /// <summary>A level of one signal and frequency. Two infos are equal when signal and frequency are, whatever the
+    /// level (lists of them are searched by signal and frequency).</summary>
+    public struct LevelInfo : IEquatable<LevelInfo>
+    {
+        public SignalType SignalType;
+        public int Frequency;
+        public double Level;
+
+        public bool Equals(LevelInfo other) => SignalType == other.SignalType && Frequency == other.Frequency;
+        public override bool Equals(object obj) => obj is LevelInfo other && Equals(other);
+        public override int GetHashCode() => ((int)SignalType * 397) ^ Frequency;
+    }
+
+    /// <summary>The audiometry standards a device works to, and the standard's values per transducer.</summary>
+    public interface IAudiometerStandard
+    {
+        IEnumerable<string> ToneStandards { get; }
+        IEnumerable<string> SpeechStandards { get; }
+        string CurrentToneStandard { get; set; }
+        string CurrentSpeechStandard { get; set; }
+        LevelMode CalibrationMethod { get; set; }
+        PreferredCalibrationLevel PreferredCalibrationLevel { get; set; }
+        ExtendedRangeMode GetExtendedRangeMode(TransducerType transducerType);
+        IList<CalibrationInfo> GetCalibrationInfo(TransducerType transducerType, FreeFieldMode freeFieldMode, int freeFieldAngle);
+        CalibrationInfo GetAudiometerStandardValue(SignalType signalType, TransducerType transducerType, int frequency,
+            FilterType filterType, FreeFieldMode freeFieldMode, int freeFieldAngle);
+        IEnumerable<LevelInfo> GetMaxLevels(SignalType signalType, TransducerType transducerType, IEnumerable<int> frequencies,
+            FilterType filterType, LevelMode levelMode, FreeFieldMode freeFieldMode, int freeFieldAngle);
+        double GetMinMaxCalibrationValue(CalibrationInfo calibrationInfo, TransducerType transducerType, LevelMode levelMode, bool returnMaxLevel);
+        int GetSpeechReservedRange(TransducerType transducerType);
+        double GetDefaultCalibrationLevel(SignalType signalType, TransducerType transducerType, int frequency,
+            FilterType filterType, double hlToSpl);
+    }
+
+    /// <summary>The transducer fitted to one output.</summary>
+    public interface ITransducerSetup
+    {
+        TransducerType TransducerType { get; set; }
+        string Serial { get; set; }
+        bool Linearized { get; }
+    }
+
+    /// <summary>The outputs of a device and the transducer types each may carry.</summary>
+    public interface ICalibrationSetup
+    {
+        IEnumerable<OutputTransducer> SupportedOutputs { get; }
+        IEnumerable<TransducerType> GetSupportedTransducerTypes(OutputTransducer outputTransducer);
+        ITransducerSetup GetTransducerSetup(OutputTransducer outputTransducer);
+
+        /// <summary>Sends the transducer setup to the device.</summary>
+        void Apply();
+    }
+
+    public interface ITransducerInformation
+    {
+        /// <summary>The display name of a transducer type, e.g. its maker and model.</summary>
+        string GetFullName(TransducerType transducerType);
+    }
+
+    /// <summary>Calibration of one output, signal, frequency and filter: while running the device plays the signal at
+    /// CalibrationLevel, and CalibrationValue (dB) sets how the device's level relates to it.</summary>
+    public interface IAudiometerCalibration : IMeasurement
+    {
+        IAudiometerStandard Standard { get; }
+        OutputTransducer Output { get; set; }
+        SignalType Signal { get; set; }
+        int Frequency { get; set; }
+        FilterType Filter { get; set; }
+
+        /// <summary>dB SPL when the calibration method is DbSpl, else dB HL; double.MinValue chooses the standard's default.</summary>
+        double CalibrationLevel { get; set; }
+        CalibrationInfo CalibrationInfo { get; }
+
+        /// <summary>Makes the device follow Output, Signal, Frequency, Filter and CalibrationLevel.</summary>
+        void UpdateConfiguration();
+        double CalibrationValue { get; set; }
+        double MinCalibrationValue { get; }
+        double MaxCalibrationValue { get; }
+        IEnumerable<OutputTransducer> SupportedOutputs { get; }
+    }
+}

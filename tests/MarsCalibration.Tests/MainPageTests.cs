@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+using ZALNERO.Common.GeneralHardware;
+using ZALNERO.Common.UI.CalibrationUi.Properties;
+using ZALNERO.Mars.Hardware;
+using static MarsCalibration.Tests.Session;
+
+namespace MarsCalibration.Tests
+{
+    public class MainPageTests
+    {
+        static void SetNextDate(Session s, DateTime date)
+        {
+            Get<DateTimePicker>(s.Main, "dateTimePickerNextCalibrationDate").Value = date;
+        }
+
+        [Fact]
+        public void StartConnectsAndShowsTheDevice()
+        {
+            using (Session s = new Session())
+            {
+                Assert.True(s.Device.Connected);
+                Assert.Equal("AD226 Calibration", s.Form.Text);
+                Assert.Same(s.Main, Get<Control>(s.Form, "groupBoxActive").Controls[0]);
+                Assert.Equal("Hardware version: 2.1 (AD226)", Get<Label>(s.Main, "labelHardwareVersion").Text);
+                Assert.Equal("Firmware version: 1.12 (" + new DateTime(2015, 7, 8).ToLongDateString() + ")",
+                    Get<Label>(s.Main, "labelFirmwareVersion").Text);
+                Assert.Equal("Last calibration: " + s.Device.LastCalibrationDate.ToLongDateString(), Get<Label>(s.Main, "labelLastCalibrationDate").Text);
+                Assert.Equal(s.Device.NextCalibrationDate, Get<DateTimePicker>(s.Main, "dateTimePickerNextCalibrationDate").Value);
+                Assert.True(Get<Button>(s.Main, "buttonWriteHw").Enabled);
+            }
+        }
+
+        [Fact]
+        public void WithoutDeviceOnlyMainAndConnectAreOffered()
+        {
+            using (Session s = new Session())
+            {
+                s.Device.Present = false;
+                Application.DoEvents();
+                Assert.False(Get<Button>(s.Main, "buttonReadHw").Enabled);
+                Assert.True(Get<Button>(s.Main, "buttonConnect").Enabled);
+                s.Open<object>("Output");
+                Assert.Same(s.Main, Get<Control>(s.Form, "groupBoxActive").Controls[0]);
+                s.Device.Present = true;
+                Click(s.Main, "buttonConnect_Click");
+                Assert.True(Get<Button>(s.Main, "buttonReadHw").Enabled);
+            }
+        }
+
+        [Fact]
+        public void WriteThenReadGivesBackWhatWasWritten()
+        {
+            using (Session s = new Session())
+            {
+                DateTime written = new DateTime(2027, 3, 4, 5, 6, 7);
+                SetNextDate(s, written);
+                Assert.True(s.Changed);
+                Click(s.Main, "buttonWriteHw_Click");
+                Assert.False(s.Changed);
+                SetNextDate(s, new DateTime(2028, 1, 1));
+                Click(s.Main, "buttonReadHw_Click");
+                Assert.False(s.Changed);
+                Assert.Equal(written, Get<DateTimePicker>(s.Main, "dateTimePickerNextCalibrationDate").Value);
+                Assert.Equal(new[] { Resources.ValuesWrittenSuccessfully, Resources.ValuesReadSuccessfully }, s.Shown);
+            }
+        }
+
+        [Fact]
+        public void NextCalibrationDateIsStoredBySave()
+        {
+            using (Session s = new Session())
+            {
+                DateTime next = new DateTime(2027, 9, 1);
+                SetNextDate(s, next);
+                Assert.True(s.Changed);
+                Click(s.Form, "buttonSave_Click");
+                Assert.False(s.Changed);
+                s.Device.NextCalibrationDate = new DateTime(2029, 1, 1);
+                s.Device.Reload();
+                Assert.Equal(next, s.Device.NextCalibrationDate);
+                Assert.Equal(DateTime.Today, s.Device.LastCalibrationDate.Date);
+            }
+        }
+
+        [Fact]
+        public void ExportedFileImportsToTheSameValues()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mars-" + Guid.NewGuid() + ".cal");
+            string other = Path.ChangeExtension(file, ".txt");
+            using (Session s = new Session())
+            {
+                s.Device.SetValue(ImportExportOption.AudHeadset1, "Right.Tone.1000", 12.5);
+                s.Device.SetValue(ImportExportOption.AudBone, "Bone.Tone.500", -3.25);
+                AnswerFileDialog(file, () => Click(s.Main, "buttonSave_Click"));
+                s.Device.SetValue(ImportExportOption.AudHeadset1, "Right.Tone.1000", 0.0);
+                s.Device.SetValue(ImportExportOption.AudBone, "Bone.Tone.500", 0.0);
+                AnswerFileDialog(file, () => Click(s.Main, "buttonImport_Click"));
+                Assert.Equal(12.5, s.Device.GetValue(ImportExportOption.AudHeadset1, "Right.Tone.1000", 0.0));
+                Assert.Equal(-3.25, s.Device.GetValue(ImportExportOption.AudBone, "Bone.Tone.500", 0.0));
+                Assert.True(s.Changed);
+
+                File.WriteAllText(other, "<NotACalibration/>");
+                AnswerFileDialog(other, () => Click(s.Main, "buttonImport_Click"));
+                Assert.Equal(Resources.InvalidFileFormat, s.Shown[s.Shown.Count - 1]);
+            }
+            File.Delete(file);
+            File.Delete(other);
+        }
+
+        [Fact]
+        public void ImportTakesOnlyTheChosenSetsThatTheFileHolds()
+        {
+            MarsHardware device = new MarsHardware(8);
+            device.Connect(0);
+            device.SetValue(ImportExportOption.AudHeadset1, "a", 1);
+            device.SetValue(ImportExportOption.AudHeadset2, "b", 2);
+            device.NextCalibrationDate = new DateTime(2030, 1, 1);
+            System.Xml.XmlDocument file = device.Export(ImportExportOption.AudHeadset1);
+            Assert.Null(file.SelectSingleNode("//Set[@Name='AudHeadset2']"));
+            device.SetValue(ImportExportOption.AudHeadset1, "a", 5);
+            device.SetValue(ImportExportOption.AudHeadset2, "b", 6);
+            device.NextCalibrationDate = new DateTime(2031, 1, 1);
+            device.Import(device.Export(ImportExportOption.All).DocumentElement, ImportExportOption.AudHeadset2);
+            device.Import(file.DocumentElement, ImportExportOption.All);
+            Assert.Equal(1, device.GetValue(ImportExportOption.AudHeadset1, "a", 0));
+            Assert.Equal(6, device.GetValue(ImportExportOption.AudHeadset2, "b", 0));
+            Assert.Equal(new DateTime(2031, 1, 1), device.NextCalibrationDate);
+        }
+    }
+}
