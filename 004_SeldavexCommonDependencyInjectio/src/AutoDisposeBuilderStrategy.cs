@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZALNERO.Common.CommonTools.CollectionTools;
+using Unity;
 using Unity.Builder;
 using Unity.Lifetime;
 using Unity.Strategies;
@@ -22,8 +23,10 @@ namespace Seldavex.Common.DependencyInjectionTools
 				lock (this.disposeList)
 				{
 					// Objects that a container-controlled registration holds, also when they are
-					// handed on under another registration, are disposed by the container.
-					if (context.Registration?.Get(typeof(LifetimeManager)) is ContainerControlledLifetimeManager)
+					// handed on under another registration, are disposed by the container; so are those
+					// that the single-instance strategy, which runs after this one, pins as instances.
+					if (context.Registration?.Get(typeof(LifetimeManager)) is ContainerControlledLifetimeManager ||
+					    (!context.Container.IsRegistered(context.RegistrationType) && context.Container.IsRegistered<SingleInstanceBuilderStrategy>()))
 						this.containerOwned.Add(disposable);
 					else if (!this.containerOwned.Contains(disposable))
 						this.disposeList.Add(disposable);

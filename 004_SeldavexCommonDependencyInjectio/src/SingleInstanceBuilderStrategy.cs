@@ -1,6 +1,5 @@
 using Unity;
 using Unity.Builder;
-using Unity.Lifetime;
 using Unity.Strategies;
 
 namespace Seldavex.Common.DependencyInjectionTools
@@ -17,10 +16,9 @@ namespace Seldavex.Common.DependencyInjectionTools
 		public override void PostBuildUp(ref BuilderContext context)
 		{
 			// The first type built under a registration type is pinned as an instance, so later
-			// resolves return that same object. The container does not dispose it: what was built is
-			// disposed by the auto-dispose strategy, once.
+			// resolves return that same object.
 			if (!this.unityContainer.IsRegistered(context.RegistrationType))
-				unityContainer.RegisterInstance(context.RegistrationType, null, context.Existing, new ExternallyControlledLifetimeManager());
+				unityContainer.RegisterInstance(context.RegistrationType, context.Existing);
 
 			base.PostBuildUp(ref context);
 		}

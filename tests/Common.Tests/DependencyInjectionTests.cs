@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Seldavex.Common.DependencyInjectionTools;
+using Seldavex.Common.DependencyInjectionTools.Extentions;
 using Unity;
 using Xunit;
 
@@ -24,7 +25,9 @@ namespace Common.Tests
         public void SingleInstancesAreSharedOnlyWhenAskedFor()
         {
             var single = ContainerFactory.CreateContainer(true, false);
-            Assert.Same(single.Resolve<Counted>(), single.Resolve<Holder>().Counted);
+            var first = single.Resolve<Counted>();
+            GC.Collect();
+            Assert.Same(first, single.Resolve<Holder>().Counted);
             var multi = ContainerFactory.CreateContainer(false, false);
             Assert.NotSame(multi.Resolve<Counted>(), multi.Resolve<Counted>());
         }
@@ -45,6 +48,7 @@ namespace Common.Tests
         {
             // The steps of SubscribeAutoDispose's Closed handler; a WPF window cannot be shown here.
             var container = ContainerFactory.CreateContainer();
+            container.RegisterMultiType<Counted>();
             var counted = container.Resolve<Holder>().Counted;
             var strategyType = typeof(ContainerFactory).Assembly.GetType("Seldavex.Common.DependencyInjectionTools.AutoDisposeBuilderStrategy");
             ((IDisposable)container.Resolve(strategyType)).Dispose();
