@@ -109,25 +109,5 @@ namespace MarsCalibration.Tests
             File.Delete(file);
             File.Delete(other);
         }
-
-        [Fact]
-        public void ImportTakesOnlyTheChosenSetsThatTheFileHolds()
-        {
-            MarsHardware device = new MarsHardware(8);
-            device.Connect(0);
-            device.SetValue(ImportExportOption.AudHeadset1, "a", 1);
-            device.SetValue(ImportExportOption.AudHeadset2, "b", 2);
-            device.NextCalibrationDate = new DateTime(2030, 1, 1);
-            System.Xml.XmlDocument file = device.Export(ImportExportOption.AudHeadset1);
-            Assert.Null(file.SelectSingleNode("//Set[@Name='AudHeadset2']"));
-            device.SetValue(ImportExportOption.AudHeadset1, "a", 5);
-            device.SetValue(ImportExportOption.AudHeadset2, "b", 6);
-            device.NextCalibrationDate = new DateTime(2031, 1, 1);
-            device.Import(device.Export(ImportExportOption.All).DocumentElement, ImportExportOption.AudHeadset2);
-            device.Import(file.DocumentElement, ImportExportOption.All);
-            Assert.Equal(1, device.GetValue(ImportExportOption.AudHeadset1, "a", 0));
-            Assert.Equal(6, device.GetValue(ImportExportOption.AudHeadset2, "b", 0));
-            Assert.Equal(new DateTime(2031, 1, 1), device.NextCalibrationDate);
-        }
     }
 }

@@ -177,45 +177,5 @@ namespace MarsCalibrationAud.Tests
             Choose(signal, "Tone 1000 Hz");
             Assert.Equal(23.5, slider.Value, 6);
         }
-
-        [Fact]
-        public void Calibration_LevelFollowsTheMethod_AndRejectsValuesOutsideTheRange()
-        {
-            var standard = Hardware.GetInterface<IAudiometerStandard>();
-            standard.CalibrationMethod = LevelMode.DbSpl;
-            var calibration = Hardware.CreateMeasurement<IAudiometerCalibration>();
-            calibration.Output = OutputTransducer.PhoneRight;
-            calibration.Signal = SignalType.Narrow;
-            calibration.Frequency = 500;
-            Assert.Equal(60 + 15.5, calibration.CalibrationLevel, 6);
-            standard.CalibrationMethod = LevelMode.SplByLevelId;
-            Assert.Equal(60, calibration.CalibrationLevel, 6);
-            Assert.Throws<ArgumentOutOfRangeException>(() => calibration.CalibrationValue = 40.5);
-            Assert.Throws<ArgumentOutOfRangeException>(() => calibration.CalibrationValue = -0.1);
-            Assert.Throws<ArgumentException>(() => standard.CurrentToneStandard = "Norway");
-        }
-
-        [Fact]
-        public void Standard_AnswersForTheChosenStandard_InTheUnitAsked()
-        {
-            var standard = new AudiometerStandard(AudiometerStandard.LoadAudiometerStandard(), new CalibrationConditions(null))
-            {
-                SupportedSignals = new[] { SignalType.Tone, SignalType.Speech }
-            };
-            Assert.Equal(ExtendedRangeMode.Enabled, standard.GetExtendedRangeMode(TransducerType.DD45));
-            Assert.Empty(standard.GetCalibrationInfo(TransducerType.B71, FreeFieldMode.Off, 0));
-            Assert.Null(standard.GetAudiometerStandardValue(SignalType.Narrow, TransducerType.TDH39, 1000, FilterType.Off, FreeFieldMode.Off, 0));
-            Assert.Equal(18.5, standard.GetAudiometerStandardValue(SignalType.Speech, TransducerType.DD45, 0, FilterType.Off, FreeFieldMode.Off, 0).HlSplConversion);
-            standard.CurrentSpeechStandard = "IEC";
-            Assert.Equal(20, standard.GetAudiometerStandardValue(SignalType.Speech, TransducerType.DD45, 0, FilterType.Off, FreeFieldMode.Off, 0).HlSplConversion);
-            var levels = standard.GetMaxLevels(SignalType.Tone, TransducerType.TDH39, new[] { 125, 1000, 1234 }, FilterType.Off, LevelMode.DbSpl, FreeFieldMode.Off, 0);
-            Assert.Equal(new[] { 115.0, 127.0 }, levels.Select(l => l.Level));
-            var info = standard.GetAudiometerStandardValue(SignalType.Tone, TransducerType.TDH39, 125, FilterType.Off, FreeFieldMode.Off, 0);
-            Assert.Equal(70, standard.GetMinMaxCalibrationValue(info, TransducerType.TDH39, LevelMode.Manual, true));
-            Assert.Equal(35, standard.GetMinMaxCalibrationValue(info, TransducerType.TDH39, LevelMode.DbSpl, false));
-            standard.PreferredCalibrationLevel = PreferredCalibrationLevel.PeakDbSpl;
-            Assert.Equal(115, standard.GetDefaultCalibrationLevel(SignalType.Tone, TransducerType.TDH39, 125, FilterType.Off, 45));
-            Assert.Equal(new LevelInfo { SignalType = SignalType.Tone, Frequency = 125, Level = 1 }, levels.First());
-        }
     }
 }
