@@ -52,9 +52,6 @@ namespace ZALNERO.Common.UI
     [System.Flags]
     public enum Corners
     {
-        None = 0,
-        TopLeft = 1,
-        TopRight = 2,
         BottomLeft = 4,
         BottomRight = 8
     }

@@ -119,7 +119,6 @@ namespace ZALNERO.Mars.Hardware
             {
                 table.CurrentToneStandard = CurrentToneStandard;
                 table.CurrentSpeechStandard = CurrentSpeechStandard;
-                table.CalibrationMethod = CalibrationMethod;
                 return table;
             }
         }
@@ -210,10 +209,6 @@ namespace ZALNERO.Mars.Hardware
         public bool Running { get; private set; }
         public double MinCalibrationValue => 0;
         public double MaxCalibrationValue => 40;
-        public IEnumerable<OutputTransducer> SupportedOutputs => setup.SupportedOutputs;
-
-        public CalibrationInfo CalibrationInfo =>
-            Standard.GetAudiometerStandardValue(Signal, TransducerType, Frequency, Filter, FreeFieldMode.Off, 0);
 
         /// <summary>dB SPL under the DbSpl method, dB HL otherwise; by default the standard's calibration level.</summary>
         public double CalibrationLevel
@@ -266,7 +261,7 @@ namespace ZALNERO.Mars.Hardware
 
         TransducerType TransducerType => setup.GetTransducerSetup(Output).TransducerType;
 
-        CalibrationInfo Info => CalibrationInfo ??
+        CalibrationInfo Info => Standard.GetAudiometerStandardValue(Signal, TransducerType, Frequency, Filter, FreeFieldMode.Off, 0) ??
             throw new ArgumentOutOfRangeException(nameof(Signal), "The standard holds no value for this output, signal and frequency.");
 
         string Key => "Aud." + MarsHardware.Side(Output) + "." + TransducerType + "." + (int)Signal + "." + Frequency + "Hz." + (int)Filter;

@@ -30,8 +30,8 @@ namespace ZALNERO.Mars.Hardware
             public static IGeneralHardware CreateHardware(HardwareConstructionFlags flags) => new MarsHardware((int)flags);
         }
 
-        public const int Ad226ProductId = 8;
-        public const string XmlRoot = "MarsCalibration";
+        const int Ad226ProductId = 8;
+        const string XmlRoot = "MarsCalibration";
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
         // The calibration store: values[set][key] is the device's working copy, stored[set][key] its non-volatile copy.

@@ -38,7 +38,7 @@ namespace FirmwareUpdateAD226.Tests
         private static MarsDevice Device => SimulatedDevice.Devices.OfType<MarsDevice>().Single();
 
         [Fact]
-        public void StartAndDetect_ListsTheDevice_AndEmptiesTheListWithoutOne()
+        public void StartAndDetect_ListsTheDevice_ShowsFileAndDeviceVersions_AndEmptiesTheListWithoutOne()
         {
             using (var form = new Form1())
             {
@@ -46,21 +46,13 @@ namespace FirmwareUpdateAD226.Tests
                 Assert.Equal(new[] { "AD226, 226001" }, combo.Items.Cast<object>().Select(i => i.ToString()));
                 Assert.Equal(0, combo.SelectedIndex);
                 Assert.True(Get<Button>(form, "buttonUpgrade").Enabled);
+                Assert.Equal("1.12", Get<Label>(form, "labelFileVersion").Text);
+                Assert.Equal("1.10", Get<Label>(form, "labelHardwareFirmwareVersion").Text);
 
                 SimulatedDevice.NoDevice = true;
                 Click(form, "ButtonDetectClick");
                 Assert.Empty(combo.Items);
                 Assert.False(Get<Button>(form, "buttonUpgrade").Enabled);
-            }
-        }
-
-        [Fact]
-        public void Select_ShowsFileAndDeviceVersions()
-        {
-            using (var form = new Form1())
-            {
-                Assert.Equal("1.12", Get<Label>(form, "labelFileVersion").Text);
-                Assert.Equal("1.10", Get<Label>(form, "labelHardwareFirmwareVersion").Text);
             }
         }
 

@@ -10,8 +10,6 @@ using Xunit;
 using ZALNERO.Common.UsbCommunication;
 using ZALNERO.Pluto.Common.FirmwareUpdate;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace PlutoFirmwareUpdate.Tests
 {
     // The jobs of the Pluto firmware updater, driven through its forms over the simulated Pluto units

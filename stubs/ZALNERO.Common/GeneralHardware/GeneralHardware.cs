@@ -10,7 +10,6 @@ namespace ZALNERO.Common.GeneralHardware
     /// <summary>How a hardware object is built; the calibration program passes the device's USB product id (8 = AD226).</summary>
     public enum HardwareConstructionFlags
     {
-        None = 0
     }
 
     /// <summary>A connection to one device: features are reached through GetInterface (null when not offered)

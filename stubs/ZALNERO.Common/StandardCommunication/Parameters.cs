@@ -10,9 +10,6 @@ namespace ZALNERO.Common.StandardCommunication
         private int length;
         private int position;
 
-        /// <summary>Number of bytes written.</summary>
-        public int Length => length;
-
         /// <summary>A copy of the bytes written.</summary>
         public byte[] Parameters8
         {

@@ -2,6 +2,7 @@
 // Test/SingleOutputTest is the guide): tone switch, pulse, signal, frequency, attenuator level, fixed level, extended
 // range and output, each written to the output attenuator when changed; the row is highlighted while it sounds.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -21,6 +22,7 @@ namespace ZALNERO.Common.UI.CalibrationUi.Test
         readonly ComboBox comboBoxFixed = new ComboBox { Width = 50 };
         readonly CheckBox checkBoxExtRange = new CheckBox { Width = 56 };
         readonly ComboBox comboBoxOutput = new ComboBox { Width = 80 };
+        readonly List<Action> writes = new List<Action>();
         IOutputAttenuator output;
 
         public SingleOutputTest()
@@ -37,14 +39,14 @@ namespace ZALNERO.Common.UI.CalibrationUi.Test
             }
             Controls.Add(row);
             Height = 30;
-            checkBoxToneSwitch.CheckedChanged += (s, e) => output.ToneSwitch = checkBoxToneSwitch.Checked;
-            checkBoxPulse.CheckedChanged += (s, e) => output.Pulse = checkBoxPulse.Checked;
-            checkBoxExtRange.CheckedChanged += (s, e) => output.ExtentedRange = checkBoxExtRange.Checked;
-            comboBoxSignal.SelectedIndexChanged += (s, e) => WhenSelected(comboBoxSignal, v => output.Signal = (TestSignal)v);
-            comboBoxFrequency.SelectedIndexChanged += (s, e) => WhenSelected(comboBoxFrequency, v => output.Frequency = (int)v);
-            comboBoxDamping.SelectedIndexChanged += (s, e) => WhenSelected(comboBoxDamping, v => output.AttenuatorLevel = (int)v);
-            comboBoxFixed.SelectedIndexChanged += (s, e) => WhenSelected(comboBoxFixed, v => output.CalibrationLevel = (int)v);
-            comboBoxOutput.SelectedIndexChanged += (s, e) => WhenSelected(comboBoxOutput, v => output.Output = (DirectOutputTransducer)v);
+            Bind(checkBoxToneSwitch, () => output.ToneSwitch = checkBoxToneSwitch.Checked);
+            Bind(checkBoxPulse, () => output.Pulse = checkBoxPulse.Checked);
+            Bind(checkBoxExtRange, () => output.ExtentedRange = checkBoxExtRange.Checked);
+            Bind(comboBoxSignal, v => output.Signal = (TestSignal)v);
+            Bind(comboBoxFrequency, v => output.Frequency = (int)v);
+            Bind(comboBoxDamping, v => output.AttenuatorLevel = (int)v);
+            Bind(comboBoxFixed, v => output.CalibrationLevel = (int)v);
+            Bind(comboBoxOutput, v => output.Output = (DirectOutputTransducer)v);
         }
 
         /// <summary>The output the row drives; its sound state colours the row.</summary>
@@ -83,28 +85,33 @@ namespace ZALNERO.Common.UI.CalibrationUi.Test
         /// <summary>Writes every setting of the row to the output.</summary>
         public void Start()
         {
-            output.ToneSwitch = checkBoxToneSwitch.Checked;
-            output.Pulse = checkBoxPulse.Checked;
-            output.ExtentedRange = checkBoxExtRange.Checked;
-            WhenSelected(comboBoxSignal, v => output.Signal = (TestSignal)v);
-            WhenSelected(comboBoxFrequency, v => output.Frequency = (int)v);
-            WhenSelected(comboBoxDamping, v => output.AttenuatorLevel = (int)v);
-            WhenSelected(comboBoxFixed, v => output.CalibrationLevel = (int)v);
-            WhenSelected(comboBoxOutput, v => output.Output = (DirectOutputTransducer)v);
+            writes.ForEach(write => write());
         }
 
-        static void Fill(ComboBox box, System.Collections.Generic.IEnumerable<object> items)
+        /// <summary>A setting is written to the output when its box changes, and by Start.</summary>
+        void Bind(CheckBox box, Action write)
+        {
+            box.CheckedChanged += (s, e) => write();
+            writes.Add(write);
+        }
+
+        void Bind(ComboBox box, Action<object> write)
+        {
+            Action writeSelected = () =>
+            {
+                if (box.SelectedItem != null)
+                {
+                    write(box.SelectedItem);
+                }
+            };
+            box.SelectedIndexChanged += (s, e) => writeSelected();
+            writes.Add(writeSelected);
+        }
+
+        static void Fill(ComboBox box, IEnumerable<object> items)
         {
             box.Items.Clear();
             box.Items.AddRange(items.ToArray());
-        }
-
-        static void WhenSelected(ComboBox box, Action<object> write)
-        {
-            if (box.SelectedItem != null)
-            {
-                write(box.SelectedItem);
-            }
         }
 
         void OnSoundChange(bool soundOn)

@@ -21,16 +21,13 @@ namespace ZALNERO.Common.AudiometerCore.Calibration.StandardCorrection
 
 namespace ZALNERO.Common.AudiometerCore.Calibration
 {
-    /// <summary>The conditions the standard's values refer to; null keeps the standard's own (earphone couplers as
-    /// the standards name them).</summary>
+    /// <summary>The conditions the standard's values refer to. The table holds only the standard's own (earphone
+    /// couplers as the standards name them), which is what its callers ask for (null).</summary>
     public class CalibrationConditions
     {
         public CalibrationConditions(object conditions)
         {
-            Conditions = conditions;
         }
-
-        public object Conditions { get; }
     }
 
     /// <summary>

@@ -190,13 +190,11 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
 
         /// <summary>dB SPL when the calibration method is DbSpl, else dB HL; double.MinValue chooses the standard's default.</summary>
         double CalibrationLevel { get; set; }
-        CalibrationInfo CalibrationInfo { get; }
 
         /// <summary>Makes the device follow Output, Signal, Frequency, Filter and CalibrationLevel.</summary>
         void UpdateConfiguration();
         double CalibrationValue { get; set; }
         double MinCalibrationValue { get; }
         double MaxCalibrationValue { get; }
-        IEnumerable<OutputTransducer> SupportedOutputs { get; }
     }
 }

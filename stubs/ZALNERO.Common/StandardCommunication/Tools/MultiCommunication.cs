@@ -45,7 +45,7 @@ namespace ZALNERO.Common.StandardCommunication.Tools
         public bool Connect(long serial)
         {
             Disconnect();
-            current = channels.FirstOrDefault(c => c.FindDevices().Contains(serial) && c.Connect(serial));
+            current = channels.FirstOrDefault(c => c.Connect(serial));
             return current != null;
         }
 

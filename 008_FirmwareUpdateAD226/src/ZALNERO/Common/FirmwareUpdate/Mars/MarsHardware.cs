@@ -27,7 +27,6 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
         }
 
         private readonly CommunicationHelper communicationHelper = new CommunicationHelper();
-        private readonly MarsCodeUpgrade code;
         private readonly MarsCodeUpgradeBootLoader mcuUpgrade;
         private readonly long serial;
 
@@ -35,8 +34,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
         {
             this.serial = serial;
             communicationHelper.Communication = new UsbCommunication.UsbCommunication(productId, false);
-            code = new MarsCodeUpgrade(communicationHelper);
-            mcuUpgrade = new MarsCodeUpgradeBootLoader(communicationHelper, productId, code);
+            mcuUpgrade = new MarsCodeUpgradeBootLoader(communicationHelper, productId, new MarsCodeUpgrade(communicationHelper));
             mcuUpgrade.ProgressChanged += p => ProgressChanged.Invoke(p);
             Detected = communicationHelper.Communication.Connect(serial);
             if (!Detected)
@@ -45,7 +43,6 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             {
                 // The reply is the 25-byte version text that the firmware image carries.
                 var version = MarsCodeUpgrade.GetVersion(communicationHelper.SendCommand(Command.GetVersion).Parameters8);
-                code.SetHardwareFirmwareVersion(version);
                 mcuUpgrade.SetHardwareFirmwareVersion(version);
             }
             finally
