@@ -43,6 +43,14 @@ namespace ZALNERO.Mars.Hardware
             standard.CalibrationMethod = LevelMode.DbSpl;
             foreach (var output in setup.SupportedOutputs)
                 setup.GetTransducerSetup(output).TransducerType = TransducerType.TDH39;
+            // What Import takes: the keys below, each with a value of its kind.
+            var types = setup.GetSupportedTransducerTypes(OutputTransducer.PhoneLeft);
+            Importable<string>(AudSet, @"Aud\.ToneStandard", standard.ToneStandards.Contains);
+            Importable<string>(AudSet, @"Aud\.SpeechStandard", standard.SpeechStandards.Contains);
+            Importable<LevelMode>(AudSet, @"Aud\.CalibrationMethod");
+            Importable<TransducerType>(AudSet, @"Aud\.(Left|Right)\.TransducerType", types.Contains);
+            Importable<string>(AudSet, @"Aud\.(Left|Right)\.Serial");
+            Importable<double>(AudSet, @"Aud\.(Left|Right)\.(" + string.Join("|", types) + @")\.\d+\.\d+Hz\.\d+");
         }
 
         internal static string Side(OutputTransducer output) => output == OutputTransducer.PhoneLeft ? "Left" : "Right";

@@ -7,11 +7,13 @@
 // for CreateMeasurement<T>, and Features.Add("name") for GetFeatureSupported. Keep every calibration value in the one
 // store through GetValue/SetValue(set, key, value), with set = the ImportExportOption group it belongs to (None for
 // values Import/Export leave alone); Save, Reload, Import and Export then carry them with the rest. Don't cache them.
+// Name each key that Import may take with Importable<T>(set, keyPattern, check), or Import refuses a file holding it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using ZALNERO.Common.CommonTools.VersionTools;
 using ZALNERO.Common.GeneralHardware;
@@ -40,6 +42,9 @@ namespace ZALNERO.Mars.Hardware
         Dictionary<ImportExportOption, SortedDictionary<string, string>> stored;
         readonly Dictionary<Type, object> interfaces = new Dictionary<Type, object>();
         readonly Dictionary<Type, Func<object>> measurements = new Dictionary<Type, Func<object>>();
+        // What Import takes: per set, the keys the device keeps (whole-key patterns) and the check each value's text passes.
+        readonly List<(ImportExportOption Set, Regex Key, Func<string, bool> Check)> importable =
+            new List<(ImportExportOption, Regex, Func<string, bool>)>();
         TimeSpan clockOffset;
 
         public MarsHardware(int productId)
@@ -91,8 +96,10 @@ namespace ZALNERO.Mars.Hardware
         /// <summary>The internal data flash, and its cells that no longer take a write.</summary>
         public readonly byte[] DataFlash = new byte[4096];
         public readonly HashSet<int> StuckFlashCells = new HashSet<int>();
-        /// <summary>The USB flash drive attached to the device, null when none.</summary>
-        public byte[] UsbDrive { get; set; }
+        /// <summary>The USB flash drive attached to the device: an image file that a user puts beside this library as
+        /// SimulatedDevices/MarsUsbDrive.img. No drive is attached while the file is missing.</summary>
+        static readonly string UsbDrive = Path.Combine(Path.GetDirectoryName(typeof(MarsHardware).Assembly.Location),
+            "SimulatedDevices", "MarsUsbDrive.img");
         public HashSet<string> Features { get; } = new HashSet<string>();
 
         // ----- IGeneralHardware -----
@@ -132,6 +139,11 @@ namespace ZALNERO.Mars.Hardware
             {
                 return fallback;
             }
+            return Parse<T>(text);
+        }
+
+        static T Parse<T>(string text)
+        {
             if (typeof(T) == typeof(DateTime))
             {
                 return (T)(object)DateTime.Parse(text, Inv, DateTimeStyles.RoundtripKind);
@@ -148,6 +160,24 @@ namespace ZALNERO.Mars.Hardware
             object o = value;
             table[key] = o is DateTime d ? d.ToString("o", Inv) : o is IFormattable f && (o is float || o is double)
                 ? f.ToString("R", Inv) : Convert.ToString(o, Inv);
+        }
+
+        /// <summary>Lets Import take the values of set whose keys match keyPattern and whose texts read as a T (a
+        /// defined value for an enum) that passes check.</summary>
+        protected void Importable<T>(ImportExportOption set, string keyPattern, Func<T, bool> check = null)
+        {
+            importable.Add((set, new Regex("^(?:" + keyPattern + ")$"), text =>
+            {
+                try
+                {
+                    T value = Parse<T>(text);
+                    return (!typeof(T).IsEnum || Enum.IsDefined(typeof(T), value)) && (check == null || check(value));
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            }));
         }
 
         static Dictionary<ImportExportOption, SortedDictionary<string, string>> Copy(
@@ -173,22 +203,40 @@ namespace ZALNERO.Mars.Hardware
             }
         }
 
-        /// <summary>Takes the chosen sets from a file written by Export; a set the file lacks is left as it is.</summary>
+        /// <summary>Takes the chosen sets from a file written by Export; a set the file lacks is left as it is. The whole
+        /// file is checked first: when any set, key or value in it is not one the device keeps, nothing is taken.</summary>
         public void Import(XmlElement root, ImportExportOption options)
         {
             if (root == null || root.Name != XmlRoot)
             {
                 throw new InvalidDataException("Not an AD226 calibration file.");
             }
-            foreach (XmlElement set in root.SelectNodes("Set"))
+            var taken = new Dictionary<ImportExportOption, SortedDictionary<string, string>>();
+            foreach (XmlElement set in root.ChildNodes.OfType<XmlElement>())
             {
-                ImportExportOption option = (ImportExportOption)Enum.Parse(typeof(ImportExportOption), set.GetAttribute("Name"));
-                if (option == ImportExportOption.None || (options & option) != option)
+                if (set.Name != "Set" || !Enum.TryParse(set.GetAttribute("Name"), out ImportExportOption option) ||
+                    !Enum.IsDefined(typeof(ImportExportOption), option))
                 {
-                    continue;
+                    throw new InvalidDataException("Not a set of the AD226: " + set.Name + " " + set.GetAttribute("Name"));
                 }
-                values[option] = new SortedDictionary<string, string>(
-                    set.SelectNodes("Value").Cast<XmlElement>().ToDictionary(v => v.GetAttribute("Key"), v => v.InnerText));
+                var table = new SortedDictionary<string, string>();
+                foreach (XmlElement value in set.ChildNodes.OfType<XmlElement>())
+                {
+                    string key = value.GetAttribute("Key");
+                    if (value.Name != "Value" || !importable.Any(r => r.Set == option && r.Key.IsMatch(key) && r.Check(value.InnerText)))
+                    {
+                        throw new InvalidDataException("Not a value of the AD226: " + option + " " + value.Name + " " + key);
+                    }
+                    table.Add(key, value.InnerText);
+                }
+                if (option != ImportExportOption.None && (options & option) == option)
+                {
+                    taken[option] = table;
+                }
+            }
+            foreach (KeyValuePair<ImportExportOption, SortedDictionary<string, string>> set in taken)
+            {
+                values[set.Key] = set.Value;
             }
         }
 
@@ -230,19 +278,20 @@ namespace ZALNERO.Mars.Hardware
         }
 
         // ----- IFileSystemTest -----
-        /// <summary>Writes a test pattern to the attached drive and reads it back; fails without a drive.</summary>
+        /// <summary>Writes a test pattern over the attached drive, reads it back and restores the contents; fails
+        /// without a drive.</summary>
         public bool TestUsbFlashDrive()
         {
-            byte[] drive = UsbDrive;
-            if (drive == null)
+            if (!File.Exists(UsbDrive))
             {
                 return false;
             }
-            for (int i = 0; i < drive.Length; i++)
-            {
-                drive[i] = (byte)(i * 7 + 0x55);
-            }
-            return drive.Select((b, i) => b == (byte)(i * 7 + 0x55)).All(ok => ok);
+            byte[] keep = File.ReadAllBytes(UsbDrive);
+            byte[] pattern = keep.Select((b, i) => (byte)(i * 7 + 0x55)).ToArray();
+            File.WriteAllBytes(UsbDrive, pattern);
+            bool ok = pattern.Length > 0 && File.ReadAllBytes(UsbDrive).SequenceEqual(pattern);
+            File.WriteAllBytes(UsbDrive, keep);
+            return ok;
         }
 
         /// <summary>Writes a pattern to every data flash cell, reads it back and restores the contents.</summary>

@@ -92,14 +92,14 @@ namespace MarsCalibration.Tests
             string other = Path.ChangeExtension(file, ".txt");
             using (Session s = new Session())
             {
-                s.Device.SetValue(ImportExportOption.AudHeadset1, "Right.Tone.1000", 12.5);
-                s.Device.SetValue(ImportExportOption.AudBone, "Bone.Tone.500", -3.25);
+                s.Device.SetValue(ImportExportOption.AudHeadset1, "Aud.Right.TDH39.1.1000Hz.0", 12.5);
+                s.Device.SetValue(ImportExportOption.AudHeadset1, "Aud.Left.TDH39.1.500Hz.0", -3.25);
                 AnswerFileDialog(file, () => Click(s.Main, "buttonSave_Click"));
-                s.Device.SetValue(ImportExportOption.AudHeadset1, "Right.Tone.1000", 0.0);
-                s.Device.SetValue(ImportExportOption.AudBone, "Bone.Tone.500", 0.0);
+                s.Device.SetValue(ImportExportOption.AudHeadset1, "Aud.Right.TDH39.1.1000Hz.0", 0.0);
+                s.Device.SetValue(ImportExportOption.AudHeadset1, "Aud.Left.TDH39.1.500Hz.0", 0.0);
                 AnswerFileDialog(file, () => Click(s.Main, "buttonImport_Click"));
-                Assert.Equal(12.5, s.Device.GetValue(ImportExportOption.AudHeadset1, "Right.Tone.1000", 0.0));
-                Assert.Equal(-3.25, s.Device.GetValue(ImportExportOption.AudBone, "Bone.Tone.500", 0.0));
+                Assert.Equal(12.5, s.Device.GetValue(ImportExportOption.AudHeadset1, "Aud.Right.TDH39.1.1000Hz.0", 0.0));
+                Assert.Equal(-3.25, s.Device.GetValue(ImportExportOption.AudHeadset1, "Aud.Left.TDH39.1.500Hz.0", 0.0));
                 Assert.True(s.Changed);
 
                 File.WriteAllText(other, "<NotACalibration/>");
@@ -108,6 +108,32 @@ namespace MarsCalibration.Tests
             }
             File.Delete(file);
             File.Delete(other);
+        }
+
+        [Fact]
+        public void AFileWithAWrongPartChangesNothing()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mars-" + Guid.NewGuid() + ".cal");
+            string good = "<Value Key='Aud.Left.TransducerType'>DD45</Value><Value Key='Aud.Left.DD45.1.1000Hz.0'>21</Value>";
+            using (Session s = new Session())
+            {
+                string before = s.Device.Export(ImportExportOption.All).OuterXml;
+                foreach (string wrong in new[] { "</Set><Set Name='Foo'>", "<Value Key='Aud.Right.TransducerType'>Foo</Value>",
+                             "<Value Key='Aud.Right.TDH39.1.1000Hz.0'>loud</Value>", "<Value Key='Aud.Right.Volume'>3</Value>" })
+                {
+                    File.WriteAllText(file, "<MarsCalibration><Set Name='AudHeadset1'>" + good + wrong + "</Set></MarsCalibration>");
+                    AnswerFileDialog(file, () => Click(s.Main, "buttonImport_Click"));
+                    Assert.Equal(Resources.InvalidFileFormat, s.Shown[s.Shown.Count - 1]);
+                    Assert.False(s.Changed);
+                    Assert.Equal(before, s.Device.Export(ImportExportOption.All).OuterXml);
+                }
+                File.WriteAllText(file, "<MarsCalibration><Set Name='AudHeadset1'>" + good + "</Set></MarsCalibration>");
+                AnswerFileDialog(file, () => Click(s.Main, "buttonImport_Click"));
+                Assert.True(s.Changed);
+                Assert.Equal("DD45", s.Device.GetValue(ImportExportOption.AudHeadset1, "Aud.Left.TransducerType", ""));
+                Assert.Equal(21.0, s.Device.GetValue(ImportExportOption.AudHeadset1, "Aud.Left.DD45.1.1000Hz.0", 20.0));
+            }
+            File.Delete(file);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -137,14 +138,12 @@ namespace MarsCalibration.Tests
             {
                 Control page = s.Open<Control>("USB + Internal flash test");
                 Click(page, "buttonUsb_Click");
-                s.Device.UsbDrive = new byte[64];
-                Click(page, "buttonUsb_Click");
                 s.Device.StuckFlashCells.Add(100);
                 Click(page, "buttonFlash_Click");
                 s.Device.StuckFlashCells.Clear();
                 Click(page, "buttonFlash_Click");
                 Assert.Equal(new[] { "Attach a USB flash drive to the device, then press OK.", "Test failed",
-                    "Attach a USB flash drive to the device, then press OK.", "Test succeeded", "Test failed", "Test succeeded" }, s.Shown);
+                    "Test failed", "Test succeeded" }, s.Shown);
 
                 s.Answer = DialogResult.No;
                 Click(page, "buttonFormat_Click");
@@ -152,6 +151,28 @@ namespace MarsCalibration.Tests
                 s.Answer = DialogResult.Yes;
                 Click(page, "buttonFormat_Click");
                 Assert.All(s.Device.DataFlash, b => Assert.Equal(0xFF, b));
+            }
+        }
+
+        [Fact]
+        public void UsbTestWritesAndReadsBackTheDriveImageBesideTheDevice()
+        {
+            string image = Path.Combine(Path.GetDirectoryName(typeof(MarsHardware).Assembly.Location), "SimulatedDevices", "MarsUsbDrive.img");
+            byte[] contents = Enumerable.Range(0, 1000).Select(i => (byte)i).ToArray();
+            Directory.CreateDirectory(Path.GetDirectoryName(image));
+            File.WriteAllBytes(image, contents);
+            try
+            {
+                using (Session s = new Session())
+                {
+                    Click(s.Open<Control>("USB + Internal flash test"), "buttonUsb_Click");
+                    Assert.Equal(new[] { "Attach a USB flash drive to the device, then press OK.", "Test succeeded" }, s.Shown);
+                    Assert.Equal(contents, File.ReadAllBytes(image));
+                }
+            }
+            finally
+            {
+                File.Delete(image);
             }
         }
 
