@@ -18,6 +18,51 @@ namespace Seldavex.Jalbetor.JalbetorHardware
         private readonly FeatureChecker featureChecker;
 
         /// <summary>
+        /// The features of the product. Each entry names a feature (the member that asks for it),
+        /// a product that has it and, for a value, its values.
+        /// </summary>
+        public HardwareFeatures(int pid, Version version)
+        {
+            Pid = (Pids)pid;
+            Version = version;
+            featureChecker = new FeatureChecker
+            {
+                // AD528: file system (client files, speech material, logo), speech, talkback,
+                // sixteen LEDs, two free field outputs and insert masking.
+                { nameof(SupportsFileSystem), AD528 },
+                { nameof(SupportsSpeech), AD528 },
+                { nameof(HasTalkback), AD528 },
+                { nameof(NumberOfLeds), AD528, 16 },
+                { nameof(GetSupportedSignals), AD528, Off, SignalType.PureTone, SignalType.WarbleTone, SignalType.Narrow, SignalType.Crescendo, SignalType.NarrowCrescendo },
+                { nameof(GetSupportedOutputs), AD528, OutputTransducer.PhoneLeft, OutputTransducer.PhoneRight, OutputTransducer.InsertLeft, OutputTransducer.InsertRight,
+                    OutputTransducer.MaskingLeft, OutputTransducer.Bone, OutputTransducer.FreeFieldInternal, OutputTransducer.FreeFieldExternal },
+                // MA33: data blocks, one patient, cables with ids, insert masking.
+                { nameof(HasDataBlocks), MA33 },
+                { nameof(SupportsSinglePatient), MA33 },
+                { nameof(HasUniqueIdCables), MA33 },
+                { nameof(GetSupportedSignals), MA33, Off, SignalType.PureTone, SignalType.WarbleTone, SignalType.Narrow },
+                { nameof(GetSupportedOutputs), MA33, OutputTransducer.PhoneLeft, OutputTransducer.PhoneRight, OutputTransducer.MaskingLeft, OutputTransducer.Bone },
+                // Pilot: data blocks (speech language pack), one patient, speech.
+                { nameof(HasDataBlocks), Pilot },
+                { nameof(SupportsSinglePatient), Pilot },
+                { nameof(SupportsSpeech), Pilot },
+                { nameof(GetSupportedSignals), Pilot, Off, SignalType.PureTone, SignalType.WarbleTone, SignalType.Narrow },
+                { nameof(GetSupportedOutputs), Pilot, OutputTransducer.PhoneLeft, OutputTransducer.PhoneRight, OutputTransducer.Bone },
+                // RA360: the screening audiometer with its sessions, automatic test, room and
+                // daily check microphones, backlight and device serial number.
+                { nameof(IsRA360), RA360 },
+                { nameof(HasDataBlocks), RA360 },
+                { nameof(HasSimpleAutoTest), RA360 },
+                { nameof(HasOscarMicrophones), RA360 },
+                { nameof(HasAmbientMicrophone), RA360 },
+                { nameof(HasBacklightControl), RA360 },
+                { nameof(HasDeviceSerialNumber), RA360 },
+                { nameof(GetSupportedSignals), RA360, Off, SignalType.PureTone, SignalType.WarbleTone },
+                { nameof(GetSupportedOutputs), RA360, OutputTransducer.PhoneLeft, OutputTransducer.PhoneRight }
+            };
+        }
+
+        /// <summary>
         /// JALBETOR PID
         /// </summary>
         public Pids Pid { get; }

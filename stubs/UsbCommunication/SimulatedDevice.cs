@@ -3,7 +3,9 @@
 // To add a device: write a class deriving from SimulatedDevice in its own file (its Handle answers the commands),
 // and a data file SimulatedDevices/<ClassName>.txt beside it with one block per unit: "Pid=", "Serial=" and the
 // device's own starting contents as "Key=Value" lines, blocks separated by a blank line, "#" starts a comment.
-// The class reads its own keys in Load. Nothing in this file needs to change.
+// "Product=" gives the USB product name. The class reads its own keys in Load. A device answers a read command
+// (0x4nnn, whose reply carries a data block) in Read, and sends an event with RaiseEvent. Nothing in this file
+// needs to change.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +28,15 @@ namespace ZALNERO.Common.UsbCommunication
         public int ProductId { get; private set; }
         public long Serial { get; private set; }
 
+        /// <summary>The USB product name.</summary>
+        public string Product { get; private set; }
+
+        /// <summary>An event the device sends: its code, its parameters, its data block.</summary>
+        internal event Action<ushort, Parameters, byte[]> EventRaised = (code, parameters, data) => { };
+
+        /// <summary>The device left the bus (it restarts).</summary>
+        internal event Action Restarted = () => { };
+
         /// <summary>How many times the device has started; a channel opened before a restart is closed.</summary>
         public int Starts { get; private set; }
 
@@ -47,6 +58,7 @@ namespace ZALNERO.Common.UsbCommunication
                     var device = (SimulatedDevice)Activator.CreateInstance(type);
                     device.ProductId = Convert.ToInt32(block["Pid"], block["Pid"].StartsWith("0x") ? 16 : 10);
                     device.Serial = long.Parse(block["Serial"]);
+                    device.Product = block.TryGetValue("Product", out var product) ? product : null;
                     device.Load(block);
                     list.Add(device);
                 }
@@ -66,12 +78,23 @@ namespace ZALNERO.Common.UsbCommunication
         /// block sent with it (empty if none). Throws when the device refuses the command.</summary>
         internal abstract void Handle(ushort command, ref Parameters parameters, byte[] data);
 
-        /// <summary>Restarts the device: it leaves the bus for RestartTime and comes back.</summary>
-        protected void Restart()
+        /// <summary>Answers a read command: the request is in parameters, the reply replaces it, and the reply's data
+        /// block is returned. Throws when the device refuses the command.</summary>
+        internal virtual byte[] Read(ushort command, ref Parameters parameters) =>
+            throw new IOException($"The device has no data to read for command 0x{command:X4}.");
+
+        /// <summary>Restarts the device (as on a reset command or a power cycle): it leaves the bus for RestartTime
+        /// and comes back; a channel open to it is lost.</summary>
+        public void Restart()
         {
             Starts++;
             offlineUntil = DateTime.UtcNow + RestartTime;
+            Restarted();
         }
+
+        /// <summary>Sends an event to the channel connected to the device.</summary>
+        protected void RaiseEvent(ushort code, Parameters parameters, byte[] data = null) =>
+            EventRaised(code, parameters, data ?? new byte[0]);
 
         private static IEnumerable<Dictionary<string, string>> ReadBlocks(string file)
         {

@@ -98,6 +98,7 @@ namespace ZALNERO.Mars.Hardware
         // ----- IGeneralHardware -----
         public bool Connected { get; private set; }
         public string ProductName => "AD226";
+        public IList<long> DetectedHardware => Present && ProductId == Ad226ProductId ? new List<long> { Serial } : new List<long>();
         public event ConnectionLostDelegate ConnectionLost = () => { };
 
         public bool Connect(long serial)

@@ -25,6 +25,19 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Communication
 
         NoCalibration = 9,
 
-        Checking = 10
+        Checking = 10,
+
+        // The states of another product's cables (11 on), which PlugStateConverter maps.
+        Correct,
+        ExtSpeakerCorrect,
+        NotCorrect,
+        ExtSpeakerNotCorrect,
+        UnknownType,
+        AudiometryDialogNotConnected,
+        TdhNotPlugged,
+        TdhTwistedPinsOrWire,
+        ShortPin5,
+        HighLeak,
+        NotAvailable
     }
 }

@@ -5,7 +5,6 @@ using ZALNERO.Common.CommunicationTools;
 using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.HardwareCalibration;
 using ZALNERO.Common.StandardCommunication;
-using Audiometer = AudiometerCore.Audiometer;
 
 namespace Seldavex.Jalbetor.JalbetorHardware.Hardware
 {

@@ -37,6 +37,30 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Test
 
         private readonly IJalbetorMonitorControl monitorControl;
         #endregion
+
+        public AttenuatorTest(CommunicationHelper communicationHelper, HardwareFeatures hardwareFeatures, ComponentsFactory componentsFactory)
+        {
+            this.communicationHelper = communicationHelper;
+            this.hardwareFeatures = hardwareFeatures;
+            // Every product has the phones; the others add the outputs they have.
+            basicOutputs = new[] { DirectOutputTransducer.Off, DirectOutputTransducer.Left, DirectOutputTransducer.Right };
+            additionalOutputs = new Dictionary<Pids, DirectOutputTransducer[]>
+            {
+                [Pids.AD528] = new[] { DirectOutputTransducer.Bone, DirectOutputTransducer.LeftInsert, DirectOutputTransducer.RightInsert,
+                    DirectOutputTransducer.FreeField, DirectOutputTransducer.FreeField1, DirectOutputTransducer.FreeField2 },
+                [Pids.MA33] = new[] { DirectOutputTransducer.Bone, DirectOutputTransducer.FreeField },
+                [Pids.Pilot] = new[] { DirectOutputTransducer.Bone },
+                [Pids.RA360] = new DirectOutputTransducer[0]
+            };
+            SupportedOutputs = GetSupportedOutputs().ToArray();
+            // Two output channels; the talkback microphone is the one input.
+            outputAttenuators = new[] { new OutputAttenuator(communicationHelper, 0), new OutputAttenuator(communicationHelper, 1) };
+            inputAttenuators = hardwareFeatures.HasTalkback ? new[] { new InputAttenuator(communicationHelper, 0) } : new InputAttenuator[0];
+            Outputs = outputAttenuators;
+            Inputs = inputAttenuators;
+            monitorControl = componentsFactory.CreateJalbetorMonitorControl();
+            MonitorOutput = componentsFactory.CreateMonitorOutputControl(UpdateMonitorOutput);
+        }
         #region Interfaces
         /// <summary>
         /// The extra free-field signals and the arbitrary signal are offered only on AD528

@@ -153,7 +153,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Test
 
             parameters = new Parameters();
             parameters.Write((short)(index + 1));
-            parameters.Write(HardwareStructures.HardwareSignal.SinusiodalGenerator);
+            parameters.Write(Communication.HardwareStructures.HardwareSignal.SinusiodalGenerator);
             parameters.Write(Converter.GetFrequencyIndex(frequency));
             communicationHelper.SendCommand(Command.TestHardwareFrequency, parameters);
             // Makes sure the next Update sends the real signal again.

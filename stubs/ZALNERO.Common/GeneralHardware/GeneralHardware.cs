@@ -1,6 +1,8 @@
 // Stand-in for the maker's ZALNERO.Common.GeneralHardware library (not in this repository): the device-independent
 // interfaces a calibration program talks to. Only the members the parts call.
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Xml;
 
 namespace ZALNERO.Common.GeneralHardware
@@ -16,6 +18,12 @@ namespace ZALNERO.Common.GeneralHardware
     /// and measurements through CreateMeasurement (a new object per call).</summary>
     public interface IGeneralHardware
     {
+        /// <summary>Serial of the connected device.</summary>
+        long Serial { get; }
+
+        /// <summary>Serials of the devices of this kind present now.</summary>
+        IList<long> DetectedHardware { get; }
+
         bool Connected { get; }
         bool Connect(long serial);
         void Disconnect();
@@ -33,6 +41,74 @@ namespace ZALNERO.Common.GeneralHardware
         void Stop();
     }
 
+    public delegate void EndMeasurementDelegate(int measurementId);
+
+    /// <summary>Lets one measurement run at a time.</summary>
+    public interface IMeasurementLogic
+    {
+        IMeasurement ActiveMeasurement { get; }
+
+        /// <summary>False when another measurement is running.</summary>
+        bool RequestStart(IMeasurement measurement);
+    }
+
+    /// <summary>An activity (monitoring) that may run beside a measurement.</summary>
+    public interface IMonitorActivity
+    {
+    }
+
+    /// <summary>A measurement cannot start because another one runs.</summary>
+    public class MeasurementRunningException : Exception
+    {
+        public MeasurementRunningException() : base("Another measurement is running.")
+        {
+        }
+
+        public MeasurementRunningException(IMeasurement active, IMeasurement requested)
+            : base($"{active?.GetType().Name} is running; {requested?.GetType().Name} cannot start.")
+        {
+        }
+    }
+
+    /// <summary>Which kind of device a hardware object drives.</summary>
+    public enum HardwareId
+    {
+        GeneralHardware,
+        JalbetorHardware
+    }
+
+    public enum ConnectionType
+    {
+        Usb
+    }
+
+    /// <summary>The identifiers of the measurement kinds.</summary>
+    public enum MeasurementIdentifiers
+    {
+        Calibration = 0x40010001
+    }
+
+    /// <summary>A group of measurements that one signal processor module runs.</summary>
+    public enum MeasurementGroup
+    {
+        None
+    }
+
+    public enum BootPriority
+    {
+        Normal
+    }
+
+    public delegate void ExternalDataSaveDelegate();
+
+    /// <summary>A model holding one device: Hardware is null while none is connected; IsConnected changes are
+    /// notified.</summary>
+    public interface IHardwareModel : INotifyPropertyChanged
+    {
+        IGeneralHardware Hardware { get; }
+        bool IsConnected { get; }
+    }
+
     /// <summary>The calibration sets that Import and Export carry (one per audiometer output group).</summary>
     [Flags]
     public enum ImportExportOption
@@ -43,6 +119,29 @@ namespace ZALNERO.Common.GeneralHardware
         AudBone = 4,
         AudInsertMasking = 8,
         All = AudHeadset1 | AudHeadset2 | AudBone | AudInsertMasking
+    }
+
+    public static class ImportExportOptionExtensions
+    {
+        /// <summary>The audiometer outputs of the calibration sets: Headset1 the phones, Headset2 the inserts, Bone,
+        /// and the insert masking output.</summary>
+        public static IEnumerable<GeneralHardware.Audiometer.OutputTransducer> GetAudiometerOutputs(this ImportExportOption options)
+        {
+            if ((options & ImportExportOption.AudHeadset1) != 0)
+            {
+                yield return GeneralHardware.Audiometer.OutputTransducer.PhoneLeft;
+                yield return GeneralHardware.Audiometer.OutputTransducer.PhoneRight;
+            }
+            if ((options & ImportExportOption.AudHeadset2) != 0)
+            {
+                yield return GeneralHardware.Audiometer.OutputTransducer.InsertLeft;
+                yield return GeneralHardware.Audiometer.OutputTransducer.InsertRight;
+            }
+            if ((options & ImportExportOption.AudBone) != 0)
+                yield return GeneralHardware.Audiometer.OutputTransducer.Bone;
+            if ((options & ImportExportOption.AudInsertMasking) != 0)
+                yield return GeneralHardware.Audiometer.OutputTransducer.MaskingLeft;
+        }
     }
 
     /// <summary>The device's calibration: Save writes it to the device's non-volatile store, Reload reads it back.</summary>
@@ -105,14 +204,56 @@ namespace ZALNERO.Common.GeneralHardware.HardwareCalibration
     {
         Undefined,
         StationaryTone,
-        PulsedTone
+        PulsedTone,
+        SI,
+        SI25,
+        PT,
+        WhiteNoise,
+        Sinus,
+        FF1,
+        FF2,
+        Arbitrary
     }
 
     public enum DirectOutputTransducer
     {
         Off,
         Left,
-        Right
+        Right,
+        Bone,
+        FreeField,
+        LeftInsert,
+        RightInsert,
+        FreeField1,
+        FreeField2
+    }
+
+    public enum DirectInputTransducer
+    {
+        Off
+    }
+
+    public delegate void VuMeterDelegate(float level);
+
+    public delegate void FftMultiInputsMeasurementDelegate(double[][] spectra);
+
+    /// <summary>One input channel's attenuator while the attenuator test runs.</summary>
+    public interface IInputAttenuator
+    {
+        /// <summary>The largest damping (dB) the input takes.</summary>
+        double MaximumDamping { get; }
+    }
+
+    /// <summary>Why a save of the calibration failed.</summary>
+    public enum ErrorCodeSave
+    {
+        NoError
+    }
+
+    /// <summary>Which part of the calibration could not be loaded.</summary>
+    public enum CalibrationLoadFailed
+    {
+        None
     }
 
     /// <summary>One output channel's attenuator while the attenuator test runs.</summary>

@@ -44,10 +44,92 @@ namespace ZALNERO.Common.StandardCommunication
             length += bytes.Length;
         }
 
+        /// <summary>Writes the value at the size of its type (an enum at the size of its underlying type).</summary>
+        public void Write<T>(T value) => Add(value);
+
+        /// <summary>Converts the value to T (a double is rounded), then writes it at the size of T.</summary>
+        public void Write<T>(object value) => Add(ConvertTo(typeof(T), value));
+
+        /// <summary>Writes each value as a 16-bit integer.</summary>
+        public void WriteInt16Values(params object[] values)
+        {
+            foreach (var value in values)
+                Write(ToInt16(value));
+        }
+
         public byte ReadByte() => buffer[Take(1)];
+        public bool ReadBoolean() => ReadByte() != 0;
+        public short ReadInt16() => BitConverter.ToInt16(buffer, Take(2));
         public ushort ReadUInt16() => BitConverter.ToUInt16(buffer, Take(2));
         public int ReadInt32() => BitConverter.ToInt32(buffer, Take(4));
         public uint ReadUInt32() => BitConverter.ToUInt32(buffer, Take(4));
+        public ulong ReadUInt64() => BitConverter.ToUInt64(buffer, Take(8));
+        public float ReadSingle() => BitConverter.ToSingle(buffer, Take(4));
+
+        /// <summary>Reads a value of T's size (an enum at the size of its underlying type).</summary>
+        public T Read<T>()
+        {
+            var type = typeof(T).IsEnum ? Enum.GetUnderlyingType(typeof(T)) : typeof(T);
+            object value;
+            switch (Type.GetTypeCode(type))
+            {
+                case TypeCode.Boolean: value = ReadBoolean(); break;
+                case TypeCode.Byte: value = ReadByte(); break;
+                case TypeCode.SByte: value = (sbyte)ReadByte(); break;
+                case TypeCode.Int16: value = ReadInt16(); break;
+                case TypeCode.UInt16: value = ReadUInt16(); break;
+                case TypeCode.Int32: value = ReadInt32(); break;
+                case TypeCode.UInt32: value = ReadUInt32(); break;
+                case TypeCode.UInt64: value = ReadUInt64(); break;
+                case TypeCode.Int64: value = (long)ReadUInt64(); break;
+                case TypeCode.Single: value = ReadSingle(); break;
+                default: throw new NotSupportedException("Cannot read a " + typeof(T));
+            }
+            return typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), value) : (T)value;
+        }
+
+        public void Skip(int count) => Take(count);
+
+        /// <summary>Writes one command argument at its own size: enums at their underlying type's, bool as a byte,
+        /// arrays element by element.</summary>
+        internal void Add(object value)
+        {
+            switch (value)
+            {
+                case Enum e: Add(Convert.ChangeType(e, Enum.GetUnderlyingType(e.GetType()))); break;
+                case bool b: Write(b ? (byte)1 : (byte)0); break;
+                case byte b: Write(b); break;
+                case sbyte b: Write((byte)b); break;
+                case short s: Write(s); break;
+                case ushort u: Write(u); break;
+                case int i: Write(i); break;
+                case uint u: Write(u); break;
+                case long l: Write(BitConverter.GetBytes(l)); break;
+                case ulong u: Write(BitConverter.GetBytes(u)); break;
+                case float f: Write(BitConverter.GetBytes(f)); break;
+                case byte[] bytes: Write(bytes); break;
+                case short[] shorts: foreach (var s in shorts) Write(s); break;
+                default: throw new ArgumentException("Cannot send a parameter of type " + value?.GetType());
+            }
+        }
+
+        internal static short ToInt16(object value)
+        {
+            switch (value)
+            {
+                case bool b: return b ? (short)1 : (short)0;
+                case double d: return (short)Math.Round(d);
+                case float f: return (short)Math.Round(f);
+                default: return unchecked((short)Convert.ToInt64(value));
+            }
+        }
+
+        private static object ConvertTo(Type type, object value)
+        {
+            if (type.IsEnum)
+                return Enum.ToObject(type, Convert.ChangeType(value, Enum.GetUnderlyingType(type)));
+            return Convert.ChangeType(value, type);
+        }
 
         private int Take(int count)
         {

@@ -4,9 +4,11 @@ using System.Linq;
 using Seldavex.Jalbetor.JalbetorHardware.Auxillary;
 using Seldavex.Jalbetor.JalbetorHardware.Calibration;
 using Seldavex.Jalbetor.JalbetorHardware.Communication;
+using Seldavex.Jalbetor.JalbetorHardware.Communication.HardwareStructures;
 using ZALNERO.Common.AudiometerCore.Calibration;
 using ZALNERO.Common.CommonTools.CollectionTools;
 using ZALNERO.Common.CommonTools.ConvertTools;
+using ZALNERO.Common.CommunicationTools;
 using ZALNERO.Common.GeneralHardware.Audiometer;
 using ZALNERO.Common.GeneralHardware.Audiometer.Calibration;
 using ZALNERO.Common.XmlTools;
@@ -27,6 +29,67 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
     private readonly List<SignalType> supportedSignals;
     private readonly Dictionary<OutputTransducer, TransducerType[]> supportedTransducers;
     private readonly List<Tuple<Pids, TransducerType, Version>> minimalFirmware;
+
+    public CalibrationSetup(CommunicationHelper communicationHelper, CalibrationManager calibrationManager, IAudiometerStandard standard,
+      HardwareFeatures hardwareFeatures, ICustomStandard customStandard, VersionInfo versionInfo)
+    {
+      this.calibrationManager = calibrationManager;
+      this.standard = standard;
+      this.hardwareFeatures = hardwareFeatures;
+      this.customStandard = customStandard;
+      this.versionInfo = versionInfo;
+      defaultCalibrationReader = new DefaultCalibrationReader();
+      filterSetup = new FilterSetup(communicationHelper, hardwareFeatures);
+      supportedSignals = hardwareFeatures.GetSupportedSignals().ToList();
+      // The transducer types each output group of a product takes: phones (LeftPhone), inserts
+      // (LeftEarphone), insert masking (PhoneLink), bone (Bc) and free field (LeftFreeField).
+      var none = new TransducerType[0];
+      transducers = new Dictionary<Pids, Dictionary<OutputTransducer, TransducerType[]>>
+      {
+        [Pids.AD528] = Outputs(new[] {TransducerType.TDH39, TransducerType.DD45, TransducerType.HDA280, TransducerType.HDA300, TransducerType.DD450},
+          new[] {TransducerType.EAR3A, TransducerType.EAR5A, TransducerType.IP30}, new[] {TransducerType.EAR3A, TransducerType.IP30},
+          new[] {TransducerType.B71, TransducerType.B81}, new[] {TransducerType.FreeFieldLine}),
+        [Pids.MA33] = Outputs(new[] {TransducerType.TDH39, TransducerType.DD45, TransducerType.HDA280}, none,
+          new[] {TransducerType.EAR3A, TransducerType.IP30}, new[] {TransducerType.B71, TransducerType.B81}, none),
+        [Pids.Pilot] = Outputs(new[] {TransducerType.TDH39, TransducerType.DD45, TransducerType.DD65, TransducerType.DD65v2}, none, none,
+          new[] {TransducerType.B71, TransducerType.B81}, none),
+        [Pids.RA360] = Outputs(new[] {TransducerType.TDH39, TransducerType.DD45, TransducerType.DD65, TransducerType.DD65v2}, none, none, none, none)
+      };
+      supportedTransducers = transducers[hardwareFeatures.Pid];
+      // The newest transducers need the firmware that brought their filters.
+      minimalFirmware = new List<Tuple<Pids, TransducerType, Version>>
+      {
+        Tuple.Create(Pids.AD528, TransducerType.HDA300, new Version(1, 10)),
+        Tuple.Create(Pids.Pilot, TransducerType.DD65v2, new Version(1, 20)),
+        Tuple.Create(Pids.RA360, TransducerType.DD65v2, new Version(1, 10))
+      };
+      transducerSetups = new SimpleDictionary<OutputTransducer, ITransducerSetup>
+      {
+        DefaultValueCreator = () => new UnsupportedTransducerSetup()
+      };
+      AddIfSupported(OutputTransducer.PhoneLeft, true);
+      AddIfSupported(OutputTransducer.PhoneRight, true);
+      AddIfSupported(OutputTransducer.InsertLeft);
+      AddIfSupported(OutputTransducer.InsertRight);
+      AddIfSupported(OutputTransducer.MaskingLeft);
+      AddIfSupported(OutputTransducer.Bone);
+      AddIfSupported(OutputTransducer.FreeFieldInternal);
+      AddIfSupported(OutputTransducer.FreeFieldExternal);
+      calibrationManager.CalibrationChanged += OnCalibrationChanged;
+    }
+
+    private static Dictionary<OutputTransducer, TransducerType[]> Outputs(TransducerType[] phones, TransducerType[] inserts,
+      TransducerType[] insertMasking, TransducerType[] bone, TransducerType[] freeField)
+    {
+      return new Dictionary<OutputTransducer, TransducerType[]>
+      {
+        [OutputTransducer.LeftPhone] = phones,
+        [OutputTransducer.LeftEarphone] = inserts,
+        [OutputTransducer.PhoneLink] = insertMasking,
+        [OutputTransducer.Bc] = bone,
+        [OutputTransducer.LeftFreeField] = freeField
+      };
+    }
     /// <summary>
     /// Outputs the hardware does not report are never added, so later lookups for them in
     /// transducerSetups cannot rely on an entry.

@@ -47,7 +47,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary.RA360Settings
                 // The first standard frequency is skipped, so raw level n pairs with frequency
                 // n+1, and Zip stops at the shorter list. Levels are in tenths, so 255 becomes
                 // 25.5.
-                return Constants.StandardFrequencies.Skip(1)
+                return ZALNERO.Common.CommonTools.Constants.StandardFrequencies.Skip(1)
                     .Zip(rawLevels, (frequency, level) => (frequency, level / 10.0))
                     .ToArray();
             }

@@ -7,6 +7,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Communication.HardwareStructures
     {
         Off = 0,
         PureTone = 1,
+        SinusiodalGenerator = PureTone,
         WarbleTone = 2,
         NarrowBand = 3,
         WhiteNoise = 4,

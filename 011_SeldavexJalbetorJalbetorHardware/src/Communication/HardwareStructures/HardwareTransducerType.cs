@@ -6,6 +6,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Communication.HardwareStructures
     enum HardwareTransducerType : byte
     {
         Undefined = 0,
+        None = Undefined,
         TDH39 = 1,
         HDA280 = 1 + 2,
         B71 = 1 + 3,

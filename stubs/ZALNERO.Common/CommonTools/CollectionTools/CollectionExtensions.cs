@@ -23,6 +23,21 @@ namespace ZALNERO.Common.CommonTools.CollectionTools
         /// <summary>The same array when it is one, else a new array of the items.</summary>
         public static T[] AsArray<T>(this IEnumerable<T> items) => items as T[] ?? items.ToArray();
 
+        /// <summary>Exactly count items: the first count, padded with default values.</summary>
+        public static IEnumerable<T> AlwaysTake<T>(this IEnumerable<T> items, int count) =>
+            items.Concat(Enumerable.Repeat(default(T), count)).Take(count);
+
+        /// <summary>The items in chunks of size (the last may be shorter).</summary>
+        public static IEnumerable<IEnumerable<T>> Split<T>(this IEnumerable<T> items, int size)
+        {
+            var list = items.ToList();
+            for (int i = 0; i < list.Count; i += size)
+                yield return list.Skip(i).Take(size);
+        }
+
+        /// <summary>True when one of the strings equals value.</summary>
+        public static bool AnyHasValue(this IEnumerable<string> items, string value) => items.Any(item => item == value);
+
         public static IEnumerable<T> AllNotNull<T>(this IEnumerable<T> items) where T : class => items.Where(item => item != null);
 
         public static T FirstNotNull<T>(this IEnumerable<T> items) where T : class => items.FirstOrDefault(item => item != null);

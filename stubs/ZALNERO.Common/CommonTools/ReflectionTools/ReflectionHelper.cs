@@ -19,3 +19,15 @@ namespace ZALNERO.Common.CommonTools.ReflectionTools
         }
     }
 }
+
+namespace ZALNERO.Common.CommonTools.ReflectionTools
+{
+    using System.Linq.Expressions;
+
+    public static class ExpressionExtensions
+    {
+        /// <summary>The name of the property an expression such as () => x.Name reads.</summary>
+        public static string GetPropertyMemberName<T>(this Expression<Func<T>> expression) =>
+            ((MemberExpression)expression.Body).Member.Name;
+    }
+}

@@ -31,5 +31,23 @@ namespace ZALNERO.Common.CommonTools.StreamTools
             input.Copy(output, count);
             return output.ToArray();
         }
+    
+        /// <summary>Reads the rest of the stream and closes it.</summary>
+        public static byte[] SafeReadAndClose(this Stream input)
+        {
+            using (input)
+            {
+                var output = new MemoryStream();
+                input.CopyTo(output);
+                return output.ToArray();
+            }
+        }
+
+        /// <summary>Writes the bytes and closes the stream.</summary>
+        public static void WriteAndClose(this Stream output, byte[] bytes)
+        {
+            using (output)
+                output.Write(bytes, 0, bytes.Length);
+        }
     }
 }

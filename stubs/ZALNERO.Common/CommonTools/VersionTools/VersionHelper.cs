@@ -23,6 +23,23 @@ namespace ZALNERO.Common.CommonTools.VersionTools
 
         public static DateTime GetDatetimeFromFirmware(Version version) => GetDatetimeFromVersion(version);
 
+        /// <summary>A date and time as firmware packs them in two 16-bit words (FAT style): date = (year - 1980) &lt;&lt; 9 |
+        /// month &lt;&lt; 5 | day, time = hour &lt;&lt; 11 | minute &lt;&lt; 5 | second / 2. None or an invalid one gives DateTime.MinValue.</summary>
+        public static DateTime GetDatetimeFromFirmware(ushort? date, ushort? time)
+        {
+            if (date == null || time == null)
+                return DateTime.MinValue;
+            try
+            {
+                return new DateTime(1980 + (date.Value >> 9), (date.Value >> 5) & 15, date.Value & 31,
+                    time.Value >> 11, (time.Value >> 5) & 63, 2 * (time.Value & 31));
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                return DateTime.MinValue;
+            }
+        }
+
         /// <summary>Formats major, minor, build and revision with format ("{0}.{1}"); no version gives "".</summary>
         public static string GetVersion(this Version version, string format)
         {

@@ -198,3 +198,115 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
         double MaxCalibrationValue { get; }
     }
 }
+
+namespace ZALNERO.Common.GeneralHardware.Audiometer
+{
+    /// <summary>Where the monitor (the operator's listening) goes.</summary>
+    public enum MonitorOutput
+    {
+        Left,
+        Right
+    }
+
+    public enum MonitorRouting
+    {
+        Default
+    }
+
+    public interface IMonitorOutput
+    {
+        IEnumerable<MonitorOutput> SupportedOutputs { get; }
+        MonitorOutput Output { get; set; }
+    }
+
+    /// <summary>The patient's response button: a press gives ManualResponse then ResponseButtonDown, a release
+    /// PatientResponseEnd then ResponseButtonUp.</summary>
+    public enum PatientResponse
+    {
+        ManualResponse,
+        PatientResponseEnd,
+        ResponseButtonDown,
+        ResponseButtonUp
+    }
+
+    public interface IPatientResponse
+    {
+        event Action<PatientResponse> PatientResponseChanged;
+    }
+}
+
+namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
+{
+    /// <summary>The set-up of the free field loudspeakers (kept on the device as a byte).</summary>
+    public enum FreeFieldConfiguration : byte
+    {
+        Angle0 = 0,
+        Angle45 = 1,
+        Angle90 = 2
+    }
+
+    /// <summary>The free field loudspeakers' set-up.</summary>
+    public interface IFreeFieldSetup
+    {
+        FreeFieldConfiguration FreeFieldConfiguration { get; set; }
+        TransducerType TransducerType { get; }
+        int GetFreeFieldAngle(OutputTransducer output);
+    }
+
+    /// <summary>A user's own maximum levels of the free field outputs.</summary>
+    public interface ICustomMaximum : IMeasurement
+    {
+    }
+
+    public enum Ear
+    {
+        Left,
+        Right
+    }
+
+    public interface IDailyBiologicalReference : IMeasurement
+    {
+    }
+
+    /// <summary>Writes the ids of the cables plugged in to the device.</summary>
+    public interface IUniqueIdProgrammer
+    {
+    }
+}
+
+namespace ZALNERO.Common.GeneralHardware.Audiometer.RemoteControl
+{
+    /// <summary>The state of a device's automatic test (its codes).</summary>
+    public enum State : byte
+    {
+        Idle = 0,
+        Request,
+        Running,
+        Paused,
+        WaitPressTone,
+        WaitPressToneForPreTest,
+        DataCollected,
+        ProcessFinished,
+        LanguageChanged,
+        Cancelled
+    }
+
+    /// <summary>The error of a device's automatic test (its codes; 0 none).</summary>
+    public enum Error : byte
+    {
+        NoError = 0
+    }
+
+    public interface ISimpleAutoTest : IMeasurement
+    {
+    }
+}
+
+namespace ZALNERO.Common.GeneralHardware.Audiometer.DataExchange
+{
+    public enum Side
+    {
+        Right,
+        Left
+    }
+}

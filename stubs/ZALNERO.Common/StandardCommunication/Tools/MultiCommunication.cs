@@ -24,15 +24,27 @@ namespace ZALNERO.Common.StandardCommunication.Tools
         }
 
         /// <summary>
-        /// Decides on the commands a device sends unasked. The simulated devices send none.
+        /// Decides on the commands a device sends unasked, on every channel.
         /// </summary>
-        public UnknownEventDelegate UnknownEvent { get; set; }
+        public UnknownEventDelegate UnknownEvent
+        {
+            get => channels.Select(c => c.UnknownEvent).FirstOrDefault();
+            set => channels.ToList().ForEach(c => c.UnknownEvent = value);
+        }
+
+        public event Action ConnectionLost
+        {
+            add => channels.ToList().ForEach(c => c.ConnectionLost += value);
+            remove => channels.ToList().ForEach(c => c.ConnectionLost -= value);
+        }
 
         public long Serial => current?.Serial ?? 0;
 
         public bool Connected => current != null && current.Connected;
 
         public int DataOutSize => Channel.DataOutSize;
+
+        public int DataInSize => Channel.DataInSize;
 
         public IList<long> FindDevices()
         {

@@ -1,5 +1,6 @@
 // Stand-in for the maker's ZALNERO.Common.StandardCommunication.Tools.VoidCommunication (library not in this
 // repository): a channel with no devices, used when the USB layer cannot be loaded.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -12,6 +13,12 @@ namespace ZALNERO.Common.StandardCommunication.Tools
         public bool Connected => false;
 
         public int DataOutSize => 0;
+
+        public int DataInSize => 0;
+
+        public UnknownEventDelegate UnknownEvent { get; set; }
+
+        public event Action ConnectionLost { add { } remove { } }
 
         public IList<long> FindDevices()
         {

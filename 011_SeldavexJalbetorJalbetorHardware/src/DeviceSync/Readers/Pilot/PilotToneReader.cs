@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Seldavex.Jalbetor.JalbetorHardware.Communication.HardwareStructures;
 using Seldavex.Jalbetor.JalbetorHardware.DeviceSync.HardwareStructures;
+using Seldavex.Jalbetor.JalbetorHardware.DeviceSync.HardwareStructures.AD528.Version1;
 using Seldavex.Jalbetor.JalbetorHardware.DeviceSync.HardwareStructures.Pilot;
 using ZALNERO.Common.CommonTools.BitTools;
 using ZALNERO.Common.GeneralHardware.DeviceSync;
@@ -82,7 +83,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync.Readers.Pilot
                 // One bit per frequency index, so only indexes 0 to 31 give a usable uint bit;
                 // index 2 gives bit value 4.
                 uint bit = (uint)(1 << i);
-                int intensity = data.Thresshold[i];
+                int intensity = data.Levels[i];
 
                 // A level of 127 is skipped, so that frequency gets no Threshold element.
                 // Returning null is allowed because LINQ to XML ignores null content.

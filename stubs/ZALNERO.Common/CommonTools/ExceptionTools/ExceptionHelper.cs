@@ -1,0 +1,23 @@
+// Stand-in for the maker's ZALNERO.Common.CommonTools.ExceptionTools.ExceptionHelper (library not in this
+// repository).
+using System;
+
+namespace ZALNERO.Common.CommonTools.ExceptionTools
+{
+    public static class ExceptionHelper
+    {
+        /// <summary>The result of body, or of onException when body throws a TException.</summary>
+        public static TResult TryCatchFinally<TResult, TException>(Func<TResult> body, Func<TResult> onException)
+            where TException : Exception
+        {
+            try
+            {
+                return body();
+            }
+            catch (TException)
+            {
+                return onException();
+            }
+        }
+    }
+}

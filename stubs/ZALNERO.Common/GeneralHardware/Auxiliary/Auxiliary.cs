@@ -1,0 +1,189 @@
+// Stand-in for the auxiliary device interfaces of the maker's ZALNERO.Common.GeneralHardware library (not in this
+// repository): PC control, display, keys, LEDs, clock, serial number, storage, files, plugs and the like. Only the
+// members the parts call. Enum values that go to a device are its codes.
+using System;
+using System.Collections.Generic;
+
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    /// <summary>How far the PC controls the device (sent to it as a byte).</summary>
+    public enum PcControlMode
+    {
+        None = 0,
+        On = 1,
+        Off = 2,
+        Passive = 3,
+        FullControl = 4,
+        PcOverRide = 5
+    }
+
+    public interface IPcControlMode
+    {
+        PcControlMode PcControlMode { get; set; }
+    }
+
+    public interface IScreenCapture
+    {
+        /// <summary>The device's display as a BMP file; null when there is no image.</summary>
+        byte[] GetDisplay();
+    }
+
+    public enum LedState
+    {
+        Off,
+        On,
+        Flashing
+    }
+
+    public interface ILedGroup
+    {
+    }
+
+    public interface ILedControl
+    {
+        void SetSingleDiode(int index, LedState value);
+    }
+
+    /// <summary>Tells which LED of the device changed: on (true), off (false) or unknown (null), and which.</summary>
+    public interface ILedStateUpdate
+    {
+        event Action<bool?, Enum> LedChange;
+    }
+
+    /// <summary>Presses and releases the device's keys from the PC.</summary>
+    public interface IKeyboardHelper
+    {
+        void OnKeyDown(int key);
+        void OnKeyUp(int key);
+    }
+
+    /// <summary>The keys of an audiometer's keyboard, as the applications know them.</summary>
+    public enum Key
+    {
+        None,
+        FSetup,
+        KeyF1,
+        KeyF2,
+        KeyF3,
+        KeyF4,
+        KeyF5,
+        KeyF6,
+        FreqDown,
+        FreqUp,
+        FTest,
+        FDelete,
+        FSession,
+        FPrint,
+        TalkForward,
+        ToneWarble,
+        ExtRange,
+        Masking,
+        Synch,
+        Store,
+        Right,
+        Left,
+        Bone,
+        ManRev,
+        SingleMulti,
+        Shift,
+        Frequency,
+        Level,
+        Tone
+    }
+
+    public delegate void KeyChangeEvent(Key key);
+
+    /// <summary>The keys pressed and released on the device itself.</summary>
+    public interface IAudiometerKeyboard
+    {
+        event KeyChangeEvent KeyDown;
+        event KeyChangeEvent KeyUp;
+    }
+
+    public interface IBacklightControl
+    {
+        int Level { set; }
+    }
+
+    public interface IBoot
+    {
+        /// <summary>Restarts the device and returns once it has gone.</summary>
+        void Reset();
+    }
+
+    public interface ICalibrationLock
+    {
+    }
+
+    public interface IDataBlocks
+    {
+    }
+
+    public interface IDeviceSerialNumber
+    {
+        string SerialNumber { get; }
+        void SetSerialNumber(string serialNumber);
+    }
+
+    public interface IStorageFormat
+    {
+        /// <summary>Part done, 0..1.</summary>
+        event Action<double> ProgressChanged;
+
+        /// <summary>Formats the device's storage; Completed tells the result.</summary>
+        void Format();
+
+        event Action<bool> Completed;
+    }
+
+    public interface IPlugSense
+    {
+    }
+
+    /// <summary>What is plugged into an output, as its cable's id tells.</summary>
+    public enum PlugState
+    {
+        NoOutput = 0,
+        Headset,
+        Insert,
+        SoundField,
+        NoOutputId,
+        NotInPort,
+        PlugActivated,
+        Unknown,
+        PlugNoSense,
+        NotAvailable
+    }
+
+    public interface IUniqueIdReader
+    {
+    }
+
+    /// <summary>Named settings of the device.</summary>
+    public interface IHardwareSetup
+    {
+    }
+
+    public enum DirectoryLocation
+    {
+        FirstHearingArea,
+        FixtureArea,
+        LanguageArea
+    }
+
+    /// <summary>The device's file system; paths use '\'.</summary>
+    public interface IFileHandler
+    {
+        string[] GetDirectoryNames(string path);
+        string[] GetFileNames(string path);
+        byte[] GetFile(string path);
+        void SetFile(string path, byte[] data);
+        void DeleteFile(string path);
+        void DeleteDirectory(string path);
+        void RenameDirectoryOrFile(string path, string newName);
+    }
+
+    public interface IImageFilesTransfer
+    {
+    }
+}
