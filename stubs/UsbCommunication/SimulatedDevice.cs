@@ -90,6 +90,12 @@ namespace ZALNERO.Common.UsbCommunication
             Starts++;
             offlineUntil = DateTime.UtcNow + RestartTime;
             Restarted();
+            OnRestart();
+        }
+
+        /// <summary>Called when the device restarts: it takes up its state after power-up.</summary>
+        protected virtual void OnRestart()
+        {
         }
 
         /// <summary>Sends an event to the channel connected to the device.</summary>
