@@ -18,9 +18,6 @@ namespace ZALNERO.Common.GeneralHardware
     /// and measurements through CreateMeasurement (a new object per call).</summary>
     public interface IGeneralHardware
     {
-        /// <summary>Serial of the connected device.</summary>
-        long Serial { get; }
-
         /// <summary>Serials of the devices of this kind present now.</summary>
         IList<long> DetectedHardware { get; }
 

@@ -75,13 +75,11 @@ namespace ZALNERO.Common.StandardCommunication
             {
                 case TypeCode.Boolean: value = ReadBoolean(); break;
                 case TypeCode.Byte: value = ReadByte(); break;
-                case TypeCode.SByte: value = (sbyte)ReadByte(); break;
                 case TypeCode.Int16: value = ReadInt16(); break;
                 case TypeCode.UInt16: value = ReadUInt16(); break;
                 case TypeCode.Int32: value = ReadInt32(); break;
                 case TypeCode.UInt32: value = ReadUInt32(); break;
                 case TypeCode.UInt64: value = ReadUInt64(); break;
-                case TypeCode.Int64: value = (long)ReadUInt64(); break;
                 case TypeCode.Single: value = ReadSingle(); break;
                 default: throw new NotSupportedException("Cannot read a " + typeof(T));
             }

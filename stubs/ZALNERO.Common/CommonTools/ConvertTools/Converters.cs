@@ -24,7 +24,8 @@ namespace ZALNERO.Common.CommonTools.ConvertTools
         private readonly Dictionary<T1, T2> forward = new Dictionary<T1, T2>();
         private readonly Dictionary<T2, T1> backward = new Dictionary<T2, T1>();
 
-        /// <summary>Pairs the values of the two enums that have the same name (the first name of a value).</summary>
+        /// <summary>Pairs the values of the two enums that have the same name. Where a value has several names,
+        /// converting back gives the value paired first.</summary>
         public static DualConverter<T1, T2> AutoCreateFromEnumValues()
         {
             var converter = new DualConverter<T1, T2>();
@@ -32,11 +33,10 @@ namespace ZALNERO.Common.CommonTools.ConvertTools
             {
                 var value1 = (T1)Enum.Parse(typeof(T1), name);
                 var value2 = (T2)Enum.Parse(typeof(T2), name);
-                if (!converter.forward.ContainsKey(value1) && !converter.backward.ContainsKey(value2))
-                {
+                if (!converter.forward.ContainsKey(value1))
                     converter.forward[value1] = value2;
+                if (!converter.backward.ContainsKey(value2))
                     converter.backward[value2] = value1;
-                }
             }
             return converter;
         }
