@@ -6,6 +6,12 @@ namespace ZALNERO.Common.CommonTools.ExceptionTools
 {
     public static class ExceptionHelper
     {
+        /// <summary>Writes the exception with its inner exceptions and stack traces to the trace listeners.</summary>
+        public static void DumpException(Exception exception)
+        {
+            System.Diagnostics.Trace.TraceError(exception.ToString());
+        }
+
         /// <summary>The result of body, or of onException when body throws a TException.</summary>
         public static TResult TryCatchFinally<TResult, TException>(Func<TResult> body, Func<TResult> onException)
             where TException : Exception
