@@ -97,6 +97,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
                 if (window.CurrentHardware == null)
                 {
                     window.Output?.WriteLine("No Device Found");
+                    window.Output?.Close();
                     // A null result tells the caller there is no window to show.
                     return null;
                 }
@@ -171,7 +172,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
             // appears even in auto mode.
             if (version != null && version <= CurrentHardware.HardwareFirmwareVersion)
             {
-                if (MessageBoxResult.OK != MessageBoxShow(Resources.OlderFirmwareWarning, DialogButtons.OkCancel))
+                if (MessageBoxResult.OK != MessageBoxShow(Properties.Resources.OlderFirmwareWarning, DialogButtons.OkCancel))
                 {
                     return;
                 }
@@ -214,13 +215,13 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
             }
             catch (DeviceNotFoundException deviceEx)
             {
-                MessageBoxShow(Resources.DeviceNoConnected, DialogButtons.Ok, DialogIcon.Warning);
+                MessageBoxShow(Properties.Resources.DeviceNoConnected, DialogButtons.Ok, DialogIcon.Warning);
                 buttonDetect_Click(null, null);
             }
             catch (Exception ex)
             {
                 ExceptionHelper.DumpException(ex);
-                MessageBoxShow(Resources.FirmwareUpgradeFailedLong, DialogButtons.Ok, DialogIcon.Warning);
+                MessageBoxShow(Properties.Resources.FirmwareUpgradeFailedLong, DialogButtons.Ok, DialogIcon.Warning);
                 buttonDetect_Click(null, null);
             }
         }
@@ -245,7 +246,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
                         Output?.WriteLine($"{DateTime.Now.ToString(CultureInfo.InvariantCulture)}: Firmware update failed: {exception.Message}");
                         if (!AutoUpdate)
                         {
-                            MessageBoxShow(Resources.FirmwareUpgradeFailedLong, DialogButtons.Ok, DialogIcon.Warning);
+                            MessageBoxShow(Properties.Resources.FirmwareUpgradeFailedLong, DialogButtons.Ok, DialogIcon.Warning);
                         }
                     }
                     else
@@ -260,7 +261,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
                             Output?.WriteLine($"{DateTime.Now.ToString(CultureInfo.InvariantCulture)}: Set vid and pid failed: {exception.Message}");
                             if (!AutoUpdate)
                             {
-                                MessageBoxShow(string.Format(Resources.SetVidPidFailed, exception.Message), DialogButtons.Ok,
+                                MessageBoxShow(string.Format(Properties.Resources.SetVidPidFailed, exception.Message), DialogButtons.Ok,
                                     DialogIcon.Warning);
                             }
                         }
@@ -273,7 +274,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
                     FindFileVersions(CurrentHardware);
                     if (!AutoUpdate)
                     {
-                        MessageBoxShow(Resources.FirmwareUpgradeSucceeded, DialogButtons.Ok, DialogIcon.Information);
+                        MessageBoxShow(Properties.Resources.FirmwareUpgradeSucceeded, DialogButtons.Ok, DialogIcon.Information);
                     }
                 }
 
@@ -306,6 +307,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
             if (!mainPanel.IsEnabled)
             {
                 e.Cancel = true;
+                return;
             }
 
             if (Output != null)
@@ -318,7 +320,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
 		
 		private MessageBoxResult MessageBoxShow(string message, DialogButtons buttons, DialogIcon image = DialogIcon.None)
 		{
-			return dialogManager.CreateMessageDialog(message, Resources.MessageCaption, buttons, image, MessageBoxResult.None).Show();
+			return dialogManager.CreateMessageDialog(message, Properties.Resources.MessageCaption, buttons, image, MessageBoxResult.None).Show();
 		}
 	}
 }
