@@ -12,7 +12,7 @@ using ZALNERO.Common.GeneralHardware.Auxiliary;
 
 namespace Seldavex.Common.HardwareTools.Models
 {
-    public class HardwareModel : IHardwareModel
+    public class HardwareModel : IHardwareModel, IDisposable
     {
         private const int SearchInterval = 500;
         private readonly IGeneralHardware[] hardwares;
@@ -90,6 +90,9 @@ namespace Seldavex.Common.HardwareTools.Models
                 IsConnected = false;
             }
         }
+
+        /// <summary>As Disconnect (a DI container disposes the model with what it built).</summary>
+        public void Dispose() => Disconnect();
 
         private void Search()
         {

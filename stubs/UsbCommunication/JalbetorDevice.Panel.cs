@@ -59,6 +59,9 @@ namespace ZALNERO.Common.UsbCommunication
             parameters.Clear();
         }
 
+        /// <summary>The unit's display shows another picture (a BMP file).</summary>
+        public void ShowDisplay(byte[] bmp) => display = bmp;
+
         /// <summary>An LED of the unit changes.</summary>
         public void SetLed(int index, byte state) => ChangeLeds(Tuple.Create(index, state));
 

@@ -2,6 +2,7 @@
 // run an action, for binding buttons to view models.
 using System;
 using System.ComponentModel;
+using System.Threading;
 using System.Windows.Input;
 
 namespace ZALNERO.Common.CommonWpfTools.Commands
@@ -27,11 +28,13 @@ namespace ZALNERO.Common.CommonWpfTools.Commands
     }
 
     /// <summary>Runs an action while it can execute: always, as fixed at construction, or as canExecute says, asked
-    /// again on each property change of the source.</summary>
+    /// again on each property change of the source, from any thread. CanExecuteChanged goes through the
+    /// synchronization context that made the command (in WPF the UI thread's: a button is enabled on its own thread).</summary>
     public class DynamicCommand : ICommand
     {
         private readonly Action action;
         private readonly Func<bool> canExecute;
+        private readonly SynchronizationContext context = SynchronizationContext.Current;
 
         public DynamicCommand(Action action, bool canExecute = true)
         {
@@ -43,7 +46,13 @@ namespace ZALNERO.Common.CommonWpfTools.Commands
         {
             this.action = action;
             this.canExecute = canExecute;
-            source.PropertyChanged += (sender, e) => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            source.PropertyChanged += (sender, e) =>
+            {
+                if (context == null)
+                    CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+                else
+                    context.Post(state => CanExecuteChanged?.Invoke(this, EventArgs.Empty), null);
+            };
         }
 
         public event EventHandler CanExecuteChanged;

@@ -1,6 +1,8 @@
 // Stand-in for the maker's ZALNERO.Common.CommonTools.ExceptionTools.ExceptionHelper (library not in this
 // repository).
 using System;
+using System.Diagnostics;
+using System.Windows.Threading;
 
 namespace ZALNERO.Common.CommonTools.ExceptionTools
 {
@@ -18,6 +20,13 @@ namespace ZALNERO.Common.CommonTools.ExceptionTools
             {
                 return onException();
             }
+        }
+
+        /// <summary>Reports an exception that no code caught on the UI thread (to the trace listeners) and leaves
+        /// it unhandled, so the program ends as it would without the handler.</summary>
+        public static void OnUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            Trace.TraceError(e.Exception.ToString());
         }
     }
 }

@@ -22,5 +22,17 @@ namespace ZALNERO.Common.CommonTools.MvvmTools
             if (!onChangeOnly)
                 action(getter());
         }
+
+        /// <summary>Calls action each time the property changes to value (and at once if it has that value now and
+        /// atOnce is set).</summary>
+        public static void Subscribe<T>(this INotifyPropertyChanged source, Expression<Func<T>> property, T value, Action action,
+                                        bool atOnce = false)
+        {
+            source.Subscribe(property, newValue =>
+            {
+                if (Equals(newValue, value))
+                    action();
+            }, !atOnce);
+        }
     }
 }

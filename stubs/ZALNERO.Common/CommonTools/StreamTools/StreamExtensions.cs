@@ -49,5 +49,11 @@ namespace ZALNERO.Common.CommonTools.StreamTools
             using (output)
                 output.Write(bytes, 0, bytes.Length);
         }
+
+        /// <summary>Writes all the bytes.</summary>
+        public static void Write(this Stream output, byte[] bytes)
+        {
+            output.Write(bytes, 0, bytes.Length);
+        }
     }
 }
