@@ -41,8 +41,9 @@ namespace ZALNERO.Jalbetor.Development.AD528Screenshot.Models
         public LedStates(JalbetorHardwareModel hardwareModel)
         {
             this.hardwareModel = hardwareModel;
-            // OnConnected runs when IsConnected turns true, OnDisconnected when it turns false.
-            hardwareModel.Subscribe(() => hardwareModel.IsConnected, true, OnConnected);
+            // OnConnected runs when IsConnected turns true (at once if the model has connected already),
+            // OnDisconnected when it turns false.
+            hardwareModel.Subscribe(() => hardwareModel.IsConnected, true, OnConnected, true);
             hardwareModel.Subscribe(() => hardwareModel.IsConnected, false, OnDisconnected);
         }
 

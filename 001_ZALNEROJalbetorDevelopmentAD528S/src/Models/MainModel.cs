@@ -31,9 +31,10 @@ namespace ZALNERO.Jalbetor.Development.AD528Screenshot.Models
             // Every PcControlMode interface is set to None at construction, before any connection
             // is handled.
             hardwareModel.GetAllInterfaces<IPcControlMode>().ForEach(mode => mode.PcControlMode = PcControlMode.None);            
-            // This constructor leaves the timer stopped; it first fires after OnConnected arms it.
+            // The timer first fires after OnConnected arms it: here if the model has connected already, else
+            // when it connects.
             timer = new Timer(OnTimer);
-            hardwareModel.Subscribe(() => hardwareModel.IsConnected, true, OnConnected);
+            hardwareModel.Subscribe(() => hardwareModel.IsConnected, true, OnConnected, true);
         }
 
         public JalbetorHardwareModel HardwareModel { get; }

@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using Seldavex.Jalbetor.JalbetorHardware.Auxillary;
 using Seldavex.Jalbetor.JalbetorHardware.Models;
@@ -89,6 +90,14 @@ namespace ZALNERO.Jalbetor.Development.AD528Screenshot.Views
                     break;
             }
             base.OnPreviewKeyUp(e);
+        }
+
+        /// <summary>
+        /// A device key's button is let go: the key is released (its command sent the press).
+        /// </summary>
+        private void OnKeyReleased(object sender, MouseButtonEventArgs e)
+        {
+            ((MainViewModel)DataContext).Command.Execute(((Button)sender).CommandParameter);
         }
 
         /// <summary>
