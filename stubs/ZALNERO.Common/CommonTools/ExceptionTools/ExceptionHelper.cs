@@ -11,7 +11,7 @@ namespace ZALNERO.Common.CommonTools.ExceptionTools
         /// <summary>Writes the exception with its inner exceptions and stack traces to the trace listeners.</summary>
         public static void DumpException(Exception exception)
         {
-            System.Diagnostics.Trace.TraceError(exception.ToString());
+            Trace.TraceError(exception.ToString());
         }
 
         /// <summary>The result of body, or of onException when body throws a TException.</summary>
@@ -32,7 +32,7 @@ namespace ZALNERO.Common.CommonTools.ExceptionTools
         /// it unhandled, so the program ends as it would without the handler.</summary>
         public static void OnUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            Trace.TraceError(e.Exception.ToString());
+            DumpException(e.Exception);
         }
     }
 }
