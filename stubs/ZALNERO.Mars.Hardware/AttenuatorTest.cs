@@ -18,6 +18,11 @@ namespace ZALNERO.Mars.Hardware
         public IOutputAttenuator[] Outputs => device.OutputAttenuators;
         public IEnumerable<TestSignal> SupportedSignals => new[] { TestSignal.StationaryTone, TestSignal.PulsedTone };
         public DirectOutputTransducer[] SupportedOutputs => new[] { DirectOutputTransducer.Right, DirectOutputTransducer.Left };
+
+        /// <summary>The AD226's test has no input attenuators; monitor and talkback levels are only held.</summary>
+        public IInputAttenuator[] Inputs => new IInputAttenuator[0];
+        public double MonitorLevel { get; set; }
+        public double TalkBackLevel { get; set; }
         public bool Running { get; private set; }
 
         public void Start()

@@ -239,6 +239,11 @@ namespace ZALNERO.Common.GeneralHardware.HardwareCalibration
     {
         /// <summary>The largest damping (dB) the input takes.</summary>
         double MaximumDamping { get; }
+
+        double Damping { get; set; }
+
+        /// <summary>The input's level on the device's VU meter.</summary>
+        event VuMeterDelegate VuMeterData;
     }
 
     /// <summary>Why a save of the calibration failed.</summary>
@@ -272,6 +277,9 @@ namespace ZALNERO.Common.GeneralHardware.HardwareCalibration
         IOutputAttenuator[] Outputs { get; }
         IEnumerable<TestSignal> SupportedSignals { get; }
         DirectOutputTransducer[] SupportedOutputs { get; }
+        IInputAttenuator[] Inputs { get; }
+        double MonitorLevel { get; set; }
+        double TalkBackLevel { get; set; }
     }
 }
 

@@ -20,10 +20,23 @@ namespace ZALNERO.Common.GeneralHardware.HitRem.Calibration
 
     public interface IMicrophoneCalibration : IMeasurement
     {
+        InputTransducer InputTransducer { get; set; }
+
+        /// <summary>The calibrator's frequency (Hz).</summary>
+        int Frequency { get; set; }
+
+        /// <summary>The input's calibration (dB) as the device keeps it.</summary>
+        double CalibrationLevel { get; set; }
+
+        /// <summary>The calibrator's level (dB SPL) as the input measures it.</summary>
+        event MeasuredReferenceLevelDelegate MeasuredReferenceLevel;
     }
 
     public interface IMicrophoneTest : IMeasurement
     {
+        InputTransducer InputTransducer { get; set; }
+        bool? IsGainOn { get; set; }
+        event System.Action<double> MeasuredValue;
     }
 }
 
@@ -32,5 +45,9 @@ namespace ZALNERO.Common.GeneralHardware.SoundRoom
     /// <summary>The noise in the test room, per octave band.</summary>
     public interface IAmbientNoiseMonitor
     {
+        /// <summary>The levels (dB SPL) of the octave bands.</summary>
+        event System.Action<double[]> NewAmbientNoiseData;
+        void Start();
+        void Stop();
     }
 }

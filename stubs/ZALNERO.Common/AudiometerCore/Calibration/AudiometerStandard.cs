@@ -123,12 +123,18 @@ namespace ZALNERO.Common.AudiometerCore.Calibration
             return infos.ToList();
         }
 
-        /// <summary>Null when the standard holds no value for the signal, frequency and filter.</summary>
+        /// <summary>A value given without a filter holds for every filter. A signal, frequency and filter the standard
+        /// holds no value for (e.g. left out by a correction) has no reference level and no range: its maximum is the
+        /// lowest level. Null only for a transducer type the standard does not know.</summary>
         public CalibrationInfo GetAudiometerStandardValue(SignalType signalType, TransducerType transducerType, int frequency,
             FilterType filterType, FreeFieldMode freeFieldMode, int freeFieldAngle)
         {
-            return GetCalibrationInfo(transducerType, freeFieldMode, freeFieldAngle)
-                .FirstOrDefault(i => i.Signal == signalType && i.Frequency == frequency && i.Filter == filterType);
+            if (Transducer(transducerType) == null)
+                return null;
+            var infos = GetCalibrationInfo(transducerType, freeFieldMode, freeFieldAngle)
+                .Where(i => i.Signal == signalType && i.Frequency == frequency).ToList();
+            return infos.FirstOrDefault(i => i.Filter == filterType) ?? infos.FirstOrDefault(i => i.Filter == FilterType.Off) ??
+                new CalibrationInfo { Signal = signalType, Frequency = frequency, Filter = filterType, MaxLevelHL = MinLevelHl, MinLevelHL = MinLevelHl };
         }
 
         /// <summary>The maximum level per frequency, in dB SPL for DbSpl and in dB HL otherwise; frequencies without a

@@ -2,7 +2,8 @@
 // Reference levels (Spl, dB SPL at 0 dB HL) for tones are the published reference equivalent threshold sound
 // pressure levels of the earphones (ISO 389-1, ANSI S3.6); narrow band noise adds the effective masking corrections
 // (ISO 389-4, ANSI S3.6); speech is 12.5 dB above the 1 kHz tone level under ANSI S3.6 and 20 dB SPL under IEC.
-// Maximum levels (MaxHl, dB HL) are those of a diagnostic audiometer's earphone outputs.
+// The free field line holds the binaural free field thresholds at frontal incidence (ISO 389-7). Maximum levels
+// (MaxHl, dB HL) are those of a diagnostic audiometer's earphone and free field outputs.
 namespace ZALNERO.Common.AudiometerCore.Calibration
 {
     internal static class StandardTable
@@ -23,6 +24,9 @@ namespace ZALNERO.Common.AudiometerCore.Calibration
     <Values Signal='Narrow' Hz='125 250 500 750 1000 1500 2000 3000 4000 6000 8000' Spl='51.5 31 17 11.5 12 14 14 14 14 25.5 17' MaxHl='60 80 100 100 100 100 100 100 100 90 80'/>
     <Values Signal='Speech' Standard='ANSI' Hz='0' Spl='18.5' MaxHl='100'/>
     <Values Signal='Speech' Standard='IEC' Hz='0' Spl='20' MaxHl='100'/>
+  </Transducer>
+  <Transducer Type='FreeFieldLine'>
+    <Values Signal='Tone Warble' Hz='125 250 500 750 1000 1500 2000 3000 4000 6000 8000' Spl='22.1 11.4 4.4 2.4 2.4 2.4 -1.3 -5.8 -5.4 4.3 12.6' MaxHl='60 75 90 90 90 90 90 90 85 80 70'/>
   </Transducer>
 </AudiometerStandard>";
     }

@@ -256,6 +256,20 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
     /// <summary>A user's own maximum levels of the free field outputs.</summary>
     public interface ICustomMaximum : IMeasurement
     {
+        /// <summary>Whether the custom maximum levels apply.</summary>
+        bool Active { get; set; }
+        OutputTransducer Output { get; set; }
+        SignalType Signal { get; set; }
+        int Frequency { get; set; }
+
+        /// <summary>The level played, dB below the output's full scale (0 .. -120).</summary>
+        double Level { get; set; }
+
+        /// <summary>The custom maximum (dB HL) of Signal and Frequency.</summary>
+        int Maximum { get; set; }
+
+        /// <summary>Puts the maximum levels into the standard and sends the transducer setup.</summary>
+        void Apply();
     }
 
     public enum Ear
@@ -266,6 +280,8 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
 
     public interface IDailyBiologicalReference : IMeasurement
     {
+        /// <summary>A level measured (dB) at an ear and frequency.</summary>
+        event Action<Ear, int, double> NewMeasurement;
     }
 
     /// <summary>Writes the ids of the cables plugged in to the device.</summary>

@@ -111,8 +111,15 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
         void Reset();
     }
 
+    /// <summary>Locks the device's calibration to a company: password and company id lock, unlock and activate
+    /// calibration for the session; the device asks for an activation with a seed.</summary>
     public interface ICalibrationLock
     {
+        event Action<byte[]> RequestActivate;
+        bool IsLocked { get; }
+        bool LockDevice(byte[] password, Guid companyId, string companyName);
+        bool UnlockDevice(byte[] password, Guid companyId);
+        bool ActivateCalibration(byte[] password, Guid companyId);
     }
 
     public interface IDataBlocks
