@@ -176,8 +176,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 		IEnumerable<TransducerPlugs> GetOutputs(ImportExportOption options)
 		{
 			// Only outputs that are both requested and supported are used, each mapped to its
-			// hardware transducer, so two outputs can map to the same plug.
-			return options.GetAudiometerOutputs().Intersect(hardwareFeatures.GetSupportedOutputs()).Select(hardwareFeatures.GetHardwareTransducer);
+			// hardware transducer; two outputs can map to the same plug, which is used once.
+			return options.GetAudiometerOutputs().Intersect(hardwareFeatures.GetSupportedOutputs()).Select(hardwareFeatures.GetHardwareTransducer).Distinct();
 		}
 
 		void ReadTransducerData(TransducerPlugs plugs, byte[] buffer)

@@ -63,9 +63,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         Tuple.Create(Pids.Pilot, TransducerType.DD65v2, new Version(1, 20)),
         Tuple.Create(Pids.RA360, TransducerType.DD65v2, new Version(1, 10))
       };
+      // An output that is not supported gets an unsupported setup that is not kept, so Apply sends only the
+      // supported outputs.
       transducerSetups = new SimpleDictionary<OutputTransducer, ITransducerSetup>
       {
-        DefaultValueCreator = () => new UnsupportedTransducerSetup()
+        DefaultValueCreator = () => new UnsupportedTransducerSetup(),
+        AddIfMissing = false
       };
       AddIfSupported(OutputTransducer.PhoneLeft, true);
       AddIfSupported(OutputTransducer.PhoneRight, true);
