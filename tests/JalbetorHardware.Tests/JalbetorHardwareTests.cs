@@ -35,7 +35,7 @@ namespace JalbetorHardware.Tests
 
         public void Dispose() => connected.ForEach(hardware => hardware.Disconnect());
 
-        private static JalbetorDevice Unit(int productId) => SimulatedDevice.Devices.OfType<JalbetorDevice>().Single(d => d.ProductId == productId);
+        private static JalbetorDevice Unit(int productId) => SimulatedDevice.Devices.OfType<JalbetorDevice>().First(d => d.ProductId == productId);
 
         private IGeneralHardware Connect(int productId)
         {

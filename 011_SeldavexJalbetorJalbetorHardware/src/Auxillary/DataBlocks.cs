@@ -57,10 +57,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
 
                 index += ReadBlockSize;
 
-                // Progress can go past 100 when length is not a multiple of ReadBlockSize, because
-                // index moves forward by a full chunk each time.
+                // index moves forward by a full chunk each time, past length on a short last chunk.
                 if (procentDone != null)
-                    procentDone(((int) (index*100.0/length)));
+                    procentDone(((int) (Math.Min(index, length)*100.0/length)));
             }
 
             return dataBuffer;

@@ -53,9 +53,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
                 memStream.Flush();
                 memStream.Position = 0;
 
-                // GetBuffer returns the stream's whole internal buffer, which can be longer than
-                // the bitmap written to it.
-                FileStorage.SetFile("logo.bmp", memStream.GetBuffer());
+                FileStorage.SetFile("logo.bmp", memStream.ToArray());
             }
         }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Seldavex.Jalbetor.JalbetorHardware.DeviceSync;
 using ZALNERO.Common.GeneralHardware.DeviceSync;
 
@@ -13,6 +15,17 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DataExchange
         public PatientList(IPatientLoadSaveStrategy patientLoadSaveStrategy)
         {
             this.patientLoadSaveStrategy = patientLoadSaveStrategy;
+        }
+
+        /// <summary>
+        /// Read from the device on each call; each patient reads its details and sessions as it is
+        /// made.
+        /// </summary>
+        public IEnumerable<IPatient> Patients => patientLoadSaveStrategy.LoadList().ToArray();
+
+        public void Remove(IPatient patient)
+        {
+            patientLoadSaveStrategy.RemovePatient((SyncPatient)patient);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.IO.Compression;
 using ZALNERO.Common.CommonTools.StreamTools;
 
@@ -22,10 +23,10 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Extentions
 
         public static string GetFullName(this ZipArchiveEntry entry)
         {
-            // Zip names use forward slashes; they are converted to backslashes so folder keys can
-            // be split and combined as Windows paths.
+            // Zip names use forward slashes; they are converted to the separator Path.Combine uses
+            // (a backslash on Windows), so they compare equal to the device paths combined from it.
             var path = entry.FullName;
-            return path.Replace('/', '\\');
+            return path.Replace('/', Path.DirectorySeparatorChar);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Tooling
                 return "";
             }
 
-            // Backslash separators are dropped, so "\a\b" and "a\b" both split to ["a", "b"].
+            // Separators are dropped, so "\a\b" and "a\b" both split to ["a", "b"].
             var paths = Split(path);
             if (createIfMissing) {
                 ChangeDirectoryCreate(FindParentFolder(paths));
@@ -110,7 +110,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Tooling
 
         private static string[] Split(string path)
         {
-            return path.Split(new[] {'\\'}, StringSplitOptions.RemoveEmptyEntries);
+            // Paths are joined with Path.Combine, whose separator is '/' outside Windows.
+            return path.Split(new[] {'\\', '/'}, StringSplitOptions.RemoveEmptyEntries);
         }
 
         /// <summary>

@@ -8,5 +8,12 @@ namespace ZALNERO.Common.CommonTools.General
     {
         /// <summary>The items sorted, as an array.</summary>
         public static T[] SortToArray<T>(this IEnumerable<T> items) => items.OrderBy(item => item).ToArray();
+
+        /// <summary>An index byte of a device record: a negative one means none.</summary>
+        public static bool TryGetValue(this sbyte index, out sbyte value)
+        {
+            value = index;
+            return index >= 0;
+        }
     }
 }

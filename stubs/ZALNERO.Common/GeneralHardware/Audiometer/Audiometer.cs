@@ -297,8 +297,19 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.RemoteControl
         NoError = 0
     }
 
+    /// <summary>The device's automatic test of a subject: its state, and the tone it presents.</summary>
     public interface ISimpleAutoTest : IMeasurement
     {
+        ulong ExaminerId { get; set; }
+        ulong SubjectId { get; set; }
+        void Pause();
+        void Resume();
+        bool IsPaused { get; }
+        State State { get; }
+        Error LastError { get; }
+        int Frequency { get; }
+        int Level { get; }
+        DataExchange.Side Side { get; }
     }
 }
 

@@ -115,8 +115,11 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     {
     }
 
+    /// <summary>Numbered blocks of data the device keeps (language packs); progress in percent.</summary>
     public interface IDataBlocks
     {
+        byte[] GetBlock(int slot, int length, Action<int> percentDone = null);
+        void SetBlock(int slot, byte[] data, Action<int> percentDone = null);
     }
 
     public interface IDeviceSerialNumber
@@ -162,6 +165,10 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     /// <summary>Named settings of the device.</summary>
     public interface IHardwareSetup
     {
+        /// <summary>The names of the settings and the type of each value.</summary>
+        IDictionary<string, Type> ValueTypes { get; }
+
+        object this[string name] { get; set; }
     }
 
     public enum DirectoryLocation
@@ -176,14 +183,20 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     {
         string[] GetDirectoryNames(string path);
         string[] GetFileNames(string path);
+
+        /// <summary>The names that match the filter ('?' one character, '*' any run).</summary>
+        string[] GetFileNames(string path, string filter);
         byte[] GetFile(string path);
         void SetFile(string path, byte[] data);
         void DeleteFile(string path);
+        void CreateDirectory(string path);
         void DeleteDirectory(string path);
         void RenameDirectoryOrFile(string path, string newName);
     }
 
     public interface IImageFilesTransfer
     {
+        /// <summary>Stores the image as the device's print logo.</summary>
+        void TransferPrintLogo(System.IO.Stream imageStream);
     }
 }

@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 using Seldavex.Jalbetor.JalbetorHardware.DeviceSync.HardwareStructures.AD528.Version1;
@@ -22,5 +23,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync.HardwareStructures.AD528
         /// </summary>
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
         public readonly SpeechPoint[] Points;
+
+        public bool HasData => WrCurves.Any(curve => AnyData(curve.Points)) || AnyData(Points);
+
+        /// <summary>
+        /// A point holds a result unless its percent is 127, the device's mark for no point.
+        /// </summary>
+        public static bool AnyData(SpeechPoint[] points) => points.Any(point => point.Percent != 127);
     }
 }

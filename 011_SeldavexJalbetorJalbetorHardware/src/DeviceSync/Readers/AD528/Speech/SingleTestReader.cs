@@ -10,7 +10,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync.Readers.AD528.Speech
 {
     using HardwareStructures;
     using HardwareStructures.AD528;
-    using HardwareStructures.AD528.Version1;
+    using HardwareStructures.AD528.Version3;
 
     /// <summary>
     /// Enumerates the speech measurements of one side and aided state: three word recognition
@@ -131,12 +131,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync.Readers.AD528.Speech
                 yield break;
             }
 
-            var wordList = wordSet.Track;
+            var wordList = wordSet.Value.Track;
             // Only the first WordCount entries of Words are written; FragmentIndex is the word's
             // position in the set.
-            for (int i = 0; i < wordSet.WordCount; i++)
+            for (int i = 0; i < wordSet.Value.WordCount; i++)
             {
-                var word = wordSet.Words[i];
+                var word = wordSet.Value.Words[i];
                 yield return new XElement("SpeechWord",
                     new XElement("WordList", wordList),
                     new XElement("Word", word.Word),
@@ -173,12 +173,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync.Readers.AD528.Speech
             var wordSet = GetSpeechWordSet(point);
             if (wordSet != null)
             {
-                return (wordSet.Cd, wordSet.Track);
+                return (wordSet.Value.Cd, wordSet.Value.Track);
             }
             return ("", "");
         }
 
-        private SpeechWordSet GetSpeechWordSet(SpeechPoint point)
+        private SpeechWordSet? GetSpeechWordSet(SpeechPoint point)
         {
             // A point without a word set index has no word list; the index is used directly into
             // wordSets with no range check.
