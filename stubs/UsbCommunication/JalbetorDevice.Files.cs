@@ -73,8 +73,10 @@ namespace ZALNERO.Common.UsbCommunication
         private void OnMakeDirName(ref Parameters parameters, byte[] data)
         {
             var path = PathOf(ReadName(ref parameters));
-            Reply(ref parameters, folders.Contains(path) || files.ContainsKey(path) ? Duplicated : NoError);
-            folders.Add(path);
+            var error = folders.Contains(path) || files.ContainsKey(path) ? Duplicated : NoError;
+            if (error == NoError)
+                folders.Add(path);
+            Reply(ref parameters, error);
         }
 
         [Command(RemoveDirName, AD528)]

@@ -60,17 +60,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DataExchange
                 lines.ElementAtOrDefault(3) ?? "");
         }
 
-        /// <summary>
-        /// A patient that is not on the device yet gets the next free client folder.
-        /// </summary>
         public void SavePatient(SyncPatient patient)
         {
-            if (patient.MetaData == null)
-            {
-                var last = fileHandler.GetDirectoryNames(ClientsFolder).Select(name => int.TryParse(name, out var number) ? number : 0).DefaultIfEmpty().Max();
-                patient.MetaData = new PatientMetaData(ClientsFolder + "\\" + (last + 1).ToString("D8"));
-            }
-
             var lines = string.Join("\r\n", patient.UniqueId, patient.FirstName, patient.LastName, patient.Id);
             fileHandler.SetFile(GetFolder(patient) + "\\" + ClientFile, Encoding.Unicode.GetBytes(lines));
             UpdateClientList();
