@@ -17,7 +17,7 @@ namespace ZALNERO.Common.UsbCommunication
     public partial class JalbetorDevice
     {
         private const ushort SetVuMeter = 1288, SetMeasureInput = 778, GetInputCalibration = 2061, SetInputCalibration = 1549,
-            CalibrateBiological = 1550, VuMeterEvent = 0x2513, OctaveBandEvent = 0x2509, UpdateAnalogEvent = 0x2502,
+            CalibrateBiological = 1550, VuMeterEvent = 0x2513, OctaveBandEvent = 0x2509,
             DailyBiologicalEvent = 0x250D;
         private const double BiologicalToneLevel = 60;
         private static readonly int[] BiologicalFrequencyIndexes = { 1, 2, 4, 6, 8, 10 };
