@@ -2,6 +2,7 @@ using SELDAVEX.Common.UI.Contracts;
 using SELDAVEX.Common.UI.Resources;
 using ZALNERO.Common.CommonTools.MvvmTools;
 using ZALNERO.Common.GeneralHardware;
+using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.CommonWpfTools.Extentions;
 using System.Linq.Expressions;
 using System.Windows;

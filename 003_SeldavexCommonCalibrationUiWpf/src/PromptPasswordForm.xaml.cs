@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using ZALNERO.Common.HardwareTools.Extentions;
 
 namespace Seldavex.Common.CalibrationUiWpf
 {

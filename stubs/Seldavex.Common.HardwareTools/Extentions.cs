@@ -20,7 +20,7 @@ namespace Seldavex.Common.HardwareTools.Extentions
             {
                 if (Equals(newValue, value))
                     action();
-            }, false);
+            }, true);
         }
 
         /// <summary>Runs the function with the hardware's trace switched off.</summary>

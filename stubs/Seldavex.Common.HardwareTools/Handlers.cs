@@ -2,8 +2,11 @@
 // that a DI container hands to hardware models.
 namespace Seldavex.Common.HardwareTools.Handlers
 {
+    using System.Collections;
+    using System.Collections.Generic;
+
     /// <summary>The USB product ids a model looks for.</summary>
-    public class ProductIdList
+    public class ProductIdList : IEnumerable<int>
     {
         public ProductIdList(int[] productIds)
         {
@@ -11,6 +14,10 @@ namespace Seldavex.Common.HardwareTools.Handlers
         }
 
         public int[] ProductIds { get; }
+
+        public IEnumerator<int> GetEnumerator() => ((IEnumerable<int>)ProductIds).GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class ProductIdHandler
@@ -23,6 +30,10 @@ namespace Seldavex.Common.HardwareTools.Handlers
         }
 
         public static explicit operator int(ProductIdHandler handler) => handler.productId;
+
+        /// <summary>The company whose product the id is: the maker's product table is not in this repository, so no
+        /// id is known to belong to one.</summary>
+        public CompanyId Company => CompanyId.Unknown;
     }
 
     public class SerialHandler

@@ -18,6 +18,17 @@ namespace ZALNERO.Mars.Hardware
         public IOutputAttenuator[] Outputs => device.OutputAttenuators;
         public IEnumerable<TestSignal> SupportedSignals => new[] { TestSignal.StationaryTone, TestSignal.PulsedTone };
         public DirectOutputTransducer[] SupportedOutputs => new[] { DirectOutputTransducer.Right, DirectOutputTransducer.Left };
+
+        // The AD226 has no inputs to test and takes no spectra.
+        public IInputAttenuator[] Inputs => new IInputAttenuator[0];
+        public double FftFrequencyStep => 0;
+        public bool FftActive => false;
+        public event FftMultiInputsMeasurementDelegate NewFft { add { } remove { } }
+
+        // Nor a monitor or talkback: the levels are only kept.
+        public double MonitorLevel { get; set; }
+        public double TalkBackLevel { get; set; }
+        public ZALNERO.Common.GeneralHardware.Audiometer.IMonitorOutput MonitorOutput => null;
         public bool Running { get; private set; }
 
         public void Start()

@@ -158,6 +158,11 @@ namespace ZALNERO.Mars.Hardware
         {
         }
 
+        /// <summary>The AD226 has no free field loudspeakers and no factory calibration to load.</summary>
+        public IFreeFieldSetup FreeFieldSetup => null;
+
+        public void LoadPreCalibration(IEnumerable<OutputTransducer> outputs) => throw new NotSupportedException();
+
         public string GetFullName(TransducerType transducerType) =>
             transducerType == TransducerType.None ? "None" : transducerType + " earphone";
     }

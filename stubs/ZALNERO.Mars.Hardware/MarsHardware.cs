@@ -129,6 +129,17 @@ namespace ZALNERO.Mars.Hardware
 
         public bool GetFeatureSupported(string feature) => Features.Contains(feature);
 
+        /// <summary>The AD226's measurements run each on its own; none is tracked as the running one.</summary>
+        public IMeasurement RunningMeasurement => null;
+
+        /// <summary>The AD226 has no versioned parts besides its firmware and hardware.</summary>
+        public Version ReadAdditionalVersion(string name) => null;
+
+        /// <summary>The AD226 takes calibration values at any time: there is no mode to switch.</summary>
+        public void SetCalibrationMode(bool calibrationModeOn)
+        {
+        }
+
         protected void Register<T>(T feature) => interfaces[typeof(T)] = feature;
 
         protected void RegisterMeasurement<T>(Func<T> create) where T : class => measurements[typeof(T)] = create;

@@ -21,6 +21,13 @@ namespace ZALNERO.Mars.Hardware
         }
 
         public int ChannelCount => offsets.Length;
+
+        // The AD226 has no distortion setting and reports no limits.
+        public short Thd { get; set; }
+        public System.Collections.Generic.IEnumerable<short> OffsetLimits => null;
+        public System.Collections.Generic.IEnumerable<short> ThdLimits => null;
+        public System.Collections.Generic.IEnumerable<float> GainLimits => null;
+        public bool GetFeatureSupported(string name) => false;
         public bool Running { get; private set; }
 
         public int Channel

@@ -42,7 +42,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
             // Set before InitializeComponent so that XAML-assigned values can still override it.
             SupportsSerialNumbers = true;
             InitializeComponent();
-            WarningMessage = Resources.WarningChangingTransducerTypeMessage;
+            WarningMessage = Properties.Resources.WarningChangingTransducerTypeMessage;
         }
 
         [DefaultValue("Text")]
@@ -131,7 +131,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
             // from NONE applies at once. Answering No restores the old selection, which re-enters
             // this handler with newType equal to oldType and returns early.
             if (newType != TransducerType.NONE && oldType != TransducerType.NONE &&
-                MessageBoxMaster.Show(WarningMessage, Resources.Warning, MessageBoxButton.YesNo) == MessageBoxResult.No)
+                MessageBoxMaster.Show(WarningMessage, Properties.Resources.Warning, MessageBoxButton.YesNo) == MessageBoxResult.No)
             {
                 comboBoxType.SelectedValue = oldType;
                 return;

@@ -13,7 +13,6 @@ using ZALNERO.Common.GeneralHardware.Audiometer.Calibration;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using ZALNERO.Common.CommonTools.CollectionTools;
-using ZALNERO.Common.CommonTools.Extentions;
 
 #endregion
 

@@ -10,7 +10,6 @@ using ZALNERO.Common.CommonWpfTools.Extentions;
 using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.HardwareCalibration;
 using ZALNERO.Common.CommonTools.CollectionTools;
-using HardwareNames = ZALNERO.Common.GeneralHardware.HardwareCalibration.HardwareNames;
 
 #endregion
 

@@ -10,7 +10,6 @@ using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.GeneralHardware.HardwareCalibration;
 using ZALNERO.Common.CommonTools.CollectionTools;
-using HardwareNames = ZALNERO.Common.GeneralHardware.HardwareCalibration.HardwareNames;
 
 #endregion
 

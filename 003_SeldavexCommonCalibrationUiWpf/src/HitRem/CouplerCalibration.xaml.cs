@@ -67,7 +67,7 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
 
         public CouplerCalibration(bool explicitFrequencyDependent)
         {
-            description = explicitFrequencyDependent ? Resources.HitRem_CouplerCalibrationFrequencyDependent : Resources.HitRem_MicTestboxCoupler;
+            description = explicitFrequencyDependent ? Properties.Resources.HitRem_CouplerCalibrationFrequencyDependent : Properties.Resources.HitRem_MicTestboxCoupler;
             InitializeComponent();
 
             // Both edges of the filled band use the same frequency points.

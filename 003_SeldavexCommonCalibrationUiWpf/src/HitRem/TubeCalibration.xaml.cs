@@ -43,13 +43,13 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
 			{
 				comboBoxType.Items.Add(InputTransducer.TubeLeftInsitu);
 				comboBoxType.Items.Add(InputTransducer.TubeLeftSpl);
-				title = Resources.HitRem_TubeLeft;
+				title = Properties.Resources.HitRem_TubeLeft;
 			}
 			else
 			{
 				comboBoxType.Items.Add(InputTransducer.TubeRightInsitu);
 				comboBoxType.Items.Add(InputTransducer.TubeRightSpl);
-				title = Resources.HitRem_TubeRight;
+				title = Properties.Resources.HitRem_TubeRight;
 			}
 			// Replaced by ClearData once Activate knows the frequency count. Until then it mirrors
 			// the curve's initial Y data.
@@ -185,10 +185,10 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
 			switch (transducer)
 			{
 				case InputTransducer.TubeLeftInsitu:
-				case InputTransducer.TubeRightInsitu: instructions.Text = Resources.HitRemInstr_TubeInsitu;
+				case InputTransducer.TubeRightInsitu: instructions.Text = Properties.Resources.HitRemInstr_TubeInsitu;
 					break;
 				case InputTransducer.TubeLeftSpl:
-				case InputTransducer.TubeRightSpl: instructions.Text = Resources.HitRemInstr_TubeSpl;
+				case InputTransducer.TubeRightSpl: instructions.Text = Properties.Resources.HitRemInstr_TubeSpl;
 					break;
 			}
 			SetCurveData();

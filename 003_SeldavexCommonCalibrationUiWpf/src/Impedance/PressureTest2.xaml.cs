@@ -143,7 +143,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
         private void adjustControlDamping_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return && Keyboard.Modifiers == ModifierKeys.None)
+            if (e.Key == System.Windows.Input.Key.Return && Keyboard.Modifiers == ModifierKeys.None)
                 adjustControlTarget.Focus();
         }
 
@@ -233,7 +233,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
         private void adjustControlTarget_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return && Keyboard.Modifiers == ModifierKeys.None)
+            if (e.Key == System.Windows.Input.Key.Return && Keyboard.Modifiers == ModifierKeys.None)
                 buttonSetTarget_Click(null, null);
         }
 

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using Seldavex.Common.CalibrationUiWpf.MenuControl;
-using ZALNERO.Common.CommonTools.Windows;
 using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.DeviceSync;
 using ZALNERO.Common.GeneralHardware.Impedance;

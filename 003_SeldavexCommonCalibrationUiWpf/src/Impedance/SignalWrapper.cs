@@ -1,5 +1,6 @@
 using System;
 using ZALNERO.Common.GeneralHardware.Impedance;
+using Calibration = ZALNERO.Common.GeneralHardware.Impedance.Calibration;
 namespace Seldavex.Common.CalibrationUiWpf.Impedance
 {
     /// <summary>

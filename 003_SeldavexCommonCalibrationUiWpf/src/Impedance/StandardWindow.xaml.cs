@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using ZALNERO.Common.GeneralHardware.Impedance;
+using Calibration = ZALNERO.Common.GeneralHardware.Impedance.Calibration;
 using ZALNERO.Common.CommonTools.CollectionTools;
 using ZALNERO.Common.CommonWpfTools.Extentions;
 using Seldavex.Common.CalibrationUiWpf.Properties;

@@ -53,6 +53,19 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             this.deactivating = false;
         }
 
+        public void Activate(IGeneralHardware hardware)
+        {
+            this.measurement = this.calibrationController.Activate<ITransducerCalibration>(hardware);
+            this.setup = hardware.GetInterface<IImpedanceSetup>();
+            this.standard = hardware.GetInterface<IImpedanceStandard>();
+            this.probeShoulderBoxStatus = hardware.GetInterface<IProbeShoulderBoxStatus>();
+            this.probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged += Setup_ProbeShoulderBoxStatusChanged;
+            // Every signal is offered; AddSignals lists those the standard has frequencies for.
+            this.allSignals = (SignalType[])Enum.GetValues(typeof(SignalType));
+            this.isActive = true;
+            SetupOutputList();
+        }
+
         public void Deactivate()
         {
             this.deactivating = true;

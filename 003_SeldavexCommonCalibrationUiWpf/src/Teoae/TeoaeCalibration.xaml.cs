@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using ZALNERO.Common.CommonWpfTools;
 using ZALNERO.Common.CommonWpfTools.Extentions;
+using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.GeneralHardware.TEOAE.Calibration;
 using ZALNERO.Common.Logic.Tools;
@@ -14,7 +15,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 	public partial class TeoaeCalibration : ICalibrationControl, IShortcutControl
 	{
 		static TeoaeCalibration(){
-			EnumWrapper<SignalType>.SetResourceManager(Resources.ResourceManager);
+			EnumWrapper<SignalType>.SetResourceManager(Properties.Resources.ResourceManager);
 		}
 
 		private readonly CalibrationController calibrationController = new CalibrationController();
@@ -38,6 +39,21 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 			instructionsControl.Text = discription;
 		}
 
+		public void Activate(IGeneralHardware hardware)
+		{
+			teoaeCalibration = calibrationController.Activate<ITeoaeCalibration>(hardware);
+			teoaeCalibration.ProbeMichrophoneGainOutOfRange += measurement_ProbeMichrophoneGainOutOfRangeDelegate;
+			teoaeCalibration.ProbeMichrophoneResult += measurement_ProbeMichrophoneResult;
+			var probeShoulderBoxStatus = hardware.GetInterface<IProbeShoulderBoxStatus>();
+			if (probeShoulderBoxStatus != null)
+			{
+				probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged += Setup_ShoulderBoxStatusChanged;
+			}
+			// Selecting the first signal starts the calibration (comboBoxSignal_SelectedIndexChanged).
+			comboBoxSignal.SetEnumWrappers((SignalType[])Enum.GetValues(typeof(SignalType)));
+			comboBoxSignal.SelectedIndex = 0;
+		}
+
 		public void Deactivate() {
 			if (calibrationController.Hardware!=null)
 			{
@@ -47,8 +63,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 					probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged -= Setup_ShoulderBoxStatusChanged;
 				}
 			}
-			if (teoaeCalibration != null) 
+			if (teoaeCalibration != null)
+			{
 				teoaeCalibration.ProbeMichrophoneGainOutOfRange -= measurement_ProbeMichrophoneGainOutOfRangeDelegate;
+				teoaeCalibration.ProbeMichrophoneResult -= measurement_ProbeMichrophoneResult;
+			}
 			// Handlers are removed while the hardware and calibration references are still set.
 			calibrationController.Deactivate();
 			teoaeCalibration = null;
@@ -145,7 +164,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 		}
 		private static void measurement_ProbeMichrophoneGainOutOfRangeDelegate(ErrorRange errorRange, double limit)
 		{
-			MessageBoxMaster.Show(string.Format(GetMessage(errorRange), limit), Resources.Warning, MessageBoxButton.OK, MessageBoxImage.None);
+			MessageBoxMaster.Show(string.Format(GetMessage(errorRange), limit), Properties.Resources.Warning, MessageBoxButton.OK, MessageBoxImage.None);
 		}
 
 		private static string GetMessage(ErrorRange errorRange)
@@ -153,9 +172,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 			switch (errorRange)
 			{
 				case ErrorRange.GainIsToLow:
-					return Resources.WarningGainIsToLow;
+					return Properties.Resources.WarningGainIsToLow;
 				case ErrorRange.GainIsToHigh:
-					return Resources.WarningGainIsToHigh;
+					return Properties.Resources.WarningGainIsToHigh;
 				default:
 					throw new ArgumentException();
 			}

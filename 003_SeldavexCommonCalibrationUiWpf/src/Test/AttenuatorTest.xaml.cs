@@ -6,7 +6,6 @@ using Seldavex.Common.HardwareTools.Auxillary;
 using Seldavex.Common.HardwareTools.Extentions;
 using ZALNERO.Common.CommonTools.CollectionTools;
 using ZALNERO.Common.CommonWpfTools.Extentions;
-using ZALNERO.Common.CommonWpfTools.Extentions.DispatcherExtentions;
 using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.GeneralHardware.HardwareCalibration;

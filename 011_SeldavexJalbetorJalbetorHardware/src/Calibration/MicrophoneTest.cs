@@ -49,6 +49,10 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 			communicationHelper.RemoveEventReceiver(Event.OctaveBandMeasured);
 		}
 
+		/// <summary>The inputs the device measures: those the microphone converter has a code for.</summary>
+		public InputTransducer[] SupportedTransducers { get; } =
+			{ InputTransducer.PreciseOaeMicrophone, InputTransducer.ProbeMicrophone, InputTransducer.AdditionalInput, InputTransducer.OutputTester };
+
 		public InputTransducer InputTransducer
 		{
 			get { return inputTransducer; }

@@ -29,6 +29,12 @@ namespace ZALNERO.Common.GeneralHardware
         T CreateMeasurement<T>();
         bool GetFeatureSupported(string feature);
         event ConnectionLostDelegate ConnectionLost;
+
+        /// <summary>The measurement running now, or null.</summary>
+        IMeasurement RunningMeasurement { get; }
+
+        /// <summary>The device's USB product id.</summary>
+        int ProductId { get; }
     }
 
     public interface IMeasurement
@@ -88,7 +94,8 @@ namespace ZALNERO.Common.GeneralHardware
     /// <summary>A group of measurements that one signal processor module runs.</summary>
     public enum MeasurementGroup
     {
-        None
+        None,
+        ImpedanceMeasurement
     }
 
     public enum BootPriority
@@ -104,6 +111,9 @@ namespace ZALNERO.Common.GeneralHardware
     {
         IGeneralHardware Hardware { get; }
         bool IsConnected { get; }
+
+        /// <summary>Closes the connection and stops looking for the device.</summary>
+        void Disconnect();
     }
 
     /// <summary>The calibration sets that Import and Export carry (one per audiometer output group).</summary>
@@ -148,6 +158,9 @@ namespace ZALNERO.Common.GeneralHardware
         void Reload();
         void Import(XmlElement root, ImportExportOption options);
         XmlDocument Export(ImportExportOption options);
+
+        /// <summary>On: the device takes calibration values; off: it works with them.</summary>
+        void SetCalibrationMode(bool calibrationModeOn);
     }
 
     public interface ICalibrationInformation
@@ -163,6 +176,9 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     {
         Version HardwareVersion { get; }
         Version FirmwareVersion { get; }
+
+        /// <summary>The version of a part of the device (e.g. "Keyboard"), or null when it has none.</summary>
+        Version ReadAdditionalVersion(string name);
     }
 
     public interface IRealTimeClock
@@ -193,6 +209,15 @@ namespace ZALNERO.Common.GeneralHardware.HardwareCalibration
         int Level { get; set; }
         short Offset { get; set; }
         float Gain { get; set; }
+
+        /// <summary>The distortion (THD) setting of the channel.</summary>
+        short Thd { get; set; }
+
+        /// <summary>Minimum and maximum of each value, when GetFeatureSupported("Limits").</summary>
+        IEnumerable<short> OffsetLimits { get; }
+        IEnumerable<short> ThdLimits { get; }
+        IEnumerable<float> GainLimits { get; }
+        bool GetFeatureSupported(string name);
     }
 
     public delegate void SoundChangeDelegate(bool soundOn);
@@ -239,6 +264,18 @@ namespace ZALNERO.Common.GeneralHardware.HardwareCalibration
     {
         /// <summary>The largest damping (dB) the input takes.</summary>
         double MaximumDamping { get; }
+
+        /// <summary>The input's 25 dB boost; null when the input has none.</summary>
+        bool? Boost25dB { get; set; }
+
+        /// <summary>The input's damping (dB), 0 to MaximumDamping.</summary>
+        double Damping { get; set; }
+
+        /// <summary>Whether the input's spectrum is measured (IAttenuatorTest.NewFft).</summary>
+        bool MeasureFft { get; set; }
+
+        /// <summary>The input's level while the test runs.</summary>
+        event VuMeterDelegate VuMeterData;
     }
 
     /// <summary>Why a save of the calibration failed.</summary>
@@ -272,6 +309,17 @@ namespace ZALNERO.Common.GeneralHardware.HardwareCalibration
         IOutputAttenuator[] Outputs { get; }
         IEnumerable<TestSignal> SupportedSignals { get; }
         DirectOutputTransducer[] SupportedOutputs { get; }
+        IInputAttenuator[] Inputs { get; }
+
+        /// <summary>Hz between the lines of the spectra NewFft gives, while FftActive.</summary>
+        double FftFrequencyStep { get; }
+        bool FftActive { get; }
+        event FftMultiInputsMeasurementDelegate NewFft;
+
+        /// <summary>The operator's monitor and talkback levels (dB), and where the monitor goes (null: no choice).</summary>
+        double MonitorLevel { get; set; }
+        double TalkBackLevel { get; set; }
+        Audiometer.IMonitorOutput MonitorOutput { get; }
     }
 }
 

@@ -10,7 +10,34 @@ namespace ZALNERO.Common.GeneralHardware.HitRem
         PreciseOaeMicrophone,
         ProbeMicrophone,
         AdditionalInput,
-        OutputTester
+        OutputTester,
+        ActiveMic,
+        Microphone,
+        Eagle,
+        LeftRef,
+        RightRef,
+        CalibrationCheckLeftEar,
+        CalibrationCheckRightEar,
+        LoopFlatFrequencyPlugin,
+        LoopTestbox,
+        LoopTmfsPlugin,
+        MicrophoneAuxiliarySocket1,
+        MicrophoneAuxiliarySocket2,
+        MicrophoneBkPremCoupler,
+        MicrophoneBkPremRefFree,
+        MicrophoneInsituLeftRef,
+        MicrophoneInsituRightRef,
+        MicrophonePreRecordedInsituLeft,
+        MicrophonePreRecordedInsituRight,
+        MicrophonePreRecordedSplLeft,
+        MicrophonePreRecordedSplRight,
+        MicrophoneRoomMonitoring,
+        MicrophoneTestboxCoupler2,
+        MicrophoneTestboxReference,
+        TubeLeftInsitu,
+        TubeLeftSpl,
+        TubeRightInsitu,
+        TubeRightSpl
     }
 }
 
@@ -20,10 +47,22 @@ namespace ZALNERO.Common.GeneralHardware.HitRem.Calibration
 
     public interface IMicrophoneCalibration : IMeasurement
     {
+        InputTransducer InputTransducer { get; set; }
+
+        /// <summary>The calibrator's frequency (Hz).</summary>
+        int Frequency { get; set; }
+
+        /// <summary>The microphone's calibration (dB); NaN uncalibrated.</summary>
+        double CalibrationLevel { get; set; }
+        event MeasuredReferenceLevelDelegate MeasuredReferenceLevel;
     }
 
     public interface IMicrophoneTest : IMeasurement
     {
+        InputTransducer[] SupportedTransducers { get; }
+        InputTransducer InputTransducer { get; set; }
+        bool? IsGainOn { get; set; }
+        event System.Action<double> MeasuredValue;
     }
 }
 

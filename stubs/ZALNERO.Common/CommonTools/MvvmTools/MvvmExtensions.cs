@@ -9,8 +9,8 @@ namespace ZALNERO.Common.CommonTools.MvvmTools
     public static class MvvmExtensions
     {
         /// <summary>Calls action with the property's new value on each change of it (and at once with its current
-        /// value unless onChangeOnly).</summary>
-        public static void Subscribe<T>(this INotifyPropertyChanged source, Expression<Func<T>> property, Action<T> action, bool onChangeOnly)
+        /// value when invokeNow).</summary>
+        public static void Subscribe<T>(this INotifyPropertyChanged source, Expression<Func<T>> property, Action<T> action, bool invokeNow = false)
         {
             var name = property.GetPropertyMemberName();
             var getter = property.Compile();
@@ -19,7 +19,7 @@ namespace ZALNERO.Common.CommonTools.MvvmTools
                 if (e.PropertyName == name)
                     action(getter());
             };
-            if (!onChangeOnly)
+            if (invokeNow)
                 action(getter());
         }
     }

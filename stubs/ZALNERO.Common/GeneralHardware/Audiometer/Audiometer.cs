@@ -20,7 +20,14 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
         FreeFieldInternal = 7, LeftFreeField = 7, FreeFieldLeft = 7, Tdh49 = 7,
         FreeFieldExternal = 8, RightFreeField = 8, FreeFieldRight = 8, Tdh49Diffuse = 8,
         Headset1 = 9,
-        Headset2 = 10
+        Headset2 = 10,
+        Undefined = 0,
+        FreeField = 11,
+        SpecialNBCS = 12,
+        FREE_FIELD_SPEAKER_0 = 13,
+        FREE_FIELD_SPEAKER_90 = 14,
+        FREE_FIELD_OTOSCAN_0 = 15,
+        FREE_FIELD_OTOSCAN_90 = 16
     }
 
     /// <summary>The stimulus of an audiometer output.</summary>
@@ -32,7 +39,27 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
         Narrow = 3,
         Crescendo = 4,
         NarrowCrescendo = 5,
-        Speech = 6
+        Speech = 6,
+        NarrowbandNoise = 3, NARROW_BAND_NOISE = 3,
+        OctaveTone = 7,
+        WhiteNoise = 8,
+        DiscreteRandomNoise = 9,
+        DiscreteRandomNoiseILTASS = 10,
+        TenNoise = 11,
+        WhiteNoiseInSpeech = 12, WHITE_NOISE_SPEECH = 12,
+        SpeechStationary = 13,
+        SpeechStationarySga = 14,
+        SpeechSga = 15,
+        SpeechSgaInverted = 16,
+        SpeechInverted = 17,
+        Inoise = 18,
+        HfcsPure = 19,
+        HfcsNbn = 20,
+        HfcsOne = 21,
+        HfcsSix = 22,
+        HfcsMultiTone = 23,
+        HfcsNbcsMultiTone = 24,
+        WHITE_PAPER = 25
     }
 
     /// <summary>The filter (weighting) a signal is calibrated with.</summary>
@@ -43,7 +70,11 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
         Linearized,
         Peaked,
         UnweightedLinearized,
-        A
+        A,
+        Middle,
+        C,
+        ADF,
+        LINEAR
     }
 
     /// <summary>How a transducer is calibrated: Auto (= DbSpl) shows the calibration level in dB SPL,
@@ -81,7 +112,14 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
         DD450,
         HDA300,
         DD65v2,
-        FreeFieldLine
+        FreeFieldLine,
+        FreeFieldArmstrongCalibrationPhone,
+        FreeFieldAmericanHearingResearchInc40EB,
+        FreeFieldSennheiserA64HDA200,
+        FREE_FIELD_NEARFIELD,
+        FREE_FIELD_SPEAKER,
+        FREE_FIELD_OTOSCAN,
+        NONE = None
     }
 
     /// <summary>Free field presentation; it matters only for free field transducers.</summary>
@@ -89,7 +127,9 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
     {
         Off = 0,
         Direct,
-        Plug
+        Plug,
+        MONORAL,
+        BINAURAL
     }
 
     public enum PreferredCalibrationLevel
@@ -170,6 +210,12 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
 
         /// <summary>Sends the transducer setup to the device.</summary>
         void Apply();
+
+        /// <summary>The free field loudspeakers' set-up; null on a device without one.</summary>
+        IFreeFieldSetup FreeFieldSetup { get; }
+
+        /// <summary>Puts the factory's calibration of the outputs back.</summary>
+        void LoadPreCalibration(IEnumerable<OutputTransducer> outputs);
     }
 
     public interface ITransducerInformation
@@ -226,7 +272,11 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
         ManualResponse,
         PatientResponseEnd,
         ResponseButtonDown,
-        ResponseButtonUp
+        ResponseButtonUp,
+        LeftPatientResponseActive,
+        LeftPatientResponseInactive,
+        RightPatientResponseActive,
+        RightPatientResponseInactive
     }
 
     public interface IPatientResponse
@@ -242,7 +292,10 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
     {
         Angle0 = 0,
         Angle45 = 1,
-        Angle90 = 2
+        Angle90 = 2,
+        SeperateAmplifierPlug,
+        SameAmplifierPlug,
+        SameAmplifierPlugEqualized
     }
 
     /// <summary>The free field loudspeakers' set-up.</summary>

@@ -32,11 +32,16 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     {
         Off,
         On,
-        Flashing
+        Flashing,
+        Enabled = On,
+        Disabled = Off
     }
 
+    /// <summary>A group of LEDs set together: bit i of BitPattern lights LED i.</summary>
     public interface ILedGroup
     {
+        int BitPattern { get; set; }
+        int DiodeCount { get; }
     }
 
     public interface ILedControl
@@ -88,7 +93,9 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
         Shift,
         Frequency,
         Level,
-        Tone
+        Tone,
+        Up,
+        Down
     }
 
     public delegate void KeyChangeEvent(Key key);
@@ -98,6 +105,9 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     {
         event KeyChangeEvent KeyDown;
         event KeyChangeEvent KeyUp;
+
+        /// <summary>Calibrates the keyboard's keys.</summary>
+        void Calibrate();
     }
 
     public interface IBacklightControl
@@ -109,6 +119,10 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     {
         /// <summary>Restarts the device and returns once it has gone.</summary>
         void Reset();
+
+        /// <summary>Starts the signal processor's program of a measurement group.</summary>
+        void Boot(MeasurementGroup measurementGroup);
+        MeasurementGroup BootedModuleId { get; }
     }
 
     public interface ICalibrationLock
@@ -152,11 +166,17 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
         PlugActivated,
         Unknown,
         PlugNoSense,
-        NotAvailable
+        NotAvailable,
+        Connected = Headset
     }
 
+    /// <summary>Tells which plugs (cables with an id) are in the outputs.</summary>
     public interface IUniqueIdReader
     {
+        PlugState GetState(Audiometer.OutputTransducer outputTransducer);
+        event Action<Audiometer.OutputTransducer> CorrectPlugInserted;
+        event Action<Audiometer.OutputTransducer> IncorrectPlugInserted;
+        event Action<Audiometer.OutputTransducer> PlugRemoved;
     }
 
     /// <summary>Named settings of the device.</summary>
