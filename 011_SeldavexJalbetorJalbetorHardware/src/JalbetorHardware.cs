@@ -303,6 +303,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware
         return (T)(object)new AttenuatorTest(CommunicationHelper, hardwareFeatures, componentsFactory);
       }
 
+      // The test screens' audiometer: the unit's patient response while it runs.
+      if (type == typeof(IAudiometer) || type == typeof(IAudiometer2))
+      {
+        return (T)(object)new AudiometerMeasurement(GetInterface<IPatientResponse>());
+      }
+
       if (type == typeof(ICustomMaximum))
       {
         return (T)(object)new CustomMaximum(CommunicationHelper, measurementLogic, audiometerStandard, calibrationSetup, customStandard, calibrationManager, hardwareFeatures);

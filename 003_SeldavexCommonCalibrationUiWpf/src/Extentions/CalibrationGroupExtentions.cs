@@ -12,11 +12,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Extentions
 		{
 			var masterMenu = new MainMenuItem { Header = calibrationGroup.Name, Tag = calibrationGroup };
 			// Entries that are null or have no calibration control are skipped, so every sub-item
-			// Tag is a non-null control.
+			// Tag is a menu item with a control, the item MenuModel selects and MenuViewModel finds.
 			masterMenu.Items.AddRange(
 				calibrationGroup.Controls
 					.Where(controlItem => controlItem?.CalibrationControl != null)
-					.Select(controlItem => new MainMenuItem { Header = controlItem.Name, Tag = controlItem.CalibrationControl }));
+					.Select(controlItem => new MainMenuItem { Header = controlItem.Name, Tag = controlItem }));
 			return masterMenu;
 		}
 	}

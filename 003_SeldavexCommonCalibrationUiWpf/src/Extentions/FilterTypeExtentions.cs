@@ -7,8 +7,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Extentions
 	public static class FilterTypeExtentions
 	{
 		/// <summary>
-		/// linearized only matters for C; Middle and A always give an empty text, and unlisted
-		/// values throw.
+		/// linearized only matters for C; Middle, A and Off always give an empty text, and other
+		/// filters their name.
 		/// </summary>
 		public static string GetText(this FilterType filterType, bool linearized)
 		{
@@ -16,6 +16,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Extentions
 			{
 				case FilterType.Middle:
 				case FilterType.A:
+				case FilterType.Off:
 					return "";
 
 				case FilterType.C:
@@ -25,7 +26,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Extentions
 					return "Equ.FF.";
 
 				default:
-					throw new ArgumentException();
+					return filterType.ToString();
 			}
 		}
 	}

@@ -45,8 +45,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Extentions
 					return "Speech " + filter;
 
 				default:
-					// Signal types not listed here have no text and throw.
-					throw new ArgumentException();
+					// Signal types without a text of their own (e.g. a device's warble tone) show
+					// their name.
+					return frequency == 0 ? $"{signalType} {filter}" : $"{signalType} {frequency} Hz";
 			}
 		}
 	}

@@ -64,10 +64,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
         /// </summary>
         /// <param name="instructionText">The instruction text.</param>
         public OutputCalibration2(string instructionText)
+            : this()
         {
-            InitializeComponent();
             this.instructionText = instructionText;
-            SetupRadioButtonTags();
         }
 
         private void SetupRadioButtonTags()

@@ -40,14 +40,17 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
             ledControl = hardware.GetInterface<ILedControl>();
 
             audiometer.OnPatientResponse += audiometer_OnPatientResponse;
+            // The audiometer tells responses only while it runs.
+            audiometer.Start();
         }
 
         public void Deactivate()
         {
-            // Only the response handler is removed; nothing else is attached in Activate.
+            // The response handler is removed and the audiometer stopped.
             if (audiometer != null)
             {
                 audiometer.OnPatientResponse -= audiometer_OnPatientResponse;
+                audiometer.Stop();
             }
         }
 
