@@ -18,6 +18,7 @@ using ZALNERO.Common.GeneralHardware.HitRem;
 using ZALNERO.Common.GeneralHardware.HitRem.Calibration;
 using ZALNERO.Common.GeneralHardware.SoundRoom;
 using ZALNERO.Common.UsbCommunication;
+using OutputTransducer = ZALNERO.Common.GeneralHardware.Audiometer.OutputTransducer;
 
 namespace JalbetorHardware.Tests
 {

@@ -10,7 +10,6 @@ using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.GeneralHardware.HardwareCalibration;
 using ZALNERO.Common.CommonTools.CollectionTools;
-using HardwareNames = ZALNERO.Common.GeneralHardware.HardwareCalibration.HardwareNames;
 
 #endregion
 
@@ -65,10 +64,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
         /// </summary>
         /// <param name="instructionText">The instruction text.</param>
         public OutputCalibration2(string instructionText)
+            : this()
         {
-            InitializeComponent();
             this.instructionText = instructionText;
-            SetupRadioButtonTags();
         }
 
         private void SetupRadioButtonTags()

@@ -9,8 +9,8 @@ namespace ZALNERO.Common.CommonTools.MvvmTools
     public static class MvvmExtensions
     {
         /// <summary>Calls action with the property's new value on each change of it (and at once with its current
-        /// value unless onChangeOnly).</summary>
-        public static void Subscribe<T>(this INotifyPropertyChanged source, Expression<Func<T>> property, Action<T> action, bool onChangeOnly)
+        /// value when invokeNow).</summary>
+        public static void Subscribe<T>(this INotifyPropertyChanged source, Expression<Func<T>> property, Action<T> action, bool invokeNow = false)
         {
             var name = property.GetPropertyMemberName();
             var getter = property.Compile();
@@ -19,20 +19,8 @@ namespace ZALNERO.Common.CommonTools.MvvmTools
                 if (e.PropertyName == name)
                     action(getter());
             };
-            if (!onChangeOnly)
+            if (invokeNow)
                 action(getter());
-        }
-
-        /// <summary>Calls action each time the property changes to value (and at once if it has that value now and
-        /// atOnce is set).</summary>
-        public static void Subscribe<T>(this INotifyPropertyChanged source, Expression<Func<T>> property, T value, Action action,
-                                        bool atOnce = false)
-        {
-            source.Subscribe(property, newValue =>
-            {
-                if (Equals(newValue, value))
-                    action();
-            }, !atOnce);
         }
     }
 }
