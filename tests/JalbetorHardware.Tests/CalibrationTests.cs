@@ -25,37 +25,8 @@ namespace JalbetorHardware.Tests
     // The calibration jobs of the Jalbetor device library (011) through JalbetorHardwareFactory on the simulated units
     // (SimulatedDevices/JalbetorDevice.txt: the AD528 holds TDH39 phones calibrated 2.5 dB left and 3 dB right at
     // 1 kHz, and the free field line). What a unit holds is read with the library's own TransducerInfo.
-    public class CalibrationTests : IDisposable
+    public class CalibrationTests : UnitTests
     {
-        private readonly List<IGeneralHardware> connected = new List<IGeneralHardware>();
-
-        public CalibrationTests()
-        {
-            SimulatedDevice.NoDevice = false;
-            SimulatedDevice.LoadAll();
-        }
-
-        public void Dispose() => connected.ForEach(hardware => hardware.Disconnect());
-
-        private static JalbetorDevice Unit(int productId) => SimulatedDevice.Devices.OfType<JalbetorDevice>().Single(d => d.ProductId == productId);
-
-        private IGeneralHardware Connect(int productId)
-        {
-            var hardware = JalbetorHardwareFactory.CreateHardware(productId);
-            WaitUntil(() => Unit(productId).Present);
-            Assert.True(hardware.Connect(Unit(productId).Serial));
-            connected.Add(hardware);
-            return hardware;
-        }
-
-        private static void WaitUntil(Func<bool> condition, int milliseconds = 3000)
-        {
-            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (!condition() && DateTime.UtcNow < end)
-                Thread.Sleep(10);
-            Assert.True(condition());
-        }
-
         /// <summary>The calibration of the pure tone at 1 kHz on an output, its values calculated.</summary>
         private static IAudiometerCalibration ToneAt1kHz(IGeneralHardware hardware, OutputTransducer output)
         {

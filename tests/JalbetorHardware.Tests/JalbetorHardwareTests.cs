@@ -23,36 +23,8 @@ namespace JalbetorHardware.Tests
 {
     // The jobs of the Jalbetor device library (011), through JalbetorHardwareModel and JalbetorHardwareFactory over
     // the simulated units of SimulatedDevices/JalbetorDevice.txt.
-    public class JalbetorHardwareTests : IDisposable
+    public class JalbetorHardwareTests : UnitTests
     {
-        private readonly List<IGeneralHardware> connected = new List<IGeneralHardware>();
-
-        public JalbetorHardwareTests()
-        {
-            SimulatedDevice.NoDevice = false;
-            SimulatedDevice.LoadAll();
-        }
-
-        public void Dispose() => connected.ForEach(hardware => hardware.Disconnect());
-
-        private static JalbetorDevice Unit(int productId) => SimulatedDevice.Devices.OfType<JalbetorDevice>().First(d => d.ProductId == productId);
-
-        private IGeneralHardware Connect(int productId)
-        {
-            var hardware = JalbetorHardwareFactory.CreateHardware(productId);
-            Assert.True(hardware.Connect(Unit(productId).Serial));
-            connected.Add(hardware);
-            return hardware;
-        }
-
-        private static void WaitUntil(Func<bool> condition, int milliseconds = 3000)
-        {
-            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (!condition() && DateTime.UtcNow < end)
-                Thread.Sleep(10);
-            Assert.True(condition());
-        }
-
         [Fact]
         public void Model_ConnectsTheAD528_ReadsItsVersions_AndTellsWhenItIsLostAndBack()
         {

@@ -31,6 +31,7 @@ namespace JalbetorHardware.Tests
         protected IGeneralHardware Connect(int productId)
         {
             var hardware = JalbetorHardwareFactory.CreateHardware(productId);
+            WaitUntil(() => Unit(productId).Present);
             Assert.True(hardware.Connect(Unit(productId).Serial));
             connected.Add(hardware);
             return hardware;
