@@ -86,6 +86,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             {
                 case SensorType.Probe:
                 case SensorType.ShoulderBox:
+                    this.probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged -= this.OnProbeShoulderBoxStatusChanged;
                     this.probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged += this.OnProbeShoulderBoxStatusChanged;
                     // Applies the current shoulder box status right away, so the buttons match it
                     // before any change event arrives.

@@ -72,6 +72,10 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             // overwrites it.
             pressureFormat = labelPressure.Content.ToString();
             leakFormat = labelLeak.Content.ToString();
+            // The time axis starts at 0 and runs to xMax seconds; the pressure axis spans the limit lines below.
+            graph.XAxis.Max = xMax;
+            graph.YAxis.Min = -800;
+            graph.YAxis.Max = 600;
             lineCurve.Color = Colors.Black;
             lineCurve.XData.Add(0);
             lineCurve.YData.Add(0);
@@ -174,7 +178,6 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                                                           graphXMinValue += 10;
                                                           var line = graph.BackgroundGrid.OfType<Line>().FirstOrDefault(line1 => XAxis.GetPosition(line1) == graphXMinValue);
                                                           if (line != null) XAxis.SetPosition(line, xMax - 10);
-                                                          else xMax = 0;
                                                       }
                                                       // Throttles to at most one point every 100 ms.
                                                       // Skipped samples also leave the leak history

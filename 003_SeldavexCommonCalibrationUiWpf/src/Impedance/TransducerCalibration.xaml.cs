@@ -18,7 +18,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
     /// <summary>
     /// Interaction logic for TransducerCalibration.xaml
     /// </summary>
-    public partial class TransducerCalibration : UserControl, ICalibrationControl
+    public partial class TransducerCalibration : UserControl, ICalibrationControl, IShortcutControl
     {
         static TransducerCalibration()
         {
@@ -238,7 +238,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                 {
                     throw;
                 }
-                this.measurement.CalibrationLevel = value;
+                this.measurement.CalibrationValue = value;
                 comboBoxOutput_SelectedIndexChanged(null, null);
                 
             }

@@ -110,6 +110,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
         private void RunThread()
         {
+            // The run keeps its own measurement: Deactivate clears the field while this thread may still wait.
+            var measurement = this.measurement;
             try
             {
                 // Invoke is synchronous, so the button is disabled before any measurement starts

@@ -48,6 +48,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 			if (probeShoulderBoxStatus != null)
 			{
 				probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged += Setup_ShoulderBoxStatusChanged;
+				IsEnabled = probeShoulderBoxStatus.ProbeStatusOn;
 			}
 			// Selecting the first signal starts the calibration (comboBoxSignal_SelectedIndexChanged).
 			comboBoxSignal.SetEnumWrappers((SignalType[])Enum.GetValues(typeof(SignalType)));

@@ -41,9 +41,10 @@ namespace ZALNERO.Common.GeneralHardware.Impedance.Calibration
 {
     using ZALNERO.Common.GeneralHardware.Auxiliary;
 
+    /// <summary>The impedance outputs; 0 is none (Transducer Calibration takes the default value as no selection).</summary>
     public enum OutputTransducer
     {
-        B2H,
+        B2H = 1,
         DD45,
         TDH49
     }

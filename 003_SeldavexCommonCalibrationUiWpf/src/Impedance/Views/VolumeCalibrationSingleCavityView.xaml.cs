@@ -27,7 +27,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Views
 
 		public void Activate(IGeneralHardware hardware)
 		{
-			var calibrationMeasurement = hardware.CreateMeasurement<IVolumeCalibrationSingleCavity>();
+			var calibrationMeasurement = calibrationController.Activate<IVolumeCalibrationSingleCavity>(hardware);
 			var probeShoulderBoxStatus = hardware.GetInterface<IProbeShoulderBoxStatus>();
 			// The model's change callback forwards to this view's ValuesChanged.
 			var model = new VolumeCalibrationSingleCavityModel(calibrationMeasurement, probeShoulderBoxStatus, () => ValuesChanged());
