@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Seldavex.Common.CalibrationUiWpf.Audiometer;
 using Seldavex.Common.CalibrationUiWpf.Test.Models;
@@ -9,13 +10,16 @@ using Seldavex.Jalbetor.JalbetorHardware.Models;
 using Xunit;
 using ZALNERO.Common.GeneralHardware.Audiometer;
 using ZALNERO.Common.GeneralHardware.Audiometer.Calibration;
+using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.GeneralHardware.HardwareCalibration;
 using ZALNERO.Common.UsbCommunication;
 
 namespace CalibrationUiWpf.Tests
 {
     // The non-WPF logic of the audiometer and test screens (job 2) over the simulated AD528: the signal list of
-    // Transducer Calibration and the standard window, the patient response model and the attenuator channels.
+    // Transducer Calibration and the standard window, the outputs Transducer Calibration offers, the patient response
+    // model and the audiometer of the patient response screens, the attenuator channels and model. The screens
+    // themselves are WPF controls: where a test follows one, it makes the hardware calls its handlers make.
     public class AudiometerScreenTests : IDisposable
     {
         private readonly JalbetorHardwareModel model;
@@ -95,6 +99,62 @@ namespace CalibrationUiWpf.Tests
             var service = new OutputChannel(attenuator, new ServiceModeHandler(true), attenuatorTest);
             Assert.Contains(1037, service.Frequencies);
             Assert.Equal(1, service.AttenuatorLevels[1]);
+        }
+
+        [Fact]
+        public void TransducerCalibration_OffersTheOutputsThatHaveATransducer_EachWithTheSignalsOfItsStandard()
+        {
+            MenuModelTests.WaitUntil(() => model.IsConnected);
+            // As TransducerCalibration.Activate chooses its outputs (the AD528 reads no plug ids) and lists their signals.
+            Assert.Null(model.GetInterface<IUniqueIdReader>());
+            var setup = model.GetInterface<ICalibrationSetup>();
+            var standard = model.CreateMeasurement<IAudiometerCalibration>().Standard;
+            var offered = setup.SupportedOutputs.Where(output => setup.GetTransducerSetup(output).TransducerType != TransducerType.None).ToArray();
+
+            Assert.Equal(new[] { OutputTransducer.PhoneLeft, OutputTransducer.PhoneRight, OutputTransducer.FreeFieldInternal, OutputTransducer.FreeFieldExternal }, offered);
+            Assert.All(offered, output => Assert.NotEmpty(standard.GetCalibrationInfo(setup.GetTransducerSetup(output).TransducerType, FreeFieldMode.Plug, 0)));
+        }
+
+        [Fact]
+        public void AttenuatorModel_RunsTheAD528AttenuatorTest_WithItsSignals_UntilStopped()
+        {
+            MenuModelTests.WaitUntil(() => model.IsConnected);
+            var test = new AttenuatorTestModel(model, new ServiceModeHandler(false));
+            var channel = test.OutputChannels[0];
+            Assert.Equal(new[] { TestSignal.SI, TestSignal.SI25, TestSignal.PT, TestSignal.WhiteNoise, TestSignal.Sinus, TestSignal.FF1, TestSignal.FF2, TestSignal.Arbitrary },
+                channel.Signals);
+
+            test.Start();
+            channel.Signal = TestSignal.PT;
+            channel.ToneSwitch = true;
+
+            Assert.Equal(3, AD528.MeterMode);
+            var played = AD528.Channels[0];
+            // The pure tone at 1 kHz (index 4) on the left phone, 100 dB (120 less the 20 below the extended range).
+            Assert.Equal(new[] { 1, 4, 0, 1, 1000 }, new int[] { played.Signal, played.FrequencyIndex, played.Output, played.Tone, played.Level });
+            MenuModelTests.WaitUntil(() => channel.SoundState);
+
+            test.Stop();
+            Assert.Equal(0, AD528.MeterMode);
+            Assert.Equal(0, AD528.Channels[0].Tone);
+            MenuModelTests.WaitUntil(() => !channel.SoundState);
+        }
+
+        [Fact]
+        public void PatientResponseScreens_TheStartedAudiometerTellsTheAD528ResponseButtonAsTheLeftResponse()
+        {
+            MenuModelTests.WaitUntil(() => model.IsConnected);
+            var audiometer = model.CreateMeasurement<IAudiometer>();
+            var responses = new List<PatientResponse>();
+            audiometer.OnPatientResponse += responses.Add;
+
+            audiometer.Start();
+            AD528.PatientButton(true);
+            AD528.PatientButton(false);
+            audiometer.Stop();
+            AD528.PatientButton(true);
+
+            Assert.Equal(new List<PatientResponse> { PatientResponse.LeftPatientResponseActive, PatientResponse.LeftPatientResponseInactive }, responses);
         }
     }
 }

@@ -149,8 +149,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
 
                 int diode = GetDiode(key);
 
-                // Keys without a diode return -1 and only get logged.
-                if (diode != -1)
+                // Keys without a diode return -1 and only get logged, as do keys whose diode the unit lacks.
+                if (diode != -1 && diode < ledControl?.SingleDiodeCount)
                 {
                     ledControl?.SetSingleDiode(diode, LedState.Enabled);
                 }
@@ -165,7 +165,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
 
                 int diode = GetDiode(key);
 
-                if (diode != -1)
+                if (diode != -1 && diode < ledControl?.SingleDiodeCount)
                 {
                     ledControl?.SetSingleDiode(diode, LedState.Disabled);
                 }

@@ -89,12 +89,12 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
 namespace ZALNERO.Common.GeneralHardware.Audiometer.Calibration
 {
     /// <summary>The kind of transducer on an output (the names that the device's transducer codes pair with by name
-    /// included).</summary>
+    /// included). None and Undefined are one value: no transducer.</summary>
     public enum TransducerType
     {
         Undefined = 0,
-        None,
-        Puretone,
+        None = Undefined,
+        Puretone = 2,
         Conventional,
         Extended,
         Jalbetor,

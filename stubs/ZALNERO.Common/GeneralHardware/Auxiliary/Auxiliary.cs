@@ -47,6 +47,7 @@ namespace ZALNERO.Common.GeneralHardware.Auxiliary
     public interface ILedControl
     {
         void SetSingleDiode(int index, LedState value);
+        int SingleDiodeCount { get; }
     }
 
     /// <summary>Tells which LED of the device changed: on (true), off (false) or unknown (null), and which.</summary>

@@ -110,8 +110,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Test.Models.AttenuatorTest
             // The step is 1 in service mode and 5 otherwise, the same finer resolution
             // SingleOutputTest gives its damping list.
             this.AttenuatorLevels = EnumerableTools.RangeMinMax(0, 120, serviceModeHandler ? 1 : 5).ToArray();
-            // Outputs is taken from the test's supported outputs as given.
+            // Outputs and signals are taken from the test's supported ones as given.
             this.Outputs = attenuatorTest.SupportedOutputs;
+            this.Signals = attenuatorTest.SupportedSignals.ToArray();
         }
 
         /// <summary>
@@ -319,7 +320,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Test.Models.AttenuatorTest
         /// <summary>
         /// Gets the signals.
         /// </summary>
-        public TestSignal[] Signals => new[] { TestSignal.Undefined, TestSignal.StationaryTone, TestSignal.PulsedTone };
+        public TestSignal[] Signals { get; }
 
         /// <summary>
         /// Gets the frequencies.
