@@ -102,7 +102,7 @@ namespace CalibrationUiWpf.Tests
         }
 
         [Fact]
-        public void TransducerCalibration_OffersTheOutputsThatHaveATransducer_EachWithTheSignalsOfItsStandard()
+        public void TransducerCalibration_OffersTheOutputsThatHaveATransducer_EachWithTheSignalsOfItsStandard_AndTheUnitsValueForOne()
         {
             MenuModelTests.WaitUntil(() => model.IsConnected);
             // As TransducerCalibration.Activate chooses its outputs (the AD528 reads no plug ids) and lists their signals.
@@ -113,6 +113,18 @@ namespace CalibrationUiWpf.Tests
 
             Assert.Equal(new[] { OutputTransducer.PhoneLeft, OutputTransducer.PhoneRight, OutputTransducer.FreeFieldInternal, OutputTransducer.FreeFieldExternal }, offered);
             Assert.All(offered, output => Assert.NotEmpty(standard.GetCalibrationInfo(setup.GetTransducerSetup(output).TransducerType, FreeFieldMode.Plug, 0)));
+
+            // Choosing the 1 kHz tone of the left phone's list (as OnSignalChanged does) gives the unit's value for it.
+            var tone = standard.GetCalibrationInfo(setup.GetTransducerSetup(OutputTransducer.PhoneLeft).TransducerType, FreeFieldMode.Plug, 0)
+                .First(info => info.Signal == SignalType.PureTone && info.Frequency == 1000);
+            var measurement = model.CreateMeasurement<IAudiometerCalibration>();
+            measurement.Output = OutputTransducer.PhoneLeft;
+            measurement.Signal = tone.Signal;
+            measurement.Frequency = tone.Frequency;
+            measurement.Filter = tone.Filter;
+            measurement.CalibrationLevel = double.MinValue;
+            measurement.UpdateConfiguration();
+            Assert.Equal(2.5, measurement.CalibrationValue, 3);
         }
 
         [Fact]

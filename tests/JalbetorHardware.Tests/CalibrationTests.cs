@@ -252,7 +252,7 @@ namespace JalbetorHardware.Tests
             maximum.Apply();
             var standard = hardware.GetInterface<IAudiometerStandard>();
             Assert.Equal(new[] { 80.0, 90.0 }, standard.GetMaxLevels(SignalType.Warble, TransducerType.FreeFieldLine, new[] { 1000, 2000 },
-                FilterType.Off, LevelMode.Manual, FreeFieldMode.Off, 0).Select(level => level.Level));
+                FilterType.Peaked, LevelMode.Manual, FreeFieldMode.Off, 0).Select(level => level.Level));
             var freeField = Held(unit, 4);
             Assert.Equal(60, freeField.MaxLevels.GetLevel(SignalType.Warble, 1000, FilterType.Peaked));
             Assert.Equal(70, freeField.MaxLevels.GetLevel(SignalType.Warble, 2000, FilterType.Peaked));

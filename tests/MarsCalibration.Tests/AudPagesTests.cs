@@ -162,7 +162,7 @@ namespace MarsCalibration.Tests
                 s.OpenMain();
                 AnswerFileDialog(file, () => Click(s.Main, "buttonSave_Click"));
                 string export = File.ReadAllText(file);
-                Assert.Contains("Key=\"Aud.Left.TDH39.1.1000Hz.0\">23.5<", export);
+                Assert.Contains("Key=\"Aud.Left.TDH39.1.1000Hz.2\">23.5<", export);
                 Assert.Contains("Key=\"Aud.ToneStandard\">ANSI<", export);
                 LeftTone1000();
                 slider.Value = 12;

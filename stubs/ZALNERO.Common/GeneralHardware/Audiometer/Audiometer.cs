@@ -62,7 +62,9 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
         WHITE_PAPER = 25
     }
 
-    /// <summary>The filter (weighting) a signal is calibrated with.</summary>
+    /// <summary>The filter (weighting) a signal is calibrated with. The calibration screens name the same values
+    /// otherwise: LINEAR and Middle the linearized filter (a standard's rows of a linearized transducer), C the
+    /// peaked (non-linear) one, ADF the unweighted linearized (equivalent free field) one.</summary>
     public enum FilterType
     {
         Off = 0,
@@ -71,10 +73,10 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
         Peaked,
         UnweightedLinearized,
         A,
-        Middle,
-        C,
-        ADF,
-        LINEAR
+        Middle = Linearized,
+        C = Peaked,
+        ADF = UnweightedLinearized,
+        LINEAR = Linearized
     }
 
     /// <summary>How a transducer is calibrated: Auto (= DbSpl) shows the calibration level in dB SPL,
