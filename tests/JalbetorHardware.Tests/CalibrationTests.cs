@@ -264,6 +264,37 @@ namespace JalbetorHardware.Tests
         }
 
         [Fact]
+        public void CustomMaximum_IsKeptFromOneConnectionToTheNext_AndALaterSaveKeepsTheStoredMaxima()
+        {
+            var unit = Unit(JalbetorDevice.AD528);
+            var hardware = Connect(JalbetorDevice.AD528);
+            var maximum = hardware.CreateMeasurement<ICustomMaximum>();
+            maximum.Output = OutputTransducer.FreeFieldLeft;
+            maximum.Frequency = 500;
+            maximum.Maximum = 72;
+            maximum.Active = true;
+            maximum.Apply();
+            hardware.GetInterface<ICalibrationManager>().Save();
+            hardware.Disconnect();
+
+            hardware = Connect(JalbetorDevice.AD528);
+            maximum = hardware.CreateMeasurement<ICustomMaximum>();
+            maximum.Output = OutputTransducer.FreeFieldLeft;
+            maximum.Frequency = 500;
+            Assert.Equal(72, maximum.Maximum);
+            Assert.True(maximum.Active);
+            Assert.Equal(FreeFieldConfiguration.Angle0, hardware.GetInterface<ICalibrationSetup>().FreeFieldSetup.FreeFieldConfiguration);
+
+            var setup = hardware.GetInterface<ICalibrationSetup>();
+            setup.GetTransducerSetup(OutputTransducer.PhoneLeft).Serial = "TDH39-L-2001";
+            setup.Apply();
+            hardware.GetInterface<ICalibrationManager>().Save();
+            Assert.Equal("TDH39-L-2001", Held(unit, 0).SerialNumberLeft);
+            Assert.Equal(52, Held(unit, 4).MaxLevels.GetLevel(SignalType.Warble, 500, FilterType.Peaked));
+            Assert.Equal(70, Held(unit, 4).MaxLevels.GetLevel(SignalType.Warble, 1000, FilterType.Peaked));
+        }
+
+        [Fact]
         public void CalibrationLock_LocksRefusesAWrongPasswordAsksForActivationAndUnlocks()
         {
             var unit = Unit(JalbetorDevice.AD528);

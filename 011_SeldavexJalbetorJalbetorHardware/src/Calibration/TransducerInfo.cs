@@ -119,11 +119,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
         }
 
         /// <summary>
-        /// The highest level in dB SPL: the HL-to-SPL level plus the maximum.
+        /// The highest level in dB SPL: the HL-to-SPL level plus the maximum, which the plug holds 20 dB lower
+        /// (CalibrationSetup.SetValues).
         /// </summary>
         public double GetSplMax(SignalType signalType, int frequency, FilterType filterType)
         {
-            return HlToSplLevels.GetLevel(signalType, frequency, filterType) + MaxLevels.GetLevel(signalType, frequency, filterType);
+            return HlToSplLevels.GetLevel(signalType, frequency, filterType) + MaxLevels.GetLevel(signalType, frequency, filterType) + 20;
         }
     }
 }

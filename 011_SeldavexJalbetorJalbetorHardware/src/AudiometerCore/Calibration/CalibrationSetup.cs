@@ -78,6 +78,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       AddIfSupported(OutputTransducer.Bone);
       AddIfSupported(OutputTransducer.FreeFieldInternal);
       AddIfSupported(OutputTransducer.FreeFieldExternal);
+      if (SupportedOutputs.Contains(OutputTransducer.LeftFreeField))
+        FreeFieldSetup = new FreeFieldSetup(transducerSetups[OutputTransducer.LeftFreeField]);
       calibrationManager.CalibrationChanged += OnCalibrationChanged;
     }
 

@@ -150,12 +150,15 @@ namespace ZALNERO.Common.AudiometerCore.Calibration
 
     /// <summary>While Active, a custom maximum (dB HL) of a signal and frequency replaces the standard's when it is
     /// lower. Levels come from Load (Transducer[@Type]/Level[@Signal][@Frequency] elements) or SetMaximumLevels; the
-    /// positional form keeps the levels in the order of the device's calibration keys, for the device.</summary>
+    /// positional form takes the maxima a device holds, in the order of its calibration keys.</summary>
     public class CustomFreeFieldStandard : ICustomStandard, IStandardCorrection
     {
+        /// <summary>The frequencies of a device's calibration keys, in their order.</summary>
+        private static readonly int[] DeviceFrequencies =
+            { 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000, 8000, 9000, 10000, 11200, 12500, 14000, 16000, 18000, 20000 };
         private readonly MaxLevelsChangeObserver observer;
         private readonly Dictionary<TransducerType, List<LevelInfo>> levels = new Dictionary<TransducerType, List<LevelInfo>>();
-        private readonly Dictionary<TransducerType, double[]> positional = new Dictionary<TransducerType, double[]>();
+        private readonly AudiometerStandard table = new AudiometerStandard(AudiometerStandard.LoadAudiometerStandard(), new CalibrationConditions(null));
 
         public CustomFreeFieldStandard(MaxLevelsChangeObserver observer)
         {
@@ -186,10 +189,16 @@ namespace ZALNERO.Common.AudiometerCore.Calibration
             observer.Notify(transducerType);
         }
 
+        /// <summary>The maxima (dB SPL) in the order of a device's calibration keys: the tone and the warble tone at
+        /// each of its frequencies, then the noises. Each becomes the maximum (dB HL) of its signal and frequency through
+        /// the table's reference level; a key the table has no value for is left out.</summary>
         public void SetMaximumLevels(TransducerType transducerType, double[] maxLevels)
         {
-            positional[transducerType] = maxLevels;
-            observer.Notify(transducerType);
+            var references = table.GetCalibrationInfo(transducerType, FreeFieldMode.Off, 0);
+            var keys = DeviceFrequencies.SelectMany(frequency => new[] { SignalType.Tone, SignalType.Warble }.Select(signal =>
+                references.FirstOrDefault(info => info.Signal == signal && info.Frequency == frequency)));
+            SetMaximumLevels(transducerType, keys.Zip(maxLevels, (info, level) => new { info, level }).Where(key => key.info != null)
+                .Select(key => new LevelInfo { SignalType = key.info.Signal, Frequency = key.info.Frequency, Level = Math.Round(key.level - key.info.HlSplConversion, 1) }));
         }
 
         public IEnumerable<LevelInfo> GetMaxLevels(TransducerType transducerType) =>
