@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Windows;
+using System.Windows.Data;
 
 using Seldavex.Common.CalibrationUiWpf.MenuControl;
 using SELDAVEX.Common.UI.Controls;
@@ -16,7 +18,13 @@ namespace Seldavex.Common.CalibrationUiWpf.Extentions
 			masterMenu.Items.AddRange(
 				calibrationGroup.Controls
 					.Where(controlItem => controlItem?.CalibrationControl != null)
-					.Select(controlItem => new MainMenuItem { Header = controlItem.Name, Tag = controlItem }));
+					.Select(controlItem =>
+					{
+						// The entry can be chosen while its item is enabled.
+						var menuItem = new MainMenuItem { Header = controlItem.Name, Tag = controlItem };
+						menuItem.SetBinding(UIElement.IsEnabledProperty, new Binding(nameof(controlItem.IsEnabled)) { Source = controlItem });
+						return menuItem;
+					}));
 			return masterMenu;
 		}
 	}

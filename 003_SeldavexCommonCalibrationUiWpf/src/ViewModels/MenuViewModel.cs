@@ -1,9 +1,12 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Threading;
 using SELDAVEX.Common.UI.Controls;
+using Seldavex.Common.CalibrationUiWpf.Extentions;
 using Seldavex.Common.CalibrationUiWpf.Models;
+using ZALNERO.Common.CommonTools.CollectionTools;
 using ZALNERO.Common.CommonTools.MvvmTools;
 using ZALNERO.Common.CommonWpfTools.Extentions;
 
@@ -15,11 +18,18 @@ namespace Seldavex.Common.CalibrationUiWpf.ViewModels
         public MenuViewModel(MenuModel menuModel)
         {
             MenuModel = menuModel;
+            menuModel.CalibrationGroups.ForEach(group => Menus.Add(group.CreateMenu()));
+            menuModel.CalibrationGroups.CollectionChanged += (sender, e) => e.NewItems?.OfType<MenuControl.ICalibrationGroup>().ForEach(group => Menus.Add(group.CreateMenu()));
             menuModel.Subscribe(() => menuModel.CurrentControl, EnsureExpanded, true);
             dispatcher = Dispatcher.CurrentDispatcher;
         }
 
         public MenuModel MenuModel { get; }
+
+        /// <summary>
+        /// The menu of each group in MenuModel.CalibrationGroups (CreateMenu), the tree MenuView shows.
+        /// </summary>
+        public ObservableCollection<MainMenuItem> Menus { get; } = new ObservableCollection<MainMenuItem>();
 
         public DependencyObject Owner { get; private set; }
 
