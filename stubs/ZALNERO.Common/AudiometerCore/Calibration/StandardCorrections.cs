@@ -158,7 +158,6 @@ namespace ZALNERO.Common.AudiometerCore.Calibration
             { 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000, 8000, 9000, 10000, 11200, 12500, 14000, 16000, 18000, 20000 };
         private readonly MaxLevelsChangeObserver observer;
         private readonly Dictionary<TransducerType, List<LevelInfo>> levels = new Dictionary<TransducerType, List<LevelInfo>>();
-        private readonly AudiometerStandard table = new AudiometerStandard(AudiometerStandard.LoadAudiometerStandard(), new CalibrationConditions(null));
 
         public CustomFreeFieldStandard(MaxLevelsChangeObserver observer)
         {
@@ -194,7 +193,8 @@ namespace ZALNERO.Common.AudiometerCore.Calibration
         /// the table's reference level; a key the table has no value for is left out.</summary>
         public void SetMaximumLevels(TransducerType transducerType, double[] maxLevels)
         {
-            var references = table.GetCalibrationInfo(transducerType, FreeFieldMode.Off, 0);
+            var references = new AudiometerStandard(AudiometerStandard.LoadAudiometerStandard(), new CalibrationConditions(null))
+                .GetCalibrationInfo(transducerType, FreeFieldMode.Off, 0);
             var keys = DeviceFrequencies.SelectMany(frequency => new[] { SignalType.Tone, SignalType.Warble }.Select(signal =>
                 references.FirstOrDefault(info => info.Signal == signal && info.Frequency == frequency)));
             SetMaximumLevels(transducerType, keys.Zip(maxLevels, (info, level) => new { info, level }).Where(key => key.info != null)
