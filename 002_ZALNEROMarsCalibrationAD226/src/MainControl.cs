@@ -55,6 +55,12 @@ namespace ZALNERO.Mars.CalibrationAD226
 
 		public void Deactivate()
 		{
+			// Unhooked here too: a lost connection while another page is shown must not reach
+			// this control without its hardware.
+			if (hardware != null)
+			{
+				hardware.ConnectionLost -= OnConnectionLost;
+			}
 			hardware = null;
 		}
 

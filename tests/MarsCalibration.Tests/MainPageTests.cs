@@ -82,6 +82,15 @@ namespace MarsCalibration.Tests
                 s.Device.Reload();
                 Assert.Equal(next, s.Device.NextCalibrationDate);
                 Assert.Equal(DateTime.Today, s.Device.LastCalibrationDate.Date);
+
+                // The unit is unplugged while the saved message shows, with Main deactivated for the save.
+                ZALNERO.Common.UI.MessageBox.Handler = (text, caption, buttons, icon) =>
+                {
+                    s.Device.Present = false;
+                    return DialogResult.OK;
+                };
+                Click(s.Form, "buttonSave_Click");
+                Assert.False(Get<Button>(s.Main, "buttonReadHw").Enabled);
             }
         }
 
