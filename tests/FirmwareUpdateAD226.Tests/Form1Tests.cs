@@ -83,6 +83,37 @@ namespace FirmwareUpdateAD226.Tests
             }
         }
 
+        /// <summary>An Intel HEX record: type, 16-bit address, data, checksum.</summary>
+        private static string Record(int type, int address, params byte[] data)
+        {
+            var bytes = new[] { (byte)data.Length, (byte)(address >> 8), (byte)address, (byte)type }.Concat(data).ToArray();
+            return ":" + string.Concat(bytes.Select(b => b.ToString("X2"))) + ((byte)-bytes.Sum(b => b)).ToString("X2") + "\n";
+        }
+
+        private static readonly byte[] Low = Enumerable.Range(0, 16).Select(i => (byte)(i + 1)).ToArray();
+        private static readonly byte[] High = Encoding.ASCII.GetBytes("Mar 04 2021 12:00:00 1.14\0");
+
+        /// <summary>A hex image whose high region starts 0x100 above its base.</summary>
+        private static MemoryStream Image() => new MemoryStream(Encoding.ASCII.GetBytes(Record(4, 0, 0, 0) + Record(0, 0x8000, Low)
+            + Record(4, 0, 0x80, 0) + Record(0, 0x100, High) + Record(1, 0)));
+
+        [Fact]
+        public void Upgrade_WritesAHighRegionAboveItsBase_ThenAPlainImageWithoutAHighRegion()
+        {
+            var hardware = MarsHardware.FindDevices(8).Single();
+            hardware.Load(Image(), null);
+            hardware.Send();
+            Assert.Equal(Low, Device.Region(1));
+            Assert.Equal(High, Device.Region(2));
+
+            var plain = Enumerable.Range(0, 32).Select(i => (byte)(0xF0 - i)).ToArray();
+            hardware.Load(new MemoryStream(plain), null);
+            Device.Received.Clear();
+            hardware.Send();
+            Assert.Equal(plain, Device.Region(1));
+            Assert.DoesNotContain(Device.Received, r => r.StartsWith("SetWriteMemoryInit 2"));
+        }
+
         [Fact]
         public void Close_EndsTheProgram()
         {
@@ -99,6 +130,13 @@ namespace FirmwareUpdateAD226.Tests
             SimulatedDevice.NoDevice = true;
             Assert.Throws<DeviceNotFoundException>(() => hardware.Send());
             Assert.Empty(Device.Received);
+
+            // A unit that restarts for the upgrade and does not come back.
+            SimulatedDevice.NoDevice = false;
+            hardware.Load(Image(), null);
+            hardware.ProgressChanged += p => SimulatedDevice.NoDevice |= p > 0;
+            Assert.Throws<DeviceNotFoundException>(() => hardware.Send());
+            Assert.Equal(new[] { "SetBootInfo 0 0 0 0", "Reset" }, Device.Received);
         }
     }
 }

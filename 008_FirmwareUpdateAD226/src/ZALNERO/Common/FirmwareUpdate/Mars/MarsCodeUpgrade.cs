@@ -85,6 +85,8 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             }
             data1 = new MemoryStream(length);
             data.Copy(data1);
+            // Such content has no high region, so none from an earlier hex file is sent with it.
+            data2 = new MemoryStream();
             FileFirmwareVersion = version;
         }
 
@@ -170,7 +172,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             if (offset == 0x0)
                 IsBootLoader = minAddress == 0x0;
             if (minAddress != offset)
-                offset = minAddress - offset;
+                offset = minAddress;
             var length = (int)(maxAddress - offset);
             // The length is rounded up to an even count, so 0x1FFF becomes 0x2000.
             if ((length & 1) != 0)

@@ -24,6 +24,8 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
         /// </summary>
         private double progressScale = 0.33;
         private double progressOffset = 0.33;
+        /// <summary>How long a reset may take, to leave the bus or to come back on it.</summary>
+        private static readonly TimeSpan RestartTimeout = TimeSpan.FromSeconds(20);
 
         public event Action<double> ProgressChanged = b => { };
 
@@ -103,6 +105,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
         private void WaitForConnection(long serial, bool waitForConnect, double startProgress, double endProgress)
         {
             var progress = startProgress;
+            var end = DateTime.UtcNow + RestartTimeout;
             while (true)
             {
                 ProgressChanged.Invoke(progress);
@@ -110,6 +113,8 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
                 var isConnected = serials.Contains(serial);
                 if ((isConnected && waitForConnect) || (!isConnected && !waitForConnect))
                     break;
+                if (DateTime.UtcNow > end)
+                    throw new DeviceNotFoundException(waitForConnect ? "Hardware did not come back after the reset" : "Hardware did not restart");
                 // Progress rises 0.01 per 100 ms poll and is capped at endProgress.
                 progress = Math.Min(progress + 0.01, endProgress);
                 Thread.Sleep(100);
