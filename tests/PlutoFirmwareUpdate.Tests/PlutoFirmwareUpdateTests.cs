@@ -139,6 +139,16 @@ namespace PlutoFirmwareUpdate.Tests
         }
 
         [Fact]
+        public void Auto_WithNoUnit_ClosesByItself_EvenWhenTheSearchEndsBeforeTheFormIsShown()
+        {
+            SimulatedDevice.NoDevice = true;
+            var form = new AutoForm(null, false);
+            Get<Thread>(form, "updateThread").Join();
+            Assert.Empty(RunAutoForm(form));
+            Assert.Empty(shown);
+        }
+
+        [Fact]
         public void FirmwareFile_OffersEveryUnit_AndWritesTheFilesImage()
         {
             var image = WriteImage(1, 9);

@@ -244,8 +244,14 @@ namespace ZALNERO.Common.CodeDownloader.Pluto
         public void Send()
         {
             Communication.Connect(serial);
-            this.mcuUpgrade.Send();
-            Communication.Disconnect();
+            try
+            {
+                this.mcuUpgrade.Send();
+            }
+            finally
+            {
+                Communication.Disconnect();
+            }
         }
 
         public HardwareInformationTypes SupportedChanges

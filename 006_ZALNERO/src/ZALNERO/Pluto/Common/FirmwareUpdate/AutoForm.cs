@@ -49,6 +49,9 @@ namespace ZALNERO.Pluto.Common.FirmwareUpdate
                 firmwareStream = new System.IO.FileStream(fileName, FileMode.Open, System.IO.FileAccess.Read);
             }
 
+            // The handle is made here, on the UI thread, so that the worker's messages are posted to
+            // this thread even when they come before the form is shown.
+            CreateHandle();
             // Search and upload run off the UI thread. FormClosing wakes this thread and joins it.
             updateThread = new Thread(UpdateThread);
             updateThread.Name = "Firmware Update Thread";
@@ -104,13 +107,17 @@ namespace ZALNERO.Pluto.Common.FirmwareUpdate
                     {
                         // Found an update for this device, prompt if it is OK to update
                         string str = string.Format(promptFormat, hardware, FirmwareTools.GetVersion(hardware.FileFirmwareVersion));
+                        // The answer is reset before the prompt shows, so a quick Yes is kept, and
+                        // under the lock that closing takes, so a Cancel is never overwritten.
+                        lock (promptEvent)
+                        {
+                            // The auto form is shut down - user hit the cancel button
+                            if (result == DialogResult.Cancel)
+                                return;
+                            // Wait for an answer from the user
+                            result = DialogResult.No;
+                        }
                         this.UpdateMessage(str, true, false);
-
-                        // The auto form is shut down - user hit the cancel button
-                        if (result == DialogResult.Cancel)
-                            return;
-                        // Wait for an answer from the user
-                        result = DialogResult.No;
                         // Blocks until Yes, No or closing the form sets the event. AutoResetEvent
                         // releases one wait per Set.
                         promptEvent.WaitOne();
@@ -175,7 +182,8 @@ namespace ZALNERO.Pluto.Common.FirmwareUpdate
         private void AutoForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Cancel plus Set wakes a worker waiting for an answer, so the Join below can return.
-            result = DialogResult.Cancel;
+            lock (promptEvent)
+                result = DialogResult.Cancel;
             this.promptEvent.Set();
             this.updateThread.Join();
         }
@@ -188,6 +196,11 @@ namespace ZALNERO.Pluto.Common.FirmwareUpdate
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // A firmware file is released; the embedded image is shared and stays open.
+            if (disposing && firmwareStream is FileStream)
+            {
+                firmwareStream.Dispose();
             }
             base.Dispose(disposing);
         }
