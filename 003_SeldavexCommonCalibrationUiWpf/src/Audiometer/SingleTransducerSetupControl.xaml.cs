@@ -155,6 +155,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                 if (transducerSetupLeft != null)
                 {
                     SetTransducerType(TransducerType.NONE);
+                    UpdateTransducerType();
                 }
                 IsEnabled = false;
             }

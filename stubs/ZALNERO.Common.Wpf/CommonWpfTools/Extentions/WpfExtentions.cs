@@ -92,9 +92,11 @@ namespace ZALNERO.Common.CommonWpfTools.Extentions
             return comboBox.SelectedItem is T item ? item : defaultValue;
         }
 
-        /// <summary>Fills the combo box with the wrapped values, shown by their names.</summary>
+        /// <summary>Fills the combo box with the wrapped values, shown by their names; SelectedValue is the
+        /// wrapped value.</summary>
         public static void SetValues<T>(this ComboBox comboBox, IEnumerable<EnumValueWrapper<T>> values)
         {
+            comboBox.SelectedValuePath = "Value";
             comboBox.Items.Clear();
             foreach (var value in values)
                 comboBox.Items.Add(value);
