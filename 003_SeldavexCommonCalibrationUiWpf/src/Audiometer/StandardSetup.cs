@@ -192,7 +192,14 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                 return;
             }
 
-            this.standard.PreferredCalibrationLevel = this.comboBoxLevel.GetSelectedEnumWrapper(this.standard.PreferredCalibrationLevel);
+            var newLevel = this.comboBoxLevel.GetSelectedEnumWrapper(this.standard.PreferredCalibrationLevel);
+            if (newLevel == this.standard.PreferredCalibrationLevel)
+            {
+                return;
+            }
+
+            this.standard.PreferredCalibrationLevel = newLevel;
+            this.ValuesChanged();
         }
     }
 }
