@@ -112,9 +112,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
             if (IsFreeField(transducerType))
             {
                 freeFieldMode = radioButtonMonoral.IsChecked == true ? FreeFieldMode.MONORAL : FreeFieldMode.BINAURAL;
-                // Assumes an angle is selected; a free field type with an empty angle list would
-                // fail on this unboxing.
-                angle = (Int32)comboBoxAngle.SelectedItem;
+                // The constructor selects the type before it fills the angles, and the angle list
+                // is empty without a free field setup: with no angle selected, 0 is used.
+                angle = comboBoxAngle.SelectedItem as Int32? ?? 0;
             }
             var args = new TypeFreeFieldMode(transducerType, freeFieldMode, angle);
             listView.Items.Clear();
@@ -195,11 +195,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                         }
                     }
                 }
-                catch (IOException)
+                catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
                 {
-                    // Only IOException is caught; any other exception from opening or writing the
-                    // file propagates.
-                    MessageBoxMaster.Show("Error exporting, acces to file denied.", "", MessageBoxButton.OK);
+                    // I/O errors and denied access are reported with their own message; any other
+                    // exception from opening or writing the file propagates.
+                    MessageBoxMaster.Show("Error exporting: " + exception.Message, "", MessageBoxButton.OK);
                 }
             }
         }
