@@ -297,6 +297,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
 
         private void UpdateAdjustSlider(SignalWrapper signalWrapper)
         {
+            // With no signal selected (an empty list, or cleared after a not-calibrated error)
+            // there is no signal to show.
+            if (signalWrapper == null) return;
             // The flag stops OnDampingChanged from treating these programmatic slider changes as
             // user edits.
             updating = true;
@@ -332,7 +335,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
 
         private void OnDampingChanged(object sender, EventArgs e)
         {
-            if (updating || measurement == null) return;
+            if (updating || measurement == null || currentSignalWrapper == null) return;
             var newGain = adjustControlDamping.Value;
             // Differences of 0.0001 or less are ignored, so slider rounding is not recorded as an
             // edit.
