@@ -27,11 +27,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
 			measurement.BatteryCurrent += OnBatteryCurrentMeasured;
 			// Fixed 1.5 V test voltage for the current calibration.
 			measurement.TestVoltage = 1.5;
-			// Limits go in before the offset value, so the value is held to the hardware range.
+			// Limits go in before each value, so the value is held to the hardware range.
 			adjustControlCurrentOffset.SetLimits(measurement.CurrentOffsetLimits);
 			adjustControlCurrentOffset.Value = measurement.CurrentOffset;
-			adjustControlCurrentGain.Value = measurement.CurrentGain;
 			adjustControlCurrentGain.SetLimits(measurement.CurrentGainLimits);
+			adjustControlCurrentGain.Value = measurement.CurrentGain;
 			measurement.Start();
 		}
 

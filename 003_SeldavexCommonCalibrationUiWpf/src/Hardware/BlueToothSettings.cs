@@ -33,8 +33,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
         public void Activate(IGeneralHardware hardware)
         {
             bluetoothSetup = hardware.GetInterface<IBluetoothSetup>();
-            // Hardware without a Bluetooth interface leaves bluetoothSetup null, and the button
-            // handlers below do not check for that.
+            // Hardware without a Bluetooth interface leaves bluetoothSetup null, so the page is
+            // disabled and its buttons cannot reach the handlers below.
+            IsEnabled = bluetoothSetup != null;
             if (bluetoothSetup == null) return;
 
             comboBoxBaudRate.SelectedItem = bluetoothSetup.BaudRate;
@@ -54,7 +55,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
 
         private void buttonSendBaudRate_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            // With nothing selected, unboxing the null SelectedItem throws.
+            // A module reporting a rate that is not offered leaves nothing selected: nothing to send.
+            if (comboBoxBaudRate.SelectedItem == null) return;
             bluetoothSetup.BaudRate = (int)comboBoxBaudRate.SelectedItem;
         }
 

@@ -270,7 +270,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
 		{
 			// Queued on the control's dispatcher, because the handler touches IsEnabled, the
 			// message box and the measurement. The shoulder box flag is ignored; only the probe
-			// status locks or unlocks the screen.
+			// status locks or unlocks the screen, and a change while the probe stays off leaves the
+			// running measurement and selection as they are.
 			Dispatcher.BeginInvoke(new Action(() =>
 				                                  {
 					                                  if (probeStatusOn)
@@ -288,7 +289,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
 						                                                        string.Empty, MessageBoxButton.OK,
 						                                                        MessageBoxImage.None);
 					                                  }
-					                                  else
+					                                  else if (!IsEnabled)
 					                                  {
 						                                  Init();
 					                                  }
