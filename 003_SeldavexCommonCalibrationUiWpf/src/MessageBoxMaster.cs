@@ -21,8 +21,8 @@ namespace Seldavex.Common.CalibrationUiWpf
         public static IDialogManager DialogManager { private get; set; }
 
         /// <summary>
-        /// Tracks the open dialogs so CloseAll can close them; it is touched from several threads
-        /// without a lock.
+        /// Tracks the open dialogs so CloseAll can close them; it is touched from several threads,
+        /// so it is only used under its own lock.
         /// </summary>
         private static readonly List<IDialog> dialogList = new List<IDialog>(); 
         public static MessageBoxResult Show(string message, string caption = "",
@@ -30,11 +30,11 @@ namespace Seldavex.Common.CalibrationUiWpf
         {
             var dialog = DialogManager
                 .CreateMessageDialog(message, caption, ConvertButtons(dialogButtons), ConvertIcon(dialogIcon));
-            dialogList.Add(dialog);
+            lock (dialogList) dialogList.Add(dialog);
             // Show blocks until the dialog closes, so the entry is in the list only while it is
             // visible.
             var rs = dialog.Show();
-            dialogList.Remove(dialog);
+            lock (dialogList) dialogList.Remove(dialog);
             return rs;
         }
 
@@ -50,34 +50,33 @@ namespace Seldavex.Common.CalibrationUiWpf
         {
             var dialog = DialogManager
                 .CreateCustomContentDialog(content, caption, ConvertButtons(dialogButtons), ConvertIcon(dialogIcon));
-            dialogList.Add(dialog);
+            lock (dialogList) dialogList.Add(dialog);
             var rs = dialog.Show();
-            dialogList.Remove(dialog);
+            lock (dialogList) dialogList.Remove(dialog);
             return rs;
         }
 
         /// <summary>
-        /// Returns at once; the dialog is created on a worker thread and closed once closeEvent is
+        /// Returns at once; the dialog is shown on a worker thread and closed once closeEvent is
         /// set.
         /// </summary>
         public static void ShowCustomModeless(UIElement content,
             ManualResetEvent closeEvent,
             string caption = "", MessageBoxImage dialogIcon = MessageBoxImage.None)
         {
-            IMessageDialog dialog = null;
+            // Created before either task starts, so the closing task always has the dialog, even
+            // when the event is already set.
+            IMessageDialog dialog = DialogManager.CreateCustomContentDialog(content, caption, DialogButtons.No, DialogIcon.None, MessageBoxResult.None);
+            lock (dialogList) dialogList.Add(dialog);
             Task.Run(() =>
             {
-                dialog = DialogManager.CreateCustomContentDialog(content, caption, DialogButtons.No, DialogIcon.None, MessageBoxResult.None);
-                dialogList.Add(dialog);
                 dialog.Show();
             });
 
             Task.Run(() =>
             {
                 closeEvent.WaitOne();
-                // If the event is already set, this can run before the first task has assigned the
-                // dialog.
-                dialogList.Remove(dialog);
+                lock (dialogList) dialogList.Remove(dialog);
 
                 dialog.Close();
             });
@@ -105,6 +104,8 @@ namespace Seldavex.Common.CalibrationUiWpf
             // Started before Show because Show blocks until the dialog closes.
             task.Start();
             dialog.Show();
+            // Rethrows what the background action threw, so the caller does not take it for done.
+            task.GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -124,11 +125,16 @@ namespace Seldavex.Common.CalibrationUiWpf
 
         public static void CloseAll()
         {
-            foreach (var dialog in dialogList)
+            IDialog[] dialogs;
+            lock (dialogList)
+            {
+                dialogs = dialogList.ToArray();
+                dialogList.Clear();
+            }
+            foreach (var dialog in dialogs)
             {
                 dialog.Close();
             }
-            dialogList.Clear();
         }
 
         private static DialogButtons ConvertButtons(MessageBoxButton? messageBoxButton)
