@@ -103,8 +103,9 @@ namespace Seldavex.Common.CalibrationUiWpf
         }
 
         /// <summary>
-        /// Return advances the first box in the array that is not yet at its last item, so the
-        /// first box is the fastest-changing one.
+        /// Return advances the first box in the array that is not yet at its last item and sets
+        /// the boxes before it back to their first item, so the first box is the fastest-changing
+        /// one.
         /// </summary>
         private void AdjustControlKeyDown(object sender, KeyEventArgs e)
         {
@@ -113,13 +114,17 @@ namespace Seldavex.Common.CalibrationUiWpf
                 if (Keyboard.Modifiers == ModifierKeys.None)
                 {
                     BeforeAutoSelectComboBox();
+                    var predecessors = new List<ComboBox>();
                     foreach (var comboBox in AutoSelectComboBoxes)
                     {
                         if (SelectNextComboItem(comboBox))
                         {
+                            foreach (var predecessor in predecessors)
+                                predecessor.SelectedIndex = 0;
                             AfterAutoSelectComboBox();
                             return;
                         }
+                        predecessors.Add(comboBox);
                     }
                 }
                 else if (Keyboard.Modifiers == ModifierKeys.Shift)
