@@ -38,6 +38,7 @@ namespace Seldavex.Common.CalibrationUiWpf
         public static void Initialize(IGeneralHardware newHardware, bool? isImpedanceSupported)
         {
             hardware = newHardware;
+            hardwareModel = null;
 
             impedanceSupported = isImpedanceSupported == true;
             // On a missing or disconnected device the earlier booter and module id stay in place.
@@ -52,8 +53,8 @@ namespace Seldavex.Common.CalibrationUiWpf
         }
         public static void Initialize(IHardwareModel newHardwareModel, bool? isImpedanceSupported)
         {
+            Initialize(newHardwareModel.Hardware, isImpedanceSupported);
             hardwareModel = newHardwareModel;
-            Initialize(hardwareModel.Hardware, isImpedanceSupported);
         }
 
         public static void Disconnect()

@@ -39,6 +39,7 @@ namespace Seldavex.Common.CalibrationUiWpf
                 if( stringText != null )
                 {
                     Text = stringText;
+                    contentContainer.Content = textBlockInstructions;
                     return;
                 }
                 contentContainer.Content = value;

@@ -22,10 +22,7 @@ namespace Seldavex.Common.CalibrationUiWpf
         {
             int enteredCode = textBoxPassword.Text.GetHashCode();
 
-            if (!PasswordOk(passwordCode, enteredCode))
-            {
-                DialogResult = false;
-            }
+            DialogResult = PasswordOk(passwordCode, enteredCode);
         }
 
         internal static bool PasswordOk(int passwordCode, int enteredCode)

@@ -108,6 +108,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
     public void Deactivate()
     {
       attenuatorTest.SafeStop(hardware);
+      if (fftView != null)
+        attenuatorTest.NewFft -= fftView.OnNewMainFftMeasurement;
       fftView?.Close();
       fftView = null;
     }

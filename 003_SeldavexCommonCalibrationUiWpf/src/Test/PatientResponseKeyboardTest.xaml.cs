@@ -80,9 +80,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
                 keyboard.KeyDown += keyboard_KeyDown;
                 keyboard.KeyUp += keyboard_KeyUp;
 
-                // A null version from the keyboard is shown as the unknown or not-connected
-                // resource text.
-                var keyboardVersion = hardware.GetInterface<IVersionInfo>().ReadAdditionalVersion("Keyboard");
+                // A null version from the keyboard, or no version interface, is shown as the
+                // unknown or not-connected resource text.
+                var keyboardVersion = hardware.GetInterface<IVersionInfo>()?.ReadAdditionalVersion("Keyboard");
                 
                 labelFirmwareversion.Content = (keyboardVersion == null)
                     ? string.Format(versionFormat, Properties.Resources.UnknownNotConnected)
@@ -242,11 +242,12 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
         {
             try
             {
-                // Any exception from calibration is swallowed, so a click never ends the page.
+                // Any exception from calibration is reported, so a click never ends the page.
                 keyboard.Calibrate();
             }
             catch
             {
+                MessageBoxMaster.Show(Properties.Resources.CalibrationFailed, Properties.Resources.Warning);
             }
         }
     }
