@@ -135,6 +135,8 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
             var lowLevel = hardware.GetFeatureSupported("LowLevelCouplerMicrophone");
 
             baseLimits = highFrequencySupported ? BaseLimitsHighFrequency : BaseLimitsLowFrequency;
+            // The band's frequency points follow the limit table in use, one per row.
+            limitsCurve.XData = limitsCurve.XData2 = baseLimits.Select(values => values[0]).ToArray();
             maxFrequency = highFrequencySupported ? 16000 : 10000;
             graph.XAxis.Max = maxFrequency;
 
@@ -266,9 +268,10 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
                 // reset.
                 buttonDelete.IsEnabled = buttonStart.IsEnabled = false;
             }
-            catch (Exception)
+            catch (Exception exception)
             {
                 ApplyStoppedUi();
+                MessageBoxMaster.Show(exception.Message);
             }
         }
 

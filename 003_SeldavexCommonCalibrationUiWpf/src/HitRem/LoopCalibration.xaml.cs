@@ -29,7 +29,7 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
         /// CanUncalibrate has no change notification, so it is assigned before DataContext and
         /// InitializeComponent so the Visibility binding reads its final value.
         /// </summary>
-        public LoopCalibration(InputTransducer inputTransducer, string plugName = null, bool canUncalibrate = true, short minimum = 16000, short maximum = 16000,
+        public LoopCalibration(InputTransducer inputTransducer, string plugName = null, bool canUncalibrate = true, short minimum = 9000, short maximum = 16000,
                                short defaulValue = 12500)
         {
             CanUncalibrate = canUncalibrate;

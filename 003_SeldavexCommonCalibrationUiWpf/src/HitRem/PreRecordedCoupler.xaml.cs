@@ -159,12 +159,14 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
                 // Start throws, the stored curve is shown again.
                 ClearData();
                 measurement.Start();
+                // Start stays enabled when Start throws, so the user can try again.
+                buttonStart.IsEnabled = false;
             }
-            catch (Exception)
+            catch (Exception exception)
             {
                 SetCurveData();
+                MessageBoxMaster.Show(exception.Message);
             }
-            buttonStart.IsEnabled = false;
         }
 
         private void buttonDelete_Click(object sender, EventArgs e)

@@ -162,7 +162,11 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
 				measurement.Start();
 				buttonStart.IsEnabled = false;
 			}
-			catch (Exception) { SetCurveData(); }
+			catch (Exception exception)
+			{
+				SetCurveData();
+				MessageBoxMaster.Show(exception.Message);
+			}
 		}
 
 		private void OnDeleteLocal(object sender, EventArgs e)
