@@ -29,6 +29,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
         /// </summary>
         private bool updating;
         private IProbeShoulderBoxStatus probeShoulderBoxStatus;
+        /// <summary>
+        /// Kept while active, so a probe switched on later can create the measurement that an
+        /// activation with the probe off skipped.
+        /// </summary>
+        private IGeneralHardware hardware;
 
         public event ValuesChangedDelegate ValuesChanged = () => { };
 
@@ -48,11 +53,13 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
         {
             // A second activation while the measurement is running does nothing.
             if (measurement != null && measurement.Running) return;
+            this.hardware = hardware;
             probeShoulderBoxStatus = hardware.GetInterface<IProbeShoulderBoxStatus>();
             // Without a status interface the control stays usable. With the probe off, it returns
             // before the measurement is created.
             if (probeShoulderBoxStatus != null)
             {
+                probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged -= Setup_ProbeShoulderBoxStatusChanged;
                 probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged += Setup_ProbeShoulderBoxStatusChanged;
                 var enabled = probeShoulderBoxStatus.ProbeStatusOn;
                 IsEnabled = enabled;
@@ -85,6 +92,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             }
             calibrationController.Deactivate();
             measurement = null;
+            hardware = null;
         }
 
         #endregion
@@ -92,6 +100,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
         public void Navigate(bool goForward)
         {
+            // With the probe off since activation there is no measurement and no frequency yet.
+            if (measurement == null) return;
             // Computes gain for the current tone before moving to the next.
             CalculateGain();
             CalibrationController.Navigate(goForward, comboBoxFrequency);
@@ -149,8 +159,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                 // guard.
                 comboBoxFrequency.SelectedIndex = -1;
             }
-            catch (ArgumentOutOfRangeException)
+            catch (ArgumentOutOfRangeException exception)
             {
+                MessageBoxMaster.Show(exception.Message);
             }
             adjustControlAdjust.Focus();
         }
@@ -245,10 +256,12 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             Dispatcher?.BeginInvoke(new Action(() =>
             {
                 // Reacts only to a change. When the probe comes back on, the frequency is
-                // reapplied so the measurement restarts or reconfigures.
+                // reapplied so the measurement restarts or reconfigures; after an activation with
+                // the probe off, the activation is completed instead.
                 if (IsEnabled == probeStatusOn) return;
                 IsEnabled = probeStatusOn;
-                if (probeStatusOn) OnFrequencyChanged(null, null);
+                if (probeStatusOn && measurement == null && hardware != null) Activate(hardware);
+                else if (probeStatusOn) OnFrequencyChanged(null, null);
             }));
         }
     }

@@ -108,6 +108,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             var img = new Bitmap(stream);
             // Only the saved image is rotated. Bytes holds the file as read.
             img.RotateFlip(RotateFlipType.Rotate270FlipNone);
+            // The previous download's bitmap is released before it is replaced.
+            image?.Dispose();
             image = img;
             var b = new byte[stream.Length];
             stream.Position = 0;
@@ -119,7 +121,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
         private void buttonSave_Click(object sender, RoutedEventArgs e)
         {
-            var sf = new Microsoft.Win32.SaveFileDialog {Filter = "BMP (*.bmp)|*.*", DefaultExt = "bmp", OverwritePrompt = true};
+            var sf = new Microsoft.Win32.SaveFileDialog {Filter = "BMP (*.bmp)|*.bmp", DefaultExt = "bmp", OverwritePrompt = true};
             if (sf.ShowDialog() == true)
             {
                 image.Save(sf.FileName);

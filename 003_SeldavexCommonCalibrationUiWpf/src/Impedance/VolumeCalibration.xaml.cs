@@ -166,8 +166,10 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
         {
             ValuesChanged();
 
+            // Read now: the run thread sets the next frequency before the queued text is written.
+            var frequency = measurement.Frequency;
             Dispatcher.BeginInvoke(new Action(() => textBoxResult.Text +=
-                string.Format("Frequency: {0} Hz, result: {1:0.0000}\r\n", measurement.Frequency, uncalibratedValue)));
+                string.Format("Frequency: {0} Hz, result: {1:0.0000}\r\n", frequency, uncalibratedValue)));
         }
 
         private void OnCalibrationComplete(CalibrationResult calibrationResult)

@@ -18,6 +18,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Models
     {
         private readonly IVolumeCalibrationSingleCavity volumeCalibration;
         private readonly Action valuesChangedAction;
+        private readonly object startLock = new object();
 
         private double measuredValue;
         private bool isEnabled;
@@ -34,8 +35,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Models
             // sets the result text.
             volumeCalibration.CalibrationComplete += (calibrationValue, _) => { MeasuredValue = calibrationValue; };
             volumeCalibration.CalibrationComplete += (_, calibrationResult) => { Message = GetResultText(calibrationResult); };
-            // Re-enables after every measurement, whatever its result.
-            volumeCalibration.EndMeasurement += _ => { IsEnabled = true; };
+            // Re-enables after every measurement, whatever its result, while the probe is in.
+            volumeCalibration.EndMeasurement += _ => { IsEnabled = probeShoulderBoxStatus.ProbeStatusOn; };
 
             probeShoulderBoxStatus.ProbeShoulderBoxStatusChanged += ProbeStatusChanged;
             IsEnabled = probeShoulderBoxStatus.ProbeStatusOn;
@@ -99,17 +100,21 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Models
             Task.Run(() =>
                 {
                     // IsEnabled doubles as the busy flag. It is cleared before Start, so later
-                    // calls return early until EndMeasurement sets it back.
-                    if (!IsEnabled)
+                    // calls return early until EndMeasurement sets it back. The lock keeps two
+                    // quick calls from both passing the check.
+                    lock (startLock)
                     {
-                        return;
+                        if (!IsEnabled)
+                        {
+                            return;
+                        }
+
+                        // The callback runs only for a measurement that actually starts, and
+                        // before the device Start.
+                        valuesChangedAction();
+
+                        IsEnabled = false;
                     }
-
-                    // The callback runs only for a measurement that actually starts, and before
-                    // the device Start.
-                    valuesChangedAction();
-
-                    IsEnabled = false;
                     volumeCalibration.Start();
                 });
         }

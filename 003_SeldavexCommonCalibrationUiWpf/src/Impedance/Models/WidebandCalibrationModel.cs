@@ -52,9 +52,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Models
             this.Subscribe(() => Units, value => UpdateValues(widebandCalibration2));
             this.Subscribe(() => Units, value => { altitudeSetup.AltitudeUnit = (AltitudeUnit)value; });
             // The displayed value is converted back, so the device always receives Celsius and
-            // meters.
-            this.Subscribe(() => Temperature, _ => { widebandCalibration2.Temperature = CelsiusFromCurrentUnit(); });
-            this.Subscribe(() => Altitude, _ => { widebandCalibration2.Altitude = MetersFromCurrentUnit(); });
+            // meters. Without a wideband calibration (the defaults) there is no device to receive it.
+            this.Subscribe(() => Temperature, _ => { if (widebandCalibration2 != null) widebandCalibration2.Temperature = CelsiusFromCurrentUnit(); });
+            this.Subscribe(() => Altitude, _ => { if (widebandCalibration2 != null) widebandCalibration2.Altitude = MetersFromCurrentUnit(); });
         }
 
         public int[] TemperatureList

@@ -139,6 +139,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Views
 			}
 			catch (NotCalibratedException)
 			{
+				// Nothing runs, so the run that Start marked is cleared.
+				model.IsRunning = false;
 				MessageBoxMaster.Show(Properties.Resources.WbtClickNotCalibrated, "", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.None);
 			}
 		}
