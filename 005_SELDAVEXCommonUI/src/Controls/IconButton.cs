@@ -11,7 +11,8 @@ namespace SELDAVEX.Common.UI.Controls
             DependencyProperty.Register("ButtonStyle", typeof(ButtonStyle), typeof(IconButton), new PropertyMetadata(ButtonStyle.DarkBackground));
 
         public static readonly DependencyProperty IconGeometryProperty =
-            DependencyProperty.Register("IconGeometry", typeof(Geometry), typeof(IconButton), new PropertyMetadata(defaultGeometry));
+            DependencyProperty.Register("IconGeometry", typeof(Geometry), typeof(IconButton), new PropertyMetadata(
+                new ResourceDictionary() { Source = new System.Uri("/BririDor;component/Icons/Geometry.xaml", System.UriKind.RelativeOrAbsolute) }["NoIconGeometry"] as Geometry));
 
         /// <summary>
         /// The default is written as 0.0 because a double property rejects a boxed int default at

@@ -31,10 +31,10 @@ namespace SELDAVEX.Common.UI.Controls
             }
 
             // An unloaded control may not yet sit under an adorner layer, so the change is applied
-            // on Loaded. The value applied then is the one captured here.
+            // on Loaded. The value applied then is the property's value at that time.
             if (!control.IsLoaded)
             {
-                control.Loaded += (sender, args) => SetState(control, (bool)dependencyPropertyChangedEventArgs.NewValue);
+                control.Loaded += (sender, args) => SetState(control, GetIsRequired(control));
             }
             else
             {

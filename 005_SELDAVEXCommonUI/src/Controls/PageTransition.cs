@@ -129,7 +129,15 @@ namespace SELDAVEX.Common.UI.Controls
         {
             // The next page is shown only from Completed, so the old page stays visible for the
             // full 500 ms out-animation.
-            Storyboard storyboard = GetStoryBoard(TransitionType, Direction.Out).Clone();
+            Storyboard storyboard = GetStoryBoard(TransitionType, Direction.Out)?.Clone();
+            // Without the template part there is nothing to animate out, so the page is swapped
+            // at once.
+            if (storyboard == null)
+            {
+                Content = null;
+                ShowNextPage();
+                return;
+            }
             storyboard.Completed += (b, c) =>
             {
 
@@ -255,6 +263,12 @@ namespace SELDAVEX.Common.UI.Controls
         {
             PageTransition pt = dependencyObject as PageTransition;
 
+            var oldPages = dependencyPropertyChangedEventArgs.OldValue as ObservableCollection<Control>;
+            if (pt != null && oldPages != null)
+            {
+                oldPages.CollectionChanged -= pt.PagesCollectionChanged;
+            }
+
             if (pt == null || pt.Pages == null)
             {
                 return;
@@ -266,7 +280,12 @@ namespace SELDAVEX.Common.UI.Controls
 
             // Any collection change reselects the page at the current index. If that control is
             // unchanged, no transition follows.
-            pt.Pages.CollectionChanged += (sender, args) => SelectedPageIndexPropertyChangedCallback(pt, new DependencyPropertyChangedEventArgs());
+            pt.Pages.CollectionChanged += pt.PagesCollectionChanged;
+        }
+
+        void PagesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            SelectedPageIndexPropertyChangedCallback(this, new DependencyPropertyChangedEventArgs());
         }
 
         private static void SelectedPageIndexPropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)

@@ -54,7 +54,7 @@ namespace SELDAVEX.Common.UI.Controls
             DependencyProperty.Register("HasChanged", typeof(bool), typeof(RichTextEditor), new PropertyMetadata(false, HasChangedPropertyChanged));
 
         public static readonly DependencyProperty FlowDocProperty =
-            DependencyProperty.Register("FlowDoc", typeof(FlowDocument), typeof(RichTextEditor), new PropertyMetadata());
+            DependencyProperty.Register("FlowDoc", typeof(FlowDocument), typeof(RichTextEditor), new PropertyMetadata(FlowDocPropertyChanged));
 
         public static readonly DependencyProperty ToolbarVisibilityProperty =
             DependencyProperty.Register("ToolbarVisibility", typeof(Visibility), typeof(RichTextEditor), new PropertyMetadata(Visibility.Visible,
@@ -108,6 +108,28 @@ namespace SELDAVEX.Common.UI.Controls
             get { return (FlowDocument)GetValue(FlowDocProperty); }
             set { SetValue(FlowDocProperty, value); }
         }
+
+        /// <summary>
+        /// The editor and the reader each get their own copy of the new document, so edits leave
+        /// FlowDoc untouched until SaveChanges.
+        /// </summary>
+        static void FlowDocPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            RichTextEditor rte = (RichTextEditor)d;
+            if (rte.richTextBox != null)
+            {
+                // Loading the document does not count as an edit.
+                rte.richTextBox.TextChanged -= rte.RichTextBoxOnTextChanged;
+                rte.richTextBox.Document = XamlReader.Parse(XamlWriter.Save(rte.FlowDoc ?? new FlowDocument())) as FlowDocument;
+                rte.richTextBox.TextChanged += rte.RichTextBoxOnTextChanged;
+            }
+
+            if (rte.flowDocumentReader != null)
+            {
+                rte.flowDocumentReader.Document = XamlReader.Parse(XamlWriter.Save(rte.FlowDoc ?? new FlowDocument())) as FlowDocument;
+            }
+        }
+
         public Visibility ToolbarVisibility { get { return (Visibility)GetValue(ToolbarVisibilityProperty); } set { SetValue(ToolbarVisibilityProperty, value); } }
 
         /// <summary>
@@ -171,9 +193,10 @@ namespace SELDAVEX.Common.UI.Controls
                 richTextBox.TextChanged += RichTextBoxOnTextChanged;
             }
 
+            // A document has one host, so the reader gets a copy of its own.
             if (flowDocumentReader != null && tmp != null)
             {
-                flowDocumentReader.Document = tmp;
+                flowDocumentReader.Document = XamlReader.Parse(XamlWriter.Save(tmp)) as FlowDocument;
             }
         }
 
@@ -208,6 +231,8 @@ namespace SELDAVEX.Common.UI.Controls
             // Assignments run right to left, so HasChanged is already false when IsEditMode
             // changes. IsEditModePropertyChanged therefore does not cancel a second time.
             IsEditMode = HasChanged = IsCharmaxReached = false;
+            // The editor is given the saved document again, so the cancelled edits are gone.
+            FlowDocPropertyChanged(this, new DependencyPropertyChangedEventArgs());
 
         }
 
@@ -222,8 +247,8 @@ namespace SELDAVEX.Common.UI.Controls
             if (HasChanged)
             {
                 // FlowDoc is set before Save is raised, so handlers read the edited document. It
-                // is the editor's own document rather than a parsed copy.
-                FlowDoc = richTextBox.Document;
+                // is a parsed copy, so later edits do not change the saved document.
+                FlowDoc = XamlReader.Parse(XamlWriter.Save(richTextBox.Document)) as FlowDocument;
                 RoutedEventArgs eventArg = new RoutedEventArgs(SaveEvent);
                 this.RaiseEvent(eventArg);
                 // The right-to-left order clears HasChanged before IsEditMode, which keeps the
