@@ -129,6 +129,8 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
             CurrentHardware = (JalbetorHardware)comboBoxHardware.SelectedItem;
             if (CurrentHardware == null || !CurrentHardware.Detected)
             {
+                // A unit the checks reject is not kept, so auto mode does not send to it.
+                CurrentHardware = null;
                 buttonSend.IsEnabled = false;
                 labelFirmwareVersion.Content = "";
                 return;
@@ -140,6 +142,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
             // before sending.
             if (!FirmwareUpgrader.CheckFirmwareVersion(CurrentHardware))
             {
+                CurrentHardware = null;
                 buttonSend.IsEnabled = false;
                 labelFirmwareVersion.Content = "";
                 return;
@@ -269,8 +272,11 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
                 }
                 else
                 {
-                    // Logged on every success, even when -p was not given.
-                    Output?.WriteLine($"{DateTime.Now.ToString(CultureInfo.InvariantCulture)}: Dfu mode vid and pid set to {JalbetorHardware.GetDfuPid(pid):x8}");
+                    // Logged only when -p set the ids.
+                    if (SetVipPid)
+                    {
+                        Output?.WriteLine($"{DateTime.Now.ToString(CultureInfo.InvariantCulture)}: Dfu mode vid and pid set to {JalbetorHardware.GetDfuPid(pid):x8}");
+                    }
                     FindFileVersions(CurrentHardware);
                     if (!AutoUpdate)
                     {

@@ -125,11 +125,11 @@ namespace ZALNERO.Common.FirmwareUpdate.Common
         }
 
         /// <summary>
-        /// Indexes from '0', so '0'-'9' map to 0-9 and 'A'-'F' map to 10-15.
+        /// Indexes from '0', so '0'-'9' map to 0-9 and 'A'-'F' (or 'a'-'f') map to 10-15.
         /// </summary>
         private static byte GetValue(byte text)
         {
-            var value = CharToHex[(byte)(text - '0')];
+            var value = CharToHex[(byte)(char.ToUpperInvariant((char)text) - '0')];
             return value;
         }
     }
