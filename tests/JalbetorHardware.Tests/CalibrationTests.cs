@@ -153,7 +153,8 @@ namespace JalbetorHardware.Tests
             // TDH39 on the left output, the tone through the linear filter, 1 kHz, 40 dB below the maximum, 2.5 dB.
             Assert.Equal(new short[] { 1, 0, 17, 4, 400, 25, 0 }, unit.TransducerCalibration);
             Assert.Equal(new short[] { 3, 0, 60 }, unit.Monitor[2]);
-            calibration.CalibrationLevel = 70;
+            // 77 dB SPL under the unit's SPL calibration: 70 dB HL and the TDH39's 7 dB at 1 kHz.
+            calibration.CalibrationLevel = 77;
             calibration.UpdateConfiguration();
             calibration.CalibrationValue = 4.5;
             Assert.Equal(new short[] { 1, 0, 17, 4, 300, 45, 1115 }, unit.TransducerCalibration);
@@ -162,6 +163,26 @@ namespace JalbetorHardware.Tests
 
             hardware.GetInterface<ICalibrationManager>().Save();
             Assert.Equal(111.5, Held(unit, 0).TheoreticalMaxLevels.GetLevel(OutputTransducer.PhoneLeft, SignalType.PureTone, 1000, FilterType.Linearized));
+        }
+
+        [Fact]
+        public void AudiometerCalibration_ALevelReadAndSetAgain_StaysTheSame_AndIsLimitedToTheMaximum()
+        {
+            var unit = Unit(JalbetorDevice.AD528);
+            var calibration = ToneAt1kHz(Connect(JalbetorDevice.AD528), OutputTransducer.PhoneLeft);
+            calibration.Start();
+            // In dB SPL: the default 60 dB HL and the TDH39's 7 dB at 1 kHz.
+            Assert.Equal(67, calibration.CalibrationLevel);
+            calibration.CalibrationLevel = calibration.CalibrationLevel;
+            calibration.UpdateConfiguration();
+            Assert.Equal(67, calibration.CalibrationLevel);
+            Assert.Equal(400, unit.TransducerCalibration[4]);
+            // Above the maximum (100 dB HL) the unit plays the maximum, and the level says so.
+            calibration.CalibrationLevel = 130;
+            calibration.UpdateConfiguration();
+            Assert.Equal(107, calibration.CalibrationLevel);
+            Assert.Equal(0, unit.TransducerCalibration[4]);
+            calibration.Stop();
         }
 
         [Fact]
@@ -230,7 +251,8 @@ namespace JalbetorHardware.Tests
             test.Stop();
             Assert.Equal(new[] { true, false }, sounds);
             Assert.Equal(0, unit.MeterMode);
-            Assert.Equal(95, unit.InputGains[1]);
+            // The stopped input is closed: no gain.
+            Assert.Equal(0, unit.InputGains[1]);
         }
 
         [Fact]

@@ -86,8 +86,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Test
 
         private void Stop()
         {
-            // Sends 95, the value that damping 0 maps to.
-            communicationHelper.SendCommand(Command.SetInputGain, (short)(index + 1), Convert.ToInt16(95.0));
+            // Sends 0, the gain of full damping, so the stopped input is closed.
+            communicationHelper.SendCommand(Command.SetInputGain, (short)(index + 1), Convert.ToInt16(0.0));
         }
     }
 }

@@ -67,9 +67,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         {
             get
             {
-                // double.MinValue marks "no explicit level set"; an explicitly set level is
-                // returned as given, without the SPL offset.
-                if (calibrationLevel != double.MinValue) return calibrationLevel;
+                // Given as it is set: in SPL under SPL calibration, else in HL, limited to the
+                // maximum; double.MinValue sets the standard's default level.
                 CalculateValues();
                 return splCalibration ? calibrationLevelHl + hlToSpl : calibrationLevelHl;
             }
@@ -184,7 +183,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             }
             else
             {
-                calibrationLevelHl = calibrationLevel;
+                calibrationLevelHl = splCalibration ? calibrationLevel - hlToSpl : calibrationLevel;
             }
 
             double maxLevel = transducerInfo.MaxLevels.GetLevel(Signal, Frequency, Filter);
