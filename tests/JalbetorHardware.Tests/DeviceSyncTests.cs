@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Seldavex.Common.HardwareTools.Handlers;
+using Seldavex.Jalbetor.JalbetorHardware.DeviceSync;
 using Seldavex.Jalbetor.JalbetorHardware.Models;
 using Xunit;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
@@ -55,6 +56,33 @@ namespace JalbetorHardware.Tests
             unit.StoreSession(1, "3;2024-05-06 08:30:00", new Dictionary<string, string> { ["Tone.PhoneHl"] = "11 1 3 0;- - - - 25 - - - - - -;- - - - - - - - - - -" });
             Assert.Equal(1, transfers);
             Assert.Equal(2, sync.PatientList.Patients.Single().XmlSessions.Count());
+        }
+
+        [Fact]
+        public void DeviceSync_APatientWhoseRecordCannotBeRead_HasNoSessions()
+        {
+            // A version 3 record cut short after its header.
+            Unit(JalbetorDevice.AD528).WriteFile(@"CLIENTS\00000002\00000002.DAT", new byte[] { 8, 0, 3, 0 });
+            var patients = Connect(JalbetorDevice.AD528).GetInterface<IDeviceSync>().PatientList.Patients.Cast<SyncPatient>().ToArray();
+            var patient = patients.Single(p => p.LastName == "Lind");
+            Assert.False(patient.HasData);
+            Assert.Empty(patient.XmlSessions);
+            Assert.True(patients.Single(p => p.LastName == "Berg").HasData);
+        }
+
+        [Fact]
+        public void SyncPatient_PatientsEqualByUniqueIdOrByTheirPlace_HaveOneHashCode_SoASetFindsThem()
+        {
+            var id = new Guid("3f2504e0-4f89-11d3-9a0c-0305e82c3301");
+            var patient = new SyncPatient(id, "Anna", "Berg", "P-1001") { MetaData = new PatientMetaData(@"CLIENTS\00000001") };
+            // The same patient in another folder, and the patient changed on the unit (no unique id) in its folder.
+            var moved = new SyncPatient(id, "Anna", "Berg", "P-1001") { MetaData = new PatientMetaData(@"CLIENTS\00000003") };
+            var changed = new SyncPatient(Guid.Empty, "Anna", "Berg", "P-1001") { MetaData = new PatientMetaData(@"CLIENTS\00000001"), OnHardware = true };
+            var patients = new HashSet<SyncPatient> { patient };
+            Assert.True(patient.Equals(moved));
+            Assert.True(patients.Contains(moved));
+            Assert.True(patient.Equals(changed));
+            Assert.True(patients.Contains(changed));
         }
 
         [Fact]

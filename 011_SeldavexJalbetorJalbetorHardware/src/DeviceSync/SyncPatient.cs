@@ -27,11 +27,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync
 
             try
             {
-                // A failing session load is ignored so construction still succeeds.
+                // A failing session load leaves no sessions, so construction still succeeds.
                 XmlSessions = patientLoadSaveStrategy.LoadSessionList(this).OfType<IXmlSession>().ToArray();
             }
             catch (Exception)
             {
+                XmlSessions = new IXmlSession[] { };
             }
         }
 
@@ -110,9 +111,13 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync
             return this == obj as SyncPatient;
         }
 
+        /// <summary>
+        /// Patients are equal by UniqueId alone or by metadata alone, so no field is the same for
+        /// every equal pair: all share one hash code.
+        /// </summary>
         public override int GetHashCode()
         {
-            return UniqueId.GetHashCode() ^ (metaData?.GetHashCode() ?? 0);
+            return 0;
         }
 
         public static bool operator !=(SyncPatient a, SyncPatient b)
