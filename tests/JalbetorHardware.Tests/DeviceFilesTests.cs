@@ -134,6 +134,44 @@ namespace JalbetorHardware.Tests
             }
         }
 
+        [Fact]
+        public async Task ManagerModel_AnArchiveThatCannotBeRead_FailsTheAddAndTheVerify_AndEndsTheBusyState()
+        {
+            var missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+            var model = new JalbetorHardwareModel(new ProductIdList(new[] { JalbetorDevice.AD528 }));
+            try
+            {
+                var manager = new ManagerModel(model);
+                WaitUntil(() => manager.Materials.Length == 2);
+                await Assert.ThrowsAnyAsync<IOException>(() => manager.Add(new[] { missing }));
+                Assert.False(manager.IsBusy);
+                await Assert.ThrowsAnyAsync<IOException>(() => manager.Verify(missing));
+                Assert.False(manager.IsBusy);
+                Assert.Equal(1, manager.Progress);
+            }
+            finally
+            {
+                model.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void FileHandler_FilesAndDirectoriesRecursive_GivesEachItemOnce_ChildrenBeforeTheirFolder()
+        {
+            var files = Connect(JalbetorDevice.AD528).GetInterface<IFileHandler>();
+            files.CreateDirectory(@"test\sub");
+            files.SetFile(@"test\a.bin", new byte[] { 1 });
+            files.SetFile(@"test\sub\b.bin", new byte[] { 2 });
+            var items = files.GetFilesAndDirectoriesRecursive("test").Select(item => (item.Item1.Replace('/', '\\').ToUpper(), item.Item2)).ToArray();
+            Assert.Equal(new[] { (@"TEST\A.BIN", true), (@"TEST\SUB\B.BIN", true), (@"TEST\SUB", false), ("TEST", false) }, items);
+            foreach (var (path, isFile) in items)
+            {
+                if (isFile) files.DeleteFile(path);
+                else files.DeleteDirectory(path);
+            }
+            Assert.DoesNotContain("TEST", files.GetDirectoryNames("\\"));
+        }
+
         private static string Zip(Dictionary<string, byte[]> entries)
         {
             var zip = Path.GetTempFileName();

@@ -58,11 +58,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Extentions
             foreach (var directory in fileHandler.GetDirectoryNames(path))
             {
                 var itemPath = Path.Combine(path, directory);
+                // The subdirectory comes last of its own items.
                 foreach (var item in fileHandler.GetFilesAndDirectoriesRecursive(itemPath))
                 {
                     yield return item;
                 }
-                yield return (itemPath, false);
             }
             yield return (path, false);
         }

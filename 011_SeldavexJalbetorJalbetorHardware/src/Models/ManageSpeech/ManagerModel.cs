@@ -144,22 +144,28 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
             if (fileHandler == null)
                 return;
             IsBusy = true;
-            Progress = 0;
-            string[] directoryNames = fileHandler.GetDirectoryNames("WF").SortToArray();
-            Progress = 0;
-            // Device logging is off for the whole transfer and is restored when the wrapper is
-            // disposed.
-            using (DisableRestoreLoggingWrapper.Create(hardwareModel.Hardware.GetInterface<ILoggerManager>()))
+            try
             {
-                await Task.Run(
-                    () =>
-                    {
-                        TransferAll(filenames, directoryNames);
-                    });
-                await ReadMaterials();
-                // IsBusy stays true for finalDelay ms (500 by default) after the list has been
-                // refreshed.
-                await Task.Delay(finalDelay);
+                Progress = 0;
+                string[] directoryNames = fileHandler.GetDirectoryNames("WF").SortToArray();
+                Progress = 0;
+                // Device logging is off for the whole transfer and is restored when the wrapper is
+                // disposed.
+                using (DisableRestoreLoggingWrapper.Create(hardwareModel.Hardware.GetInterface<ILoggerManager>()))
+                {
+                    await Task.Run(
+                        () =>
+                        {
+                            TransferAll(filenames, directoryNames);
+                        });
+                    await ReadMaterials();
+                    // IsBusy stays true for finalDelay ms (500 by default) after the list has been
+                    // refreshed.
+                    await Task.Delay(finalDelay);
+                }
+            }
+            finally
+            {
                 IsBusy = false;
             }
         }
@@ -196,7 +202,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
             }
 
             IsBusy = true;
-            string result = await Task.Run(
+            Task<string> verification = Task.Run(
                 () =>
                 {
                     Progress = 0;
@@ -237,10 +243,17 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
                     });
                 });
 
-            // Progress is set to 1 whether verification passed or stopped early at a mismatch.
-            Progress = 1;
-            IsBusy = false;
-            return result;
+            try
+            {
+                return await verification;
+            }
+            finally
+            {
+                // Progress is set to 1 whether verification passed, stopped early at a mismatch or
+                // failed.
+                Progress = 1;
+                IsBusy = false;
+            }
         }
 
         public double Progress

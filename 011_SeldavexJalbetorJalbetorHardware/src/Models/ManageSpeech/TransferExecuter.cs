@@ -64,13 +64,13 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
                 // Progress is counted in bytes of the source file, so read and write progress
                 // advance by the same total.
                 var progress = srcData.Length;
+                // A differing file is replaced when it is written (SetFile deletes it first).
                 if (isIdentical) writeProgress.Increment(progress);
-                else if (destData.Length != 0) fileHandler.DeleteFile(destFilename);
                 readProgress.Increment(progress);
             }
 
             // Writes happen only after every comparison has finished, so a read failure leaves the
-            // device files unwritten.
+            // device files as they were.
             foreach (var (filename, data) in filesToWrite)
             {
                 fileHandler.SetFile(filename, data);
