@@ -16,6 +16,7 @@ using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.License;
 using ZALNERO.Common.License.Enumerators;
 using ZALNERO.Common.UsbCommunication;
+using HardwarePlugState = Seldavex.Jalbetor.JalbetorHardware.Communication.HardwarePlugState;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -235,6 +236,15 @@ namespace JalbetorHardware.Tests
             Assert.Equal(ResetIndex.International, resetIndex.ResetIndex);
             resetIndex.ResetIndex = ResetIndex.German;
             Assert.Equal(2, Unit(JalbetorDevice.Pilot).ResetIndex);
+        }
+
+        [Fact]
+        public void PlugStateConverter_ACorrectPlugIsActivated_AnIncorrectOneIsNotInItsPort()
+        {
+            var converter = new PlugStateConverter();
+            Assert.Equal(new[] { PlugState.PlugActivated, PlugState.PlugActivated, PlugState.NotInPort, PlugState.NotInPort },
+                new[] { HardwarePlugState.Correct, HardwarePlugState.ExtSpeakerCorrect, HardwarePlugState.NotCorrect, HardwarePlugState.ExtSpeakerNotCorrect }
+                    .Select(state => converter[state]).ToArray());
         }
 
         [Fact]

@@ -33,7 +33,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
 			Trace.WriteLine($"Level: {level}");
 
 			if(communicationHelper.IsConnected)
-				communicationHelper.SendCommand(Command.ChangeDirName, (byte) level);
+				communicationHelper.SendCommand(Command.SetBacklight, (byte) level);
 		}
 	}
 }

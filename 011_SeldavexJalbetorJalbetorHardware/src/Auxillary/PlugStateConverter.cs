@@ -13,11 +13,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
         /// </summary>
         public PlugStateConverter()
         {
-            Add(HardwarePlugState.Correct, PlugState.NotInPort);
-            Add(HardwarePlugState.ExtSpeakerCorrect, PlugState.NotInPort);
+            Add(HardwarePlugState.Correct, PlugState.PlugActivated);
+            Add(HardwarePlugState.ExtSpeakerCorrect, PlugState.PlugActivated);
 
-            Add(HardwarePlugState.NotCorrect, PlugState.PlugActivated);
-            Add(HardwarePlugState.ExtSpeakerNotCorrect, PlugState.PlugActivated);
+            Add(HardwarePlugState.NotCorrect, PlugState.NotInPort);
+            Add(HardwarePlugState.ExtSpeakerNotCorrect, PlugState.NotInPort);
 
 
             Add(HardwarePlugState.UnknownType, PlugState.Unknown);

@@ -60,7 +60,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             {
                 return;
             }
-            communicationHelper.SendCommand(Command.SetInputGain, transducerPlugsConverter[idPlugs], false);
+            communicationHelper.SendCommand(Command.AssignTransducerId, transducerPlugsConverter[idPlugs], false);
             // Successive commands are spaced 100 ms apart.
             Thread.Sleep(100);
         }

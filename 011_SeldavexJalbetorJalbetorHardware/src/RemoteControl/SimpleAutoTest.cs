@@ -102,14 +102,14 @@ namespace Seldavex.Jalbetor.JalbetorHardware.RemoteControl
                 return;
             Running = false;
             IsPaused = false;
-            // StopAutoTest goes out only while connected, but the state receiver is removed either
-            // way.
+            // StopAutoTest goes out only while connected, but the receivers are removed either way.
             if (communicationHelper.IsConnected)
             {
                 communicationHelper.SendCommand(Command.StopAutoTest);
             }
 
             communicationHelper.RemoveEventReceiver(Event.OshaTestState);
+            communicationHelper.RemoveEventReceiver(Event.UpdateAnalog);
         }
 
         public void Pause()
