@@ -10,6 +10,10 @@ namespace SELDAVEX.Common.UI.Controls
         public static readonly DependencyProperty ButtonStyleProperty =
             DependencyProperty.Register("ButtonStyle", typeof(ButtonStyle), typeof(IconButton), new PropertyMetadata(ButtonStyle.DarkBackground));
 
+        /// <summary>
+        /// The default icon is loaded once, at registration. The component URI depends on the
+        /// assembly being named BririDor; the default is null if the key is missing.
+        /// </summary>
         public static readonly DependencyProperty IconGeometryProperty =
             DependencyProperty.Register("IconGeometry", typeof(Geometry), typeof(IconButton), new PropertyMetadata(
                 new ResourceDictionary() { Source = new System.Uri("/BririDor;component/Icons/Geometry.xaml", System.UriKind.RelativeOrAbsolute) }["NoIconGeometry"] as Geometry));
@@ -39,19 +43,11 @@ namespace SELDAVEX.Common.UI.Controls
         public static readonly DependencyProperty KeepStateProperty =
             DependencyProperty.Register("KeepState", typeof(bool), typeof(IconButton), new PropertyMetadata(false));
 
-        private static Geometry defaultGeometry;
-
         /// <summary>
         /// Initializes a new instance of the <see cref="IconButton" /> class.
         /// </summary>
         public IconButton()
         {
-            // Every instance loads this dictionary. The component URI depends on the assembly
-            // being named BririDor.
-            var dict = new ResourceDictionary() { Source = new System.Uri("/BririDor;component/Icons/Geometry.xaml", System.UriKind.RelativeOrAbsolute) };
-            // Overwrites the one static field shared by all buttons. It becomes null if the key is
-            // missing or the entry is not a Geometry.
-            defaultGeometry = dict["NoIconGeometry"] as Geometry;
             // Every click toggles IsChecked, with null treated as unchecked: null becomes true and
             // true becomes false. Because IsChecked binds two-way by default, the new state
             // reaches the bound source.
