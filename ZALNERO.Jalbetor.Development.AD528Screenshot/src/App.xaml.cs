@@ -2,6 +2,7 @@ using System.Windows;
 using Seldavex.Common.DependencyInjectionTools;
 using Seldavex.Common.DependencyInjectionTools.Extentions;
 using Seldavex.Common.HardwareTools.Handlers;
+using Seldavex.Jalbetor.JalbetorHardware;
 using ZALNERO.Common.CommonTools.ExceptionTools;
 using ZALNERO.Jalbetor.Development.AD528Screenshot.Views;
 using Unity;
@@ -22,7 +23,7 @@ namespace ZALNERO.Jalbetor.Development.AD528Screenshot
             var container = ContainerFactory.CreateContainer(true, true);
             // Registered before the main view is resolved, so its dependencies can receive the
             // list.
-            container.RegisterInstance(new ProductIdList(new[] {19}));
+            container.RegisterInstance(new ProductIdList(new[] {(int)Pids.AD528}));
             MainWindow = container.CreateMainView<MainView>();
             base.OnStartup(e);
             MainWindow?.Show();

@@ -9,7 +9,7 @@ using ZALNERO.Common.CommonTools.CollectionTools;
 using ZALNERO.Common.CommonTools.MvvmTools;
 using ZALNERO.Common.CommonTools.StreamTools;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
-using JalbetorKey = Seldavex.Jalbetor.JalbetorHardware.Auxillary.CenturionKey;
+using Seldavex.Jalbetor.JalbetorHardware.Auxillary;
 
 namespace ZALNERO.Jalbetor.Development.AD528Screenshot.Models
 {
@@ -103,42 +103,39 @@ namespace ZALNERO.Jalbetor.Development.AD528Screenshot.Models
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        public void PushButton(JalbetorKey key)
+        public void PushButton(CenturionKey key)
         {
             var keyCode = Convert.ToInt32(key);
-            // While ShiftPressed is true, bit 0x1000000 is ORed in; a key value of 0x05 becomes
+            // While ShiftPressed is true, the Shift bit is ORed in; a key value of 0x05 becomes
             // 0x1000005.
             if (shiftPressed)
-                keyCode |= 0x1000000;
+                keyCode |= (int)CenturionKey.Shift;
             keyboardHelper?.OnKeyDown(keyCode);
         }
 
-        public void ReleaseButton(JalbetorKey key)
+        public void ReleaseButton(CenturionKey key)
         {
             var keyCode = Convert.ToInt32(key);
             if (shiftPressed)
-                keyCode |= 0x1000000;
+                keyCode |= (int)CenturionKey.Shift;
             keyboardHelper?.OnKeyUp(keyCode);
         }
 
         public void Wheel1(bool upDirection)
         {
-            // The literal exceeds int.MaxValue, so unchecked keeps its bit pattern as -8192. Up
-            // sends key-up and down sends key-down of the same code.
-            const int virtualMwhlUp = unchecked((int)0xFFFFE000);
+            // Up sends key-up and down sends key-down of the same code.
             if (upDirection)
-                keyboardHelper?.OnKeyUp(virtualMwhlUp);
+                keyboardHelper?.OnKeyUp((int)CenturionKey.Rotary1);
             else
-                keyboardHelper?.OnKeyDown(virtualMwhlUp);
+                keyboardHelper?.OnKeyDown((int)CenturionKey.Rotary1);
         }
 
         public void Wheel2(bool upDirection)
         {
-            const int virtualHwhlUp = unchecked((int)0xFFFFD000);
             if (upDirection)
-                keyboardHelper?.OnKeyUp(virtualHwhlUp);
+                keyboardHelper?.OnKeyUp((int)CenturionKey.Rotary2);
             else
-                keyboardHelper?.OnKeyDown(virtualHwhlUp);
+                keyboardHelper?.OnKeyDown((int)CenturionKey.Rotary2);
         }
 
         public void Save(Func<string> getFilename)
