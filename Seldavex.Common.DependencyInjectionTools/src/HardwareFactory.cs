@@ -37,11 +37,11 @@ namespace Seldavex.Common.DependencyInjectionTools
 			this.singleInstanceTypes.Add(typeof(TInterface));
 		}
 
-		public void RegisterInstance<T>(T obj) => this.RegisterInstance(typeof(T), obj);
+		public void RegisterInstance<T>(T instance) => this.RegisterInstance(typeof(T), instance);
 
-		public void RegisterInstance(Type type, object obj)
+		public void RegisterInstance(Type type, object instance)
 		{
-			this.UnityContainer.RegisterInstance(type, obj);
+			this.UnityContainer.RegisterInstance(type, instance);
 			this.publicTypes.Add(type);
 			this.singleInstanceTypes.Add(type);
 		}

@@ -26,10 +26,10 @@ namespace Seldavex.Common.DependencyInjectionTools
 
 		private static IEnumerable<System.Reflection.ConstructorInfo> GetConstructors(object[] constructorParameters)
 		{
-			var types = constructorParameters.Select(obj => obj?.GetType()).ToArray();
+			var types = constructorParameters.Select(argument => argument?.GetType()).ToArray();
 			// An exact lookup is impossible when any argument is null, because its type is
 			// unknown.
-			yield return types.Any(type1 => type1 == null) ? null : type.GetConstructor(types);
+			yield return types.Any(argumentType => argumentType == null) ? null : type.GetConstructor(types);
 
 			var constructorInfos = type.GetConstructors();
 			yield return constructorInfos.SingleOrDefaultIfNoneOrMultiple();

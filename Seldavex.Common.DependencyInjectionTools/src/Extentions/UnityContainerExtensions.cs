@@ -33,11 +33,11 @@ namespace Seldavex.Common.DependencyInjectionTools.Extentions
         public static T CreateMainView<T>(this IUnityContainer unityContainer,
                                           System.Collections.Generic.IEnumerable<ResolverOverride> resolverOverrides) where T : Window
         {
-            var result = unityContainer.Resolve<T>(resolverOverrides.AsArray());
+            var mainView = unityContainer.Resolve<T>(resolverOverrides.AsArray());
 
-            unityContainer.SubscribeAutoDispose(result);
+            unityContainer.SubscribeAutoDispose(mainView);
 
-            return result;
+            return mainView;
         }
 
         public static T CreateMainView<T>(this IUnityContainer unityContainer,
@@ -138,12 +138,11 @@ namespace Seldavex.Common.DependencyInjectionTools.Extentions
                                                // the lifetime manager keeps the result; later
                                                // changes to their sources are not seen.
                                                var arguments = values.Select(func => func.Invoke()).ToArray();
-                                               var type = typeof(TClass);
                                                // The constructor is matched on the runtime types of
                                                // the arguments, so a null argument throws here and
                                                // a parameter of a base type or interface is not
                                                // matched unless it equals the runtime type exactly.
-                                               var ctorInfo = type.GetConstructor(arguments.Select(value => value.GetType()).ToArray());
+                                               var ctorInfo = typeof(TClass).GetConstructor(arguments.Select(value => value.GetType()).ToArray());
                                                // If no constructor matches, null is returned and
                                                // kept as the singleton.
                                                return ctorInfo?.Invoke(arguments) as TClass;
