@@ -62,9 +62,9 @@ namespace SELDAVEX.Common.UI.Controls
                 // exactly one.
                 if (adorners != null)
                 {
-                    foreach (var c in adorners.OfType<RequiredIndicatorAdorner>())
+                    foreach (var adorner in adorners.OfType<RequiredIndicatorAdorner>())
                     {
-                        adornerLayer.Remove(c);
+                        adornerLayer.Remove(adorner);
                     }
                 }
 
@@ -78,9 +78,9 @@ namespace SELDAVEX.Common.UI.Controls
                     return;
                 }
 
-                foreach (var c in adorners.OfType<RequiredIndicatorAdorner>())
+                foreach (var adorner in adorners.OfType<RequiredIndicatorAdorner>())
                 {
-                    adornerLayer.Remove(c);
+                    adornerLayer.Remove(adorner);
                 }
             }
         }

@@ -84,13 +84,13 @@ namespace SELDAVEX.Common.UI.Controls
 
             // Before the first layout ActualWidth is 0, so the declared Width is used. The int
             // cast makes any width below 1 count as zero.
-            var w = ((int)ActualWidth == 0) ? Width : ActualWidth;
+            var width = ((int)ActualWidth == 0) ? Width : ActualWidth;
 
             // Moves the thumb's X between 0 and half the width over 200 ms. On a 60-wide switch,
             // on goes from 30 to 0 and off goes from 0 to 30.
             var anim = isOn
-                ? new DoubleAnimation(w / 2, 0, new Duration(TimeSpan.FromMilliseconds(200)))
-                : new DoubleAnimation(0, w / 2, new Duration(TimeSpan.FromMilliseconds(200)));
+                ? new DoubleAnimation(width / 2, 0, new Duration(TimeSpan.FromMilliseconds(200)))
+                : new DoubleAnimation(0, width / 2, new Duration(TimeSpan.FromMilliseconds(200)));
 
             var storyBoard = new Storyboard();
 
@@ -102,8 +102,8 @@ namespace SELDAVEX.Common.UI.Controls
 
         private static void IsOnCallBack(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var c = (OnOffButton)d;
-            c.SetStoryBoard(c.IsOn);
+            var button = (OnOffButton)d;
+            button.SetStoryBoard(button.IsOn);
         }
     }
 }

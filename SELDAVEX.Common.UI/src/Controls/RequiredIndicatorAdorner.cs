@@ -33,13 +33,13 @@ namespace SELDAVEX.Common.UI.Controls
         {
             var adornedWidth = this.AdornedElement.DesiredSize.Width;
             var adornedHeight = this.AdornedElement.DesiredSize.Height;
-            var iWidth = this.indicator.DesiredSize.Width;
-            var iHeight = this.indicator.DesiredSize.Height;
+            var indicatorWidth = this.indicator.DesiredSize.Width;
+            var indicatorHeight = this.indicator.DesiredSize.Height;
 
             // Placed just right of the element's desired width, with its top at a quarter of the
             // height difference. An element 40 high with an indicator 8 high gives y = (40 - 8) /
             // 4 = 8.
-            this.indicator.Arrange(new Rect(adornedWidth, (adornedHeight - iHeight) / 4.0, iWidth, iHeight));
+            this.indicator.Arrange(new Rect(adornedWidth, (adornedHeight - indicatorHeight) / 4.0, indicatorWidth, indicatorHeight));
 
             return finalSize;
         }
