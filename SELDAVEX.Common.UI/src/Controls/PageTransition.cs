@@ -138,7 +138,7 @@ namespace SELDAVEX.Common.UI.Controls
                 ShowNextPage();
                 return;
             }
-            storyboard.Completed += (b, c) =>
+            storyboard.Completed += (sender, args) =>
             {
 
                 // Clearing first makes the swap a real change of Content even when the next page
@@ -159,8 +159,8 @@ namespace SELDAVEX.Common.UI.Controls
             }
 
             Storyboard storyBoard = new Storyboard();
-            DoubleAnimation opacity;
-            DoubleAnimation opacity2;
+            DoubleAnimation animation;
+            DoubleAnimation animation2;
             DoubleAnimation rotate;
 
             Duration time = new Duration(TimeSpan.FromMilliseconds(500));
@@ -169,10 +169,10 @@ namespace SELDAVEX.Common.UI.Controls
             // animations to one storyboard.
             if ((transition & PageTransitionType.Fade) != 0)
             {
-                opacity = dir == Direction.In ? new DoubleAnimation(0, 1, time) : new DoubleAnimation(1, 0, time);
-                storyBoard.Children.Add(opacity);
-                Storyboard.SetTarget(opacity, contentPresenter);
-                Storyboard.SetTargetProperty(opacity, new PropertyPath("Opacity"));
+                animation = dir == Direction.In ? new DoubleAnimation(0, 1, time) : new DoubleAnimation(1, 0, time);
+                storyBoard.Children.Add(animation);
+                Storyboard.SetTarget(animation, contentPresenter);
+                Storyboard.SetTargetProperty(animation, new PropertyPath("Opacity"));
             }
 
 
@@ -214,17 +214,17 @@ namespace SELDAVEX.Common.UI.Controls
             {
                 // These animate scale, not opacity: ScaleX and ScaleY go 0 to 1 on entry and 1 to
                 // 0 on exit.
-                opacity = dir == Direction.In ?
+                animation = dir == Direction.In ?
                           new DoubleAnimation(0, 1, time) { DecelerationRatio = 0.9 } :
                           new DoubleAnimation(1, 0, time) { AccelerationRatio = 0.9 };
 
-                opacity2 = opacity.Clone();
-                storyBoard.Children.Add(opacity);
-                storyBoard.Children.Add(opacity2);
-                Storyboard.SetTarget(opacity, contentPresenter);
-                Storyboard.SetTargetProperty(opacity, new PropertyPath("(RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
-                Storyboard.SetTarget(opacity2, contentPresenter);
-                Storyboard.SetTargetProperty(opacity2, new PropertyPath("(RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
+                animation2 = animation.Clone();
+                storyBoard.Children.Add(animation);
+                storyBoard.Children.Add(animation2);
+                Storyboard.SetTarget(animation, contentPresenter);
+                Storyboard.SetTargetProperty(animation, new PropertyPath("(RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleX)"));
+                Storyboard.SetTarget(animation2, contentPresenter);
+                Storyboard.SetTargetProperty(animation2, new PropertyPath("(RenderTransform).(TransformGroup.Children)[0].(ScaleTransform.ScaleY)"));
             }
             if ((transition & PageTransitionType.Spin) != 0)
             {
@@ -242,17 +242,17 @@ namespace SELDAVEX.Common.UI.Controls
             {
                 // Flip skews both axes together, from -100 to 0 degrees on entry and from 0 to 100
                 // on exit.
-                opacity = dir == Direction.In ?
+                animation = dir == Direction.In ?
                           new DoubleAnimation(-100, 0, time) { DecelerationRatio = 0.9 } :
                           new DoubleAnimation(0, 100, time) { AccelerationRatio = 0.9 };
 
-                opacity2 = opacity.Clone();
-                storyBoard.Children.Add(opacity);
-                storyBoard.Children.Add(opacity2);
-                Storyboard.SetTarget(opacity, contentPresenter);
-                Storyboard.SetTargetProperty(opacity, new PropertyPath("(RenderTransform).(TransformGroup.Children)[1].(SkewTransform.AngleX)"));
-                Storyboard.SetTarget(opacity2, contentPresenter);
-                Storyboard.SetTargetProperty(opacity2, new PropertyPath("(RenderTransform).(TransformGroup.Children)[1].(SkewTransform.AngleY)"));
+                animation2 = animation.Clone();
+                storyBoard.Children.Add(animation);
+                storyBoard.Children.Add(animation2);
+                Storyboard.SetTarget(animation, contentPresenter);
+                Storyboard.SetTargetProperty(animation, new PropertyPath("(RenderTransform).(TransformGroup.Children)[1].(SkewTransform.AngleX)"));
+                Storyboard.SetTarget(animation2, contentPresenter);
+                Storyboard.SetTargetProperty(animation2, new PropertyPath("(RenderTransform).(TransformGroup.Children)[1].(SkewTransform.AngleY)"));
             }
 
 
@@ -261,26 +261,26 @@ namespace SELDAVEX.Common.UI.Controls
 
         private static void PagesPropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            PageTransition pt = dependencyObject as PageTransition;
+            PageTransition pageTransition = dependencyObject as PageTransition;
 
             var oldPages = dependencyPropertyChangedEventArgs.OldValue as ObservableCollection<Control>;
-            if (pt != null && oldPages != null)
+            if (pageTransition != null && oldPages != null)
             {
-                oldPages.CollectionChanged -= pt.PagesCollectionChanged;
+                oldPages.CollectionChanged -= pageTransition.PagesCollectionChanged;
             }
 
-            if (pt == null || pt.Pages == null)
+            if (pageTransition == null || pageTransition.Pages == null)
             {
                 return;
             }
 
             // Default args are enough because the callback reads Pages and SelectedPageIndex from
             // the control itself.
-            SelectedPageIndexPropertyChangedCallback(pt, new DependencyPropertyChangedEventArgs());
+            SelectedPageIndexPropertyChangedCallback(pageTransition, new DependencyPropertyChangedEventArgs());
 
             // Any collection change reselects the page at the current index. If that control is
             // unchanged, no transition follows.
-            pt.Pages.CollectionChanged += pt.PagesCollectionChanged;
+            pageTransition.Pages.CollectionChanged += pageTransition.PagesCollectionChanged;
         }
 
         void PagesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
@@ -290,21 +290,21 @@ namespace SELDAVEX.Common.UI.Controls
 
         private static void SelectedPageIndexPropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            PageTransition pt = dependencyObject as PageTransition;
+            PageTransition pageTransition = dependencyObject as PageTransition;
 
-            if (pt == null || pt.Pages == null || pt.Pages.Count == 0)
+            if (pageTransition == null || pageTransition.Pages == null || pageTransition.Pages.Count == 0)
             {
                 return;
             }
 
             // An index outside 0..Count-1 is ignored and the current page stays. For example,
             // index 3 with three pages does nothing.
-            if (pt.SelectedPageIndex < 0 || pt.SelectedPageIndex > pt.Pages.Count - 1)
+            if (pageTransition.SelectedPageIndex < 0 || pageTransition.SelectedPageIndex > pageTransition.Pages.Count - 1)
             {
                 return;
             }
 
-            pt.NextPageControl = pt.Pages.ElementAt(pt.SelectedPageIndex);
+            pageTransition.NextPageControl = pageTransition.Pages.ElementAt(pageTransition.SelectedPageIndex);
         }
     }
 }
