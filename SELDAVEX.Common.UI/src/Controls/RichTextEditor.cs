@@ -44,11 +44,11 @@ namespace SELDAVEX.Common.UI.Controls
         /// This is a plain-text limit: exactly 5500 characters is allowed, and 5501 reverts the
         /// edit.
         /// </summary>
-        private const int numberOfChars = 5500;
+        private const int maxNumberOfChars = 5500;
         private RichTextBox richTextBox;
         private FlowDocumentReader flowDocumentReader;
-        private string myText;
-        private int TotalCharacters;
+        private string plainText;
+        private int totalCharacters;
 
         public static readonly DependencyProperty HasChangedProperty =
             DependencyProperty.Register("HasChanged", typeof(bool), typeof(RichTextEditor), new PropertyMetadata(false, HasChangedPropertyChanged));
@@ -142,11 +142,11 @@ namespace SELDAVEX.Common.UI.Controls
                 return;
             }
 
-            RichTextEditor rt = (RichTextEditor)d;
+            RichTextEditor rte = (RichTextEditor)d;
 
-            if (rt.HasChanged)
+            if (rte.HasChanged)
             {
-                rt.CancelTheChanges();
+                rte.CancelTheChanges();
             }
         }
 
@@ -176,16 +176,14 @@ namespace SELDAVEX.Common.UI.Controls
             flowDocumentReader = GetTemplateChild("PART_reader") as FlowDocumentReader;
             // Serialising and parsing back gives a separate document, so edits leave FlowDoc
             // untouched until SaveChanges.
-            var tmp = XamlReader.Parse(XamlWriter.Save(FlowDoc ?? new FlowDocument())) as FlowDocument;
+            var document = XamlReader.Parse(XamlWriter.Save(FlowDoc ?? new FlowDocument())) as FlowDocument;
             if (richTextBox != null)
             {
-                if (tmp != null)
+                if (document != null)
                 {
-                    richTextBox.Document = tmp;
+                    richTextBox.Document = document;
 
-                    var tfocus = richTextBox.CaretPosition;
-                    tfocus = tfocus.DocumentEnd;
-                    richTextBox.CaretPosition = tfocus;
+                    richTextBox.CaretPosition = richTextBox.CaretPosition.DocumentEnd;
                 }
 
                 // The handler is subscribed after the document is set, so loading it does not
@@ -194,9 +192,9 @@ namespace SELDAVEX.Common.UI.Controls
             }
 
             // A document has one host, so the reader gets a copy of its own.
-            if (flowDocumentReader != null && tmp != null)
+            if (flowDocumentReader != null && document != null)
             {
-                flowDocumentReader.Document = XamlReader.Parse(XamlWriter.Save(tmp)) as FlowDocument;
+                flowDocumentReader.Document = XamlReader.Parse(XamlWriter.Save(document)) as FlowDocument;
             }
         }
 
@@ -268,14 +266,14 @@ namespace SELDAVEX.Common.UI.Controls
                 return;
             }
             // Only plain text is counted, so formatting does not count toward the limit.
-            myText = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd).Text;
-            TotalCharacters = (int)myText.LongCount();
-            if (TotalCharacters <= numberOfChars)
+            plainText = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd).Text;
+            totalCharacters = (int)plainText.LongCount();
+            if (totalCharacters <= maxNumberOfChars)
             {
                 using (MemoryStream stream = new MemoryStream())
                 {
-                    TextRange r2 = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
-                    r2.Save(stream, DataFormats.Rtf);
+                    TextRange range = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
+                    range.Save(stream, DataFormats.Rtf);
                     // This is the last content within the limit, kept as RTF. Encoding.Default is
                     // used again to turn it back into bytes when reverting.
                     oldRtf = Encoding.Default.GetString(stream.ToArray());
