@@ -86,9 +86,7 @@ namespace ZALNERO.Common.CodeDownloader.Pluto
             parameters.Write(0);            // offset
             parameters.Write((int)data.Length);  // Length
 
-            // 1029, 32768 and 1030 equal PlutoHardware.Command SetWriteMemoryInit, SendWriteMemory
-            // and SetWriteMemoryEnd.
-            comm.SendCommand(1029, ref parameters);
+            comm.SendCommand((ushort)PlutoHardware.Command.SetWriteMemoryInit, ref parameters);
 
             // Any DataOutSize under 1024 is replaced by 512.
             int blockSize = comm.DataOutSize;
@@ -117,11 +115,11 @@ namespace ZALNERO.Common.CodeDownloader.Pluto
 
                 parameters.Clear();
                 // The loop relies on this call advancing data.Position by transferSize.
-                comm.SendCommand(32768, ref parameters, data, transferSize);
+                comm.SendCommand((ushort)PlutoHardware.Command.SendWriteMemory, ref parameters, data, transferSize);
             }
 
             parameters.Clear();
-            comm.SendCommand(1030, ref parameters);
+            comm.SendCommand((ushort)PlutoHardware.Command.SetWriteMemoryEnd, ref parameters);
         }
     }
 }

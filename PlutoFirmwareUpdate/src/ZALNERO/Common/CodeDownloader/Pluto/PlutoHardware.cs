@@ -19,8 +19,7 @@ namespace ZALNERO.Common.CodeDownloader.Pluto
     sealed class PlutoHardware : IHardware, IFirmwareUpgrade, IHardwareInformation
     {
         /// <summary>
-        /// Values go out as ushort command codes. PlutoCodeUpgrade sends the same codes as
-        /// literals.
+        /// Values go out as ushort command codes.
         /// </summary>
         internal enum Command
         {
