@@ -150,10 +150,10 @@ namespace ZALNERO.Common.CodeDownloader.Pluto
                     TimeSpan time = date.Subtract(new DateTime(2000, 1, 1));
                     int days = (int)time.TotalDays;
                     time -= new TimeSpan(days, 0, 0, 0);
-                    int halfSecs = (int)time.TotalSeconds;
+                    int seconds = (int)time.TotalSeconds;
                     // Only mcuUpgrade gets the dated four-part version, and it stays null if the
                     // date does not parse. The field below keeps major.minor only.
-                    this.mcuUpgrade.HardwareFirmwareVersion = new Version(majorVer, minorVer, days, halfSecs / 2);
+                    this.mcuUpgrade.HardwareFirmwareVersion = new Version(majorVer, minorVer, days, seconds / 2);
                 }
 
                 this.hardwareFirmwareVersion = new Version(majorVer, minorVer);

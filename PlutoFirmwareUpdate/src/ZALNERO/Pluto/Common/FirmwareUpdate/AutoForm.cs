@@ -106,7 +106,7 @@ namespace ZALNERO.Pluto.Common.FirmwareUpdate
                     if ((hardware.FileFirmwareVersion > hardware.HardwareFirmwareVersion) || (alwaysUpdate))
                     {
                         // Found an update for this device, prompt if it is OK to update
-                        string str = string.Format(promptFormat, hardware, FirmwareTools.GetVersion(hardware.FileFirmwareVersion));
+                        string prompt = string.Format(promptFormat, hardware, FirmwareTools.GetVersion(hardware.FileFirmwareVersion));
                         // The answer is reset before the prompt shows, so a quick Yes is kept, and
                         // under the lock that closing takes, so a Cancel is never overwritten.
                         lock (promptEvent)
@@ -117,7 +117,7 @@ namespace ZALNERO.Pluto.Common.FirmwareUpdate
                             // Wait for an answer from the user
                             result = DialogResult.No;
                         }
-                        this.UpdateMessage(str, true, false);
+                        this.UpdateMessage(prompt, true, false);
                         // Blocks until Yes, No or closing the form sets the event. AutoResetEvent
                         // releases one wait per Set.
                         promptEvent.WaitOne();
