@@ -51,8 +51,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
         private readonly Stopwatch stopwatch = new Stopwatch();
         private int xMax;
         private readonly CalibrationController calibrationController = new CalibrationController();
-        private readonly LineCurve lineCurve = new LineCurve();
-        private readonly LineCurve lineCurve2 = new LineCurve();
+        private readonly LineCurve pressureCurve = new LineCurve();
+        private readonly LineCurve targetCurve = new LineCurve();
         private double lastTarget;
         /// <summary>
         /// Millisecond timestamp before which new samples are ignored. It is reset to 0 so the
@@ -76,14 +76,14 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             graph.XAxis.Max = xMax;
             graph.YAxis.Min = -800;
             graph.YAxis.Max = 600;
-            lineCurve.Color = Colors.Black;
-            lineCurve.XData.Add(0);
-            lineCurve.YData.Add(0);
-            graph.Curves.Add(lineCurve);
-            lineCurve2.Color = Colors.DarkRed;
-            lineCurve2.XData.Add(0);
-            lineCurve2.YData.Add(0);
-            graph.Curves.Add(lineCurve2);
+            pressureCurve.Color = Colors.Black;
+            pressureCurve.XData.Add(0);
+            pressureCurve.YData.Add(0);
+            graph.Curves.Add(pressureCurve);
+            targetCurve.Color = Colors.DarkRed;
+            targetCurve.XData.Add(0);
+            targetCurve.YData.Add(0);
+            graph.Curves.Add(targetCurve);
             AddMaxMinLine(600, Colors.Red);
             AddMaxMinLine(550, Colors.Orange);
             AddMaxMinLine(500, Colors.Green);
@@ -145,7 +145,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             return "Pressure Test";
         }
 
-        private void adjustControlDamping_KeyDown(object sender, KeyEventArgs e)
+        private void comboBoxPumpSpeed_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == System.Windows.Input.Key.Return && Keyboard.Modifiers == ModifierKeys.None)
                 adjustControlTarget.Focus();
@@ -169,14 +169,14 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                                                           var graphXMinValue = graph.XAxis.Min;
                                                           graph.XAxis.Min = graphXMinValue + 10;
                                                           graph.XAxis.Max += 10;
-                                                          var label = graph.XAxis.Children.OfType<Label>().FirstOrDefault(label1 => XAxis.GetPosition(label1) == graphXMinValue);
+                                                          var label = graph.XAxis.Children.OfType<Label>().FirstOrDefault(tickLabel => XAxis.GetPosition(tickLabel) == graphXMinValue);
                                                           if (label != null)
                                                           {
                                                               label.Content = xMax.ToString(CultureInfo.CurrentUICulture);
                                                               XAxis.SetPosition(label, xMax);
                                                           }
                                                           graphXMinValue += 10;
-                                                          var line = graph.BackgroundGrid.OfType<Line>().FirstOrDefault(line1 => XAxis.GetPosition(line1) == graphXMinValue);
+                                                          var line = graph.BackgroundGrid.OfType<Line>().FirstOrDefault(gridLine => XAxis.GetPosition(gridLine) == graphXMinValue);
                                                           if (line != null) XAxis.SetPosition(line, xMax - 10);
                                                       }
                                                       // Throttles to at most one point every 100 ms.
@@ -184,11 +184,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                                                       // unchanged.
                                                       if (timeStamp <= lastReading) return;
                                                       var time = timeStamp / TimeScale;
-                                                      lineCurve.AddPoint(time, pressure);
-                                                      lineCurve2.AddPoint(time, lastTarget);
+                                                      pressureCurve.AddPoint(time, pressure);
+                                                      targetCurve.AddPoint(time, lastTarget);
                                                       lastReading = timeStamp + 100;
-                                                      lineCurve.TriggerUpdate();
-                                                      lineCurve2.TriggerUpdate();
+                                                      pressureCurve.TriggerUpdate();
+                                                      targetCurve.TriggerUpdate();
                                                       labelPressure.Content = string.Format(pressureFormat, pressure);
                                                       pressureHistoryX.Enqueue(time);
                                                       pressureHistoryY.Enqueue(pressure);
@@ -244,7 +244,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
         {
             // Ends the target curve at the old value at the current time before switching, so the
             // plot shows a step rather than a slope.
-            lineCurve2.AddPoint(stopwatch.ElapsedMilliseconds / TimeScale, lastTarget);
+            targetCurve.AddPoint(stopwatch.ElapsedMilliseconds / TimeScale, lastTarget);
             measurement.DesiredPressure = lastTarget = adjustControlTarget.Value;
             // Clearing this restarts the leak measurement once the new target is reached.
             lastInactiveTime = double.NaN;
@@ -252,7 +252,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
         private void buttonGoToZero_Click(object sender, RoutedEventArgs e)
         {
-            lineCurve2.AddPoint(stopwatch.ElapsedMilliseconds / TimeScale, 0);
+            targetCurve.AddPoint(stopwatch.ElapsedMilliseconds / TimeScale, 0);
             lastTarget = 0;
             measurement.Ventilate();
             lastInactiveTime = double.NaN;

@@ -111,20 +111,20 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             // The previous download's bitmap is released before it is replaced.
             image?.Dispose();
             image = img;
-            var b = new byte[stream.Length];
+            var fileBytes = new byte[stream.Length];
             stream.Position = 0;
-            stream.Read(b, 0, (int)stream.Length);
-            Bytes = b;
+            stream.Read(fileBytes, 0, (int)stream.Length);
+            Bytes = fileBytes;
             buttonSave.IsEnabled = true;
             saveDisplay.SetPcControledMode(false);
         }
 
         private void buttonSave_Click(object sender, RoutedEventArgs e)
         {
-            var sf = new Microsoft.Win32.SaveFileDialog {Filter = "BMP (*.bmp)|*.bmp", DefaultExt = "bmp", OverwritePrompt = true};
-            if (sf.ShowDialog() == true)
+            var dialog = new Microsoft.Win32.SaveFileDialog {Filter = "BMP (*.bmp)|*.bmp", DefaultExt = "bmp", OverwritePrompt = true};
+            if (dialog.ShowDialog() == true)
             {
-                image.Save(sf.FileName);
+                image.Save(dialog.FileName);
             }
         }
 

@@ -207,9 +207,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                 this.updating = true;
                 this.adjustControlDamping.Value = this.measurement.CalibrationValue;
                 this.updating = false;
-                var i = this.measurement.CalibrationLevel;
-                this.labelCalibrationLevel.Content = string.Format(calibrationLevelText, i);
-                this.labelCalibrationLevel.SetVisible(!double.IsNaN(i));
+                var calibrationLevel = this.measurement.CalibrationLevel;
+                this.labelCalibrationLevel.Content = string.Format(calibrationLevelText, calibrationLevel);
+                this.labelCalibrationLevel.SetVisible(!double.IsNaN(calibrationLevel));
                 
             }
             catch (NotCalibratedException)
@@ -223,16 +223,16 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
             }
             catch (ArgumentOutOfRangeException)
             {
-                var num = this.measurement.MinCalibrationValue;
-                var num2 = this.measurement.MaxCalibrationValue;
+                var min = this.measurement.MinCalibrationValue;
+                var max = this.measurement.MaxCalibrationValue;
                 var value = this.measurement.CalibrationValue;
-                if (value > num2)
+                if (value > max)
                 {
-                    value = num2;
+                    value = max;
                 }
-                else if (value < num)
+                else if (value < min)
                 {
-                    value = num;
+                    value = min;
                 }
                 else
                 {

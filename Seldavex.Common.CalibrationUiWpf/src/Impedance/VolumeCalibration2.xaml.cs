@@ -112,8 +112,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
                 double z = (1.0 - Math.Exp(log)) / 0.0000225577;
 
-                double z2 = z * 3.2808;
-                AddMessage(string.Format("Estimated altitude: {1:0} feet / {0:0} m", z, z2));
+                double zFeet = z * 3.2808;
+                AddMessage(string.Format("Estimated altitude: {1:0} feet / {0:0} m", z, zFeet));
             }
             catch (CommandFailedException)
             {
@@ -269,8 +269,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                 .ToArray();
 
             string unitString = newUnit == AltitudeUnit.Meter ? "m" : "ft";
-            int height = altitudeSetup.CalibrationAltitude;
-            int height2 = altitudeSetup.UsageAltitude;
+            int calibrationHeight = altitudeSetup.CalibrationAltitude;
+            int usageHeight = altitudeSetup.UsageAltitude;
             // Both boxes get the same items, so one index means the same range in each.
             object[] items = limits.Select(range => FindString(range, unitString)).ToArray();
             comboBoxCalibrationHeight.Items.Clear();
@@ -285,20 +285,20 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                 int[] range = limits[i];
                 int rangeValue = FindAverage(range[0], range[1]);
 
-                if (((double)height).WithinRange(range[0], range[1]))
+                if (((double)calibrationHeight).WithinRange(range[0], range[1]))
                 {
                     comboBoxCalibrationHeight.SelectedIndex = i;
-                    if (height != rangeValue)
+                    if (calibrationHeight != rangeValue)
                     {
                         altitudeSetup.CalibrationAltitude = rangeValue;
                         ValuesChanged();
                     }
                 }
 
-                if (((double)height2).WithinRange(range[0], range[1]))
+                if (((double)usageHeight).WithinRange(range[0], range[1]))
                 {
                     comboBoxUsageHeight.SelectedIndex = i;
-                    if (height2 != rangeValue)
+                    if (usageHeight != rangeValue)
                     {
                         altitudeSetup.UsageAltitude = rangeValue;
                         ValuesChanged();
@@ -311,11 +311,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
         /// The bottom range gives 0 and the open top range gives its lower bound, e.g. 4000. Others
         /// give the midpoint: 500–600 gives 550.
         /// </summary>
-        private static int FindAverage(int value1, int value2)
+        private static int FindAverage(int lower, int upper)
         {
-            return value1 == 0 || value2 == int.MaxValue
-                ? value1
-                : (value1 + value2)/2;
+            return lower == 0 || upper == int.MaxValue
+                ? lower
+                : (lower + upper)/2;
         }
 
         private static object FindString(int[] range, string unitString)
@@ -349,11 +349,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 
             int[] range = limits[comboBoxUsageHeight.SelectedIndex];
 
-            int selectedCalibrationHeight = FindAverage(range[0], range[1]);
-            if (selectedCalibrationHeight == altitudeSetup.UsageAltitude)
+            int selectedUsageHeight = FindAverage(range[0], range[1]);
+            if (selectedUsageHeight == altitudeSetup.UsageAltitude)
                 return;
 
-            altitudeSetup.UsageAltitude = selectedCalibrationHeight;
+            altitudeSetup.UsageAltitude = selectedUsageHeight;
             ValuesChanged();
         }
     }

@@ -98,7 +98,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
 			}));
 		}
 		
-		private void comboBoxFrequenc_SelectedIndexChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+		private void comboBoxFrequency_SelectedIndexChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
 		{
 			// Changes before Activate, after Deactivate or while stopped are ignored; the
 			// selection is then picked up by the next Activate.

@@ -123,7 +123,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Models
         /// The second flag is ignored. Removing the probe shows a message and disables; reinserting
         /// clears the message and enables.
         /// </summary>
-        private void ProbeStatusChanged(bool probeStatusOn, bool d)
+        private void ProbeStatusChanged(bool probeStatusOn, bool shoulderBoxStatusOn)
         {
             Message = probeStatusOn ? "" : Properties.Resources.ProbeRemoved;
             IsEnabled = probeStatusOn;

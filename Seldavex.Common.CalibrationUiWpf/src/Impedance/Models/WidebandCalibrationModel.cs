@@ -235,8 +235,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Models
             var step = altitudeSteps[units];
             // Integer division rounds the maximum down to a whole step. For example, a converted
             // 8202 with step 250 gives 32 × 250 = 8000. The minimum is not rounded.
-            var maxStep = AltitudeToCurrentUnit(maxAltitude) / step * step;
-            AltitudeList = EnumerableTools.RangeMinMax(AltitudeToCurrentUnit(minAltitude), maxStep, step).ToArray();
+            var roundedMaxAltitude = AltitudeToCurrentUnit(maxAltitude) / step * step;
+            AltitudeList = EnumerableTools.RangeMinMax(AltitudeToCurrentUnit(minAltitude), roundedMaxAltitude, step).ToArray();
         }
 
         /// <summary>

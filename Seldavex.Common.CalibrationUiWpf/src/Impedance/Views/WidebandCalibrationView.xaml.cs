@@ -171,15 +171,15 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance.Views
 
 		private void AddCurveData(IEnumerable<Point2D> points)
 		{
-			var c = CreateCurve();
+			var curve = CreateCurve();
 
-			foreach (Point2D p in points)
+			foreach (Point2D point in points)
 			{
-				c.XData.Add(p.X);
-				c.YData.Add(p.Y);
+				curve.XData.Add(point.X);
+				curve.YData.Add(point.Y);
 			}
 
-			chart.Curves.Add(c);
+			chart.Curves.Add(curve);
 		}
 
 		private void InitChart()
