@@ -82,7 +82,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 				CalculateGain();
 				panelStoreWarning.Visibility = Visibility.Hidden;
 			}
-			CalibrationController.Navigate(goForward, new[] {comboBoxSignal});
+			CalibrationController.Navigate(goForward, comboBoxSignal);
 		}
 
 		private void Setup_ShoulderBoxStatusChanged(bool probeStatusOn, bool shoulderBoxStatusOn) {
@@ -158,8 +158,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Teoae {
 		{
 			ValuesChanged();
 			this.Dispatcher.BeginInvoke(()=>{
-					var value = (SignalType)(EnumWrapper<SignalType>)comboBoxSignal.SelectedItem;
-					meterControlMicLevel.SetVisible(value != SignalType.Tone);
+					var signal = (SignalType)(EnumWrapper<SignalType>)comboBoxSignal.SelectedItem;
+					meterControlMicLevel.SetVisible(signal != SignalType.Tone);
 					meterControlMicLevel.Value = gain;
 			});
 		}
