@@ -56,7 +56,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
         /// <summary>
         /// Initializes a new instance of the <see cref="SingleOutputTest"/> class.
         /// </summary>
-        /// <param name="testControl">
+        /// <param name="attenuatorTest">
         /// Test to use.
         /// </param>
         /// <param name="output">
@@ -65,12 +65,12 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
         /// <param name="serviceMode">
         /// Sets if service mode is turned on.
         /// </param>
-        internal SingleOutputTest(IAttenuatorTest testControl, IOutputAttenuator output, bool serviceMode)
+        internal SingleOutputTest(IAttenuatorTest attenuatorTest, IOutputAttenuator output, bool serviceMode)
             : this()
         {
             // Passes true for highFrequency, so this constructor offers the full list up to 20000
             // Hz.
-            this.Initialize(serviceMode, testControl, output, true);
+            this.Initialize(serviceMode, attenuatorTest, output, true);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
         /// <param name="serviceMode">
         /// Signals if service mode is active.
         /// </param>
-        /// <param name="testControl">
+        /// <param name="attenuatorTest">
         /// Attenuator test for output configuration.
         /// </param>
         /// <param name="output">
@@ -112,7 +112,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
         /// <param name="highFrequency">
         /// Signals if frequencies above 8000 Hz are offered.
         /// </param>
-        public void Initialize(bool serviceMode, IAttenuatorTest testControl, IOutputAttenuator output, bool highFrequency)
+        public void Initialize(bool serviceMode, IAttenuatorTest attenuatorTest, IOutputAttenuator output, bool highFrequency)
         {
             // Output is assigned before any combo box is filled or selected, because the selection
             // handlers below write to this.output.
@@ -120,7 +120,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
 
             // The lists are appended to and never cleared, so calling Initialize a second time
             // would add every entry again.
-            foreach (TestSignal signal in testControl.SupportedSignals)
+            foreach (TestSignal signal in attenuatorTest.SupportedSignals)
             {
                 this.comboBoxSignal.Items.Add(signal);
             }
@@ -151,7 +151,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
                 this.comboBoxFixed.Items.Add(fixedValue);
             }
 
-            this.comboBoxOutput.SetEnumWrappers(testControl.SupportedOutputs);
+            this.comboBoxOutput.SetEnumWrappers(attenuatorTest.SupportedOutputs);
 
             // Each assignment raises SelectionChanged and writes straight to the output. A default
             // missing from its list leaves SelectedItem null, and the handler then skips it. 1000,
