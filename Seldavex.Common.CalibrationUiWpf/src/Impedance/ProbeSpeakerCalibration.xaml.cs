@@ -147,8 +147,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Impedance
                 updating = true;
                 adjustControlAdjust.Value = measurement.CalibrationValue;
                 updating = false;
-                double calibrationLevel = measurement.CalibrationLevel;
-                labelCalibrationLevel.Content = string.Format(calibrationLevelText, calibrationLevel);   
+                labelCalibrationLevel.Content = string.Format(calibrationLevelText, measurement.CalibrationLevel);
 
             }
             catch (NotCalibratedException)

@@ -136,11 +136,10 @@ namespace Seldavex.Common.CalibrationUiWpf.Test
           // Without a main window there is nothing to dock against, so the FFT window stays
           // hidden.
           if (window == null) return;
-          var width = window.Width;
           // Docks the window against the main window's right edge and raises it by the caption
           // height. A client origin at screen (100, 80), width 800 and caption 23 place it at
           // (900, 57).
-          var screenTopRight = window.PointToScreen(new Point(width, 0));
+          var screenTopRight = window.PointToScreen(new Point(window.Width, 0));
           fftView.Left = screenTopRight.X;
           fftView.Top = screenTopRight.Y - SystemParameters.WindowCaptionHeight;
           fftView.Height = window.Height;
