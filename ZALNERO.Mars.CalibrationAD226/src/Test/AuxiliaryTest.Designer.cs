@@ -29,7 +29,7 @@ namespace ZALNERO.Mars.CalibrationAD226.Test
 		private void InitializeComponent()
 		{
 			this.buttonUsb = new ZALNERO.Common.UI.Button();
-			this.button1 = new ZALNERO.Common.UI.Button();
+			this.buttonFlash = new ZALNERO.Common.UI.Button();
 			this.buttonFormat = new ZALNERO.Common.UI.Button();
 			this.SuspendLayout();
 			this.buttonUsb.ImageTransparentColor = System.Drawing.Color.Empty;
@@ -40,14 +40,14 @@ namespace ZALNERO.Mars.CalibrationAD226.Test
 			this.buttonUsb.TabIndex = 0;
 			this.buttonUsb.Text = "Test USB";
 			this.buttonUsb.Click += new System.EventHandler(this.buttonUsb_Click);
-			this.button1.ImageTransparentColor = System.Drawing.Color.Empty;
-			this.button1.Location = new System.Drawing.Point(12, 52);
-			this.button1.Margin = new System.Windows.Forms.Padding(6);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(136, 28);
-			this.button1.TabIndex = 0;
-			this.button1.Text = "Test internal flash";
-			this.button1.Click += new System.EventHandler(this.buttonFlash_Click);
+			this.buttonFlash.ImageTransparentColor = System.Drawing.Color.Empty;
+			this.buttonFlash.Location = new System.Drawing.Point(12, 52);
+			this.buttonFlash.Margin = new System.Windows.Forms.Padding(6);
+			this.buttonFlash.Name = "buttonFlash";
+			this.buttonFlash.Size = new System.Drawing.Size(136, 28);
+			this.buttonFlash.TabIndex = 0;
+			this.buttonFlash.Text = "Test internal flash";
+			this.buttonFlash.Click += new System.EventHandler(this.buttonFlash_Click);
 			this.buttonFormat.ImageTransparentColor = System.Drawing.Color.Empty;
 			this.buttonFormat.Location = new System.Drawing.Point(12, 92);
 			this.buttonFormat.Margin = new System.Windows.Forms.Padding(6);
@@ -59,7 +59,7 @@ namespace ZALNERO.Mars.CalibrationAD226.Test
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
 			this.BackColor = System.Drawing.Color.Teal;
 			this.Controls.Add(this.buttonFormat);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.buttonFlash);
 			this.Controls.Add(this.buttonUsb);
 			this.Name = "AuxiliaryTest";
 			this.Padding = new System.Windows.Forms.Padding(6);
@@ -70,7 +70,7 @@ namespace ZALNERO.Mars.CalibrationAD226.Test
 
 		public event Common.UI.CalibrationUi.ValuesChangedDelegate ValuesChanged = () => { };
 		private ZALNERO.Common.UI.Button buttonUsb;
-		private ZALNERO.Common.UI.Button button1;
+		private ZALNERO.Common.UI.Button buttonFlash;
 		private ZALNERO.Common.UI.Button buttonFormat;
 
 		private Common.GeneralHardware.HardwareCalibration.Test.IFileSystemTest fileSystemTest;
