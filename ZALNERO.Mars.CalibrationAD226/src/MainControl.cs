@@ -81,8 +81,7 @@ namespace ZALNERO.Mars.CalibrationAD226
 
 		private void buttonConnect_Click(object sender, EventArgs e)
 		{
-			bool open = hardware.Connect(0);
-			SetConnectionActive(open);
+			SetConnectionActive(hardware.Connect(0));
 		}
 
 		private void SetConnectionActive(bool active)
@@ -215,8 +214,7 @@ namespace ZALNERO.Mars.CalibrationAD226
 				return;
 			}
 
-			XmlDocument doc = calibrationManager.Export(ImportExportOption.All);
-			doc.Save(dialog.FileName);
+			calibrationManager.Export(ImportExportOption.All).Save(dialog.FileName);
 		}
 
 		private void dateTimePickerNextCalibrationDate_ValueChanged(object sender, EventArgs e)
