@@ -48,7 +48,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
         }
 
-        public event PropertyChangedEventHandler PropertyChanged = (a, b) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         internal ManagerModel(IHardwareModel hardwareModel, int finalDelay)
         {
@@ -95,18 +95,18 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
             // A leading underscore marks a directory as hidden, and GetSpeechNames reads it back
             // as Hidden.
-            values.Select(tuple => tuple.Item1).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetMaterialPath(name), "_" + name));
+            values.Select(material => material.Item1).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetMaterialPath(name), "_" + name));
             await ReadMaterials();
         }
 
         public async Task Show(Material[] values)
         {
             // TrimStart removes every leading underscore, not only the one Hide added.
-            values.Select(tuple => tuple.Item1.TrimStart('_')).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetHiddenMaterialPath(name), name));
+            values.Select(material => material.Item1.TrimStart('_')).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetHiddenMaterialPath(name), name));
             await ReadMaterials();
         }
 
-        private IEnumerable<string> GetCdTitleFileReader(string directoryName)
+        private IEnumerable<string> GetCdTitleLines(string directoryName)
         {
             // CDTITLE.TXT is read as UTF-16 (Encoding.Unicode). Its first line is the material
             // title.
@@ -129,7 +129,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
             string[] directoryNames = fileHandler.GetDirectoryNames("WF");
             foreach (string dirName in directoryNames)
             {
-                string title = GetCdTitleFileReader(dirName).FirstOrDefault();
+                string title = GetCdTitleLines(dirName).FirstOrDefault();
                 if (string.IsNullOrEmpty(title))
                     title = dirName.TrimStart('_') + " [Corrupt]";
                 bool isHidden = dirName.StartsWith("_");
@@ -276,7 +276,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         private async Task<Material[]> GetMaterials()
         {
             // Materials are sorted by title, not by directory name.
-            return await Task.Run(() => GetSpeechNames().OrderBy(tuple => tuple.Item2).ToArray());
+            return await Task.Run(() => GetSpeechNames().OrderBy(material => material.Item2).ToArray());
         }
 
 

@@ -22,7 +22,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         private readonly IScaledProgress readProgress;
         private readonly IScaledProgress writeProgress;
 
-        private readonly (string path, bool isDirectory)[] filesToDelete;
+        private readonly (string path, bool isFile)[] filesToDelete;
         private readonly string hiddenDirectoryName;
 
         public TransferAnalyzer(string key, IFileHandler fileHandler, ZipArchive archive, string[] directoryNames)
@@ -83,21 +83,21 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
             var path1 = tuple1.relativePath;
             var path2 = tuple2.relativePath;
 
-            var value1 = path1.Split('\\').Length;
-            var value2 = path2.Split('\\').Length;
+            var depth1 = path1.Split('\\').Length;
+            var depth2 = path2.Split('\\').Length;
 
-            return value1 == value2 ? string.Compare(path1, path2, StringComparison.Ordinal) : value2.CompareTo(value1);
+            return depth1 == depth2 ? string.Compare(path1, path2, StringComparison.Ordinal) : depth2.CompareTo(depth1);
         }
 
         /// <summary>
         /// Hidden contents are listed for deletion only when the hidden directory appears in
         /// directoryNames. Otherwise the result is empty and nothing is deleted.
         /// </summary>
-        private (string path, bool isDirectory)[] GetHiddenFilesToDelete()
+        private (string path, bool isFile)[] GetHiddenFilesToDelete()
         {
             return directoryNames.AnyHasValue(hiddenDirectoryName)
                 ? fileHandler.GetFilesAndDirectoriesRecursive(ManagerSpeechHelper.GetMaterialPath(hiddenDirectoryName)).ToArray()
-                : new (string path, bool isDirectory)[0];
+                : new (string path, bool isFile)[0];
         }
     }
 }

@@ -94,9 +94,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         /// </summary>
         private void DeleteExtraFiles()
         {
-            var cleanImplementationFiles = addedFiles.Select(tuple => tuple.FilenameOnDevice).ToArray();
+            var archiveFiles = addedFiles.Select(tuple => tuple.FilenameOnDevice).ToArray();
             var currentFiles = fileHandler.GetFilesRecursive(directory).ToArray();
-            var extraFiles = currentFiles.Except(cleanImplementationFiles).ToArray();
+            var extraFiles = currentFiles.Except(archiveFiles).ToArray();
             foreach (var filename in extraFiles)
             {
                 fileHandler.DeleteFile(filename);
