@@ -110,7 +110,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
             // CDTITLE.TXT is read as UTF-16 (Encoding.Unicode). Its first line is the material
             // title.
-            byte[] bytes = fileHandler.GetFile(Path.Combine("WF", directoryName, "CDTITLE.TXT"));
+            byte[] bytes = fileHandler.GetFile(Path.Combine(ManagerSpeechHelper.WaveFileDirectory, directoryName, ManagerSpeechHelper.CdTitleFilename));
             using (StreamReader sr = new StreamReader(new MemoryStream(bytes), Encoding.Unicode))
             {
                 // ToArray reads all lines before the reader is disposed.
@@ -126,7 +126,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
             if (fileHandler == null)
                 yield break;
-            string[] directoryNames = fileHandler.GetDirectoryNames("WF");
+            string[] directoryNames = fileHandler.GetDirectoryNames(ManagerSpeechHelper.WaveFileDirectory);
             foreach (string dirName in directoryNames)
             {
                 string title = GetCdTitleLines(dirName).FirstOrDefault();
@@ -147,7 +147,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
             try
             {
                 Progress = 0;
-                string[] directoryNames = fileHandler.GetDirectoryNames("WF").SortToArray();
+                string[] directoryNames = fileHandler.GetDirectoryNames(ManagerSpeechHelper.WaveFileDirectory).SortToArray();
                 Progress = 0;
                 // Device logging is off for the whole transfer and is restored when the wrapper is
                 // disposed.
@@ -223,7 +223,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
                                     string name = entry.GetFullName();
                                     // Each entry is looked up under WF using its full name inside
                                     // the archive.
-                                    byte[] deviceArray = fileHandler.GetFile($@"WF\{name}");
+                                    byte[] deviceArray = fileHandler.GetFile($@"{ManagerSpeechHelper.WaveFileDirectory}\{name}");
                                     int deviceLength = deviceArray.Length;
                                     int pcLength = pcArray.Length;
                                     // The lengths are checked first, so the byte loop can index

@@ -43,7 +43,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
             // The title file is always removed, even when unchanged, and is rewritten only if the
             // archive lists it.
-            fileHandler.DeleteFile(Path.Combine(directory, "CDTITLE.TXT"));
+            fileHandler.DeleteFile(Path.Combine(directory, ManagerSpeechHelper.CdTitleFilename));
             DeleteHidden();
             DeleteExtraFiles();
 
