@@ -138,10 +138,10 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Tooling
 
         public void CreateDirectory(String path)
         {
-            var parentDir = ChangeToParentDirectory(path, true);
-            if (!fileOperations.FileOrDirectoryExists(parentDir))
+            var directoryName = ChangeToParentDirectory(path, true);
+            if (!fileOperations.FileOrDirectoryExists(directoryName))
             {
-                fileOperations.CreateDirectory(parentDir);
+                fileOperations.CreateDirectory(directoryName);
             }
         }
 
@@ -155,7 +155,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Tooling
 
             // Escape turns ? and * into \? and \*, which are then swapped for their regex forms.
             var rex = new Regex("^" + Regex.Escape(filter).Replace("\\?", ".").Replace("\\*", ".*") + "$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
-            return dirs.Where(tuple => rex.IsMatch(tuple));
+            return dirs.Where(name => rex.IsMatch(name));
         }
     }
 }
