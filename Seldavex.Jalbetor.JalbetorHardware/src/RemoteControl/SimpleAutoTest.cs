@@ -40,7 +40,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.RemoteControl
 
         public event EndMeasurementDelegate EndMeasurement = a => { };
         public ulong SubjectId { get; set; } = 1;
-        public event PropertyChangedEventHandler PropertyChanged = (a, b) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         public SimpleAutoTest(CommunicationHelper communicationHelper)
         {

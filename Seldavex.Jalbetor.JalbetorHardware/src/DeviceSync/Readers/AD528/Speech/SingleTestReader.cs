@@ -75,11 +75,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.DeviceSync.Readers.AD528.Speech
             // its conduction type is written as "None" and its signal is written with the flag
             // set.
             var hasMaskingData = dataPoints.Any(point => point.IsMasking());
-            string hardware = DataConverter.WriteSide(side, false);
+            string earside = DataConverter.WriteSide(side, false);
 
             return new XElement("Measured",
                 new XElement("Speech",
-                    new XElement("Earside", hardware),
+                    new XElement("Earside", earside),
                     new XElement("THCondidtion", aided ? "Aided" : "Unaided"),
                     new XElement("ConductionTypes", DataConverter.GetConductionType(transducerType1)),
                     new XElement("ConductionTypesCh2", 
