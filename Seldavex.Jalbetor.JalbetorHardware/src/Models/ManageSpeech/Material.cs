@@ -5,10 +5,10 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
     /// </summary>
     public class Material
     {
-        public Material(string item1, string item2, bool isHidden)
+        public Material(string directoryName, string title, bool isHidden)
         {
-            Item1 = item1;
-            Item2 = item2;
+            Item1 = directoryName;
+            Item2 = title;
             IsHidden = isHidden;
         }
 
