@@ -48,7 +48,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
         }
 
-        public event PropertyChangedEventHandler PropertyChanged = (a, b) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         internal ManagerModel(IHardwareModel hardwareModel, int finalDelay)
         {
@@ -95,22 +95,22 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
             // A leading underscore marks a directory as hidden, and GetSpeechNames reads it back
             // as Hidden.
-            values.Select(tuple => tuple.Item1).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetMaterialPath(name), "_" + name));
+            values.Select(material => material.Item1).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetMaterialPath(name), "_" + name));
             await ReadMaterials();
         }
 
         public async Task Show(Material[] values)
         {
             // TrimStart removes every leading underscore, not only the one Hide added.
-            values.Select(tuple => tuple.Item1.TrimStart('_')).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetHiddenMaterialPath(name), name));
+            values.Select(material => material.Item1.TrimStart('_')).ForEach(name => fileHandler.RenameDirectoryOrFile(ManagerSpeechHelper.GetHiddenMaterialPath(name), name));
             await ReadMaterials();
         }
 
-        private IEnumerable<string> GetCdTitleFileReader(string directoryName)
+        private IEnumerable<string> GetCdTitleLines(string directoryName)
         {
             // CDTITLE.TXT is read as UTF-16 (Encoding.Unicode). Its first line is the material
             // title.
-            byte[] bytes = fileHandler.GetFile(Path.Combine("WF", directoryName, "CDTITLE.TXT"));
+            byte[] bytes = fileHandler.GetFile(Path.Combine(ManagerSpeechHelper.WaveFileDirectory, directoryName, ManagerSpeechHelper.CdTitleFilename));
             using (StreamReader sr = new StreamReader(new MemoryStream(bytes), Encoding.Unicode))
             {
                 // ToArray reads all lines before the reader is disposed.
@@ -126,10 +126,10 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
             if (fileHandler == null)
                 yield break;
-            string[] directoryNames = fileHandler.GetDirectoryNames("WF");
+            string[] directoryNames = fileHandler.GetDirectoryNames(ManagerSpeechHelper.WaveFileDirectory);
             foreach (string dirName in directoryNames)
             {
-                string title = GetCdTitleFileReader(dirName).FirstOrDefault();
+                string title = GetCdTitleLines(dirName).FirstOrDefault();
                 if (string.IsNullOrEmpty(title))
                     title = dirName.TrimStart('_') + " [Corrupt]";
                 bool isHidden = dirName.StartsWith("_");
@@ -147,7 +147,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
             try
             {
                 Progress = 0;
-                string[] directoryNames = fileHandler.GetDirectoryNames("WF").SortToArray();
+                string[] directoryNames = fileHandler.GetDirectoryNames(ManagerSpeechHelper.WaveFileDirectory).SortToArray();
                 Progress = 0;
                 // Device logging is off for the whole transfer and is restored when the wrapper is
                 // disposed.
@@ -223,7 +223,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
                                     string name = entry.GetFullName();
                                     // Each entry is looked up under WF using its full name inside
                                     // the archive.
-                                    byte[] deviceArray = fileHandler.GetFile($@"WF\{name}");
+                                    byte[] deviceArray = fileHandler.GetFile($@"{ManagerSpeechHelper.WaveFileDirectory}\{name}");
                                     int deviceLength = deviceArray.Length;
                                     int pcLength = pcArray.Length;
                                     // The lengths are checked first, so the byte loop can index
@@ -276,7 +276,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         private async Task<Material[]> GetMaterials()
         {
             // Materials are sorted by title, not by directory name.
-            return await Task.Run(() => GetSpeechNames().OrderBy(tuple => tuple.Item2).ToArray());
+            return await Task.Run(() => GetSpeechNames().OrderBy(material => material.Item2).ToArray());
         }
 
 

@@ -43,7 +43,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         {
             // The title file is always removed, even when unchanged, and is rewritten only if the
             // archive lists it.
-            fileHandler.DeleteFile(Path.Combine(directory, "CDTITLE.TXT"));
+            fileHandler.DeleteFile(Path.Combine(directory, ManagerSpeechHelper.CdTitleFilename));
             DeleteHidden();
             DeleteExtraFiles();
 
@@ -94,9 +94,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Models.ManageSpeech
         /// </summary>
         private void DeleteExtraFiles()
         {
-            var cleanImplementationFiles = addedFiles.Select(tuple => tuple.FilenameOnDevice).ToArray();
+            var archiveFiles = addedFiles.Select(tuple => tuple.FilenameOnDevice).ToArray();
             var currentFiles = fileHandler.GetFilesRecursive(directory).ToArray();
-            var extraFiles = currentFiles.Except(cleanImplementationFiles).ToArray();
+            var extraFiles = currentFiles.Except(archiveFiles).ToArray();
             foreach (var filename in extraFiles)
             {
                 fileHandler.DeleteFile(filename);
