@@ -33,20 +33,19 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             this.calibrationManager = calibrationManager;
             this.hardwareFeatures = hardwareFeatures;
             // Maps each transducer to the device output code; unmapped transducers fall back to
-            // Off. Ear2Ear and MiniSpeakerRight share code 8.
+            // Off.
             outputConverter = new SimpleDictionary<OutputTransducer, PhysicalOutput>
             {
                 DefaultValueCreator = () => PhysicalOutput.Off,
-                [OutputTransducer.TDH39] = (PhysicalOutput) 0,
-                [OutputTransducer.TDH39Diffuse] = (PhysicalOutput) 1,
-                [OutputTransducer.TDH39Right] = (PhysicalOutput)3,
-                [OutputTransducer.TDH39Left] = (PhysicalOutput)2,
-                [OutputTransducer.Ear2Ear] =(PhysicalOutput)8,
-                [OutputTransducer.MiniSpeakerLeft] =(PhysicalOutput)9,
-                [OutputTransducer.MiniSpeakerRight] = (PhysicalOutput)8
+                [OutputTransducer.PhoneLeft] = PhysicalOutput.Left,
+                [OutputTransducer.PhoneRight] = PhysicalOutput.Right,
+                [OutputTransducer.MaskingLeft] = PhysicalOutput.InsertMasking,
+                [OutputTransducer.Bone] = PhysicalOutput.Bone,
+                [OutputTransducer.InsertLeft] = PhysicalOutput.LeftInsert,
+                [OutputTransducer.InsertRight] = PhysicalOutput.RightInsert
             };
-            outputConverter[OutputTransducer.Tdh49] = (PhysicalOutput) 4;
-            outputConverter[OutputTransducer.Tdh49Diffuse] = (PhysicalOutput) 5;
+            outputConverter[OutputTransducer.FreeFieldInternal] = PhysicalOutput.FF1;
+            outputConverter[OutputTransducer.FreeFieldExternal] = PhysicalOutput.FF2;
         }
 
         #region IAudiometerCalibration

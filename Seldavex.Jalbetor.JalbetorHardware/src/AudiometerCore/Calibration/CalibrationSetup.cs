@@ -41,8 +41,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       defaultCalibrationReader = new DefaultCalibrationReader();
       filterSetup = new FilterSetup(communicationHelper, hardwareFeatures);
       supportedSignals = hardwareFeatures.GetSupportedSignals().ToList();
-      // The transducer types each output group of a product takes: phones (LeftPhone), inserts
-      // (LeftEarphone), insert masking (PhoneLink), bone (Bc) and free field (LeftFreeField).
+      // The transducer types each output group of a product takes: phones (PhoneLeft), inserts
+      // (InsertLeft), insert masking (MaskingLeft), bone (Bone) and free field (FreeFieldInternal).
       var none = new TransducerType[0];
       transducers = new Dictionary<Pids, Dictionary<OutputTransducer, TransducerType[]>>
       {
@@ -78,8 +78,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       AddIfSupported(OutputTransducer.Bone);
       AddIfSupported(OutputTransducer.FreeFieldInternal);
       AddIfSupported(OutputTransducer.FreeFieldExternal);
-      if (SupportedOutputs.Contains(OutputTransducer.LeftFreeField))
-        FreeFieldSetup = new FreeFieldSetup(transducerSetups[OutputTransducer.LeftFreeField]);
+      if (SupportedOutputs.Contains(OutputTransducer.FreeFieldInternal))
+        FreeFieldSetup = new FreeFieldSetup(transducerSetups[OutputTransducer.FreeFieldInternal]);
       calibrationManager.CalibrationChanged += OnCalibrationChanged;
     }
 
@@ -88,11 +88,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
     {
       return new Dictionary<OutputTransducer, TransducerType[]>
       {
-        [OutputTransducer.LeftPhone] = phones,
-        [OutputTransducer.LeftEarphone] = inserts,
-        [OutputTransducer.PhoneLink] = insertMasking,
-        [OutputTransducer.Bc] = bone,
-        [OutputTransducer.LeftFreeField] = freeField
+        [OutputTransducer.PhoneLeft] = phones,
+        [OutputTransducer.InsertLeft] = inserts,
+        [OutputTransducer.MaskingLeft] = insertMasking,
+        [OutputTransducer.Bone] = bone,
+        [OutputTransducer.FreeFieldInternal] = freeField
       };
     }
     /// <summary>
@@ -116,21 +116,21 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
     {
       switch (outputTransducer)
       {
-        case OutputTransducer.LeftPhone:
-        case OutputTransducer.RightPhone:
+        case OutputTransducer.PhoneLeft:
+        case OutputTransducer.PhoneRight:
           // Left and right phones share one list, so only the left entry is looked up; the same
-          // holds for earphones and free field.
-          return GetSupported(OutputTransducer.LeftPhone);
-        case OutputTransducer.LeftEarphone:
-        case OutputTransducer.RightEarphone:
-          return GetSupported(OutputTransducer.LeftEarphone);
-        case OutputTransducer.PhoneLink:
-          return GetSupported(OutputTransducer.PhoneLink);
-        case OutputTransducer.Bc:
-          return GetSupported(OutputTransducer.Bc);
-        case OutputTransducer.LeftFreeField:
-        case OutputTransducer.RightFreeField:
-          return GetSupported(OutputTransducer.LeftFreeField);
+          // holds for inserts and free field.
+          return GetSupported(OutputTransducer.PhoneLeft);
+        case OutputTransducer.InsertLeft:
+        case OutputTransducer.InsertRight:
+          return GetSupported(OutputTransducer.InsertLeft);
+        case OutputTransducer.MaskingLeft:
+          return GetSupported(OutputTransducer.MaskingLeft);
+        case OutputTransducer.Bone:
+          return GetSupported(OutputTransducer.Bone);
+        case OutputTransducer.FreeFieldInternal:
+        case OutputTransducer.FreeFieldExternal:
+          return GetSupported(OutputTransducer.FreeFieldInternal);
         case OutputTransducer.None:
           // Lists every type any output supports, each once, with None placed first so "no
           // transducer" stays selectable even after the firmware filter.
@@ -171,7 +171,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       // The manager's infos are replaced only here. Everything built above works on clones.
       calibrationManager.SetTransducerInfos(transducerInfos);
       calibrationManager.SendCalibration();
-      filterSetup.SendFilter(transducerSetups[OutputTransducer.LeftPhone].TransducerType, TransducerPlugs.Phone);
+      filterSetup.SendFilter(transducerSetups[OutputTransducer.PhoneLeft].TransducerType, TransducerPlugs.Phone);
     }
 
     public void LoadPreCalibration(IEnumerable<OutputTransducer> outputs)
@@ -204,7 +204,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       var frequencyIndex = Converter.GetFrequencyIndex(frequency);
       // The angle is taken from the left free-field output. It is 0 when there is no free-field
       // setup, and the mode is always Direct.
-      var freeFieldAngle = FreeFieldSetup?.GetFreeFieldAngle(OutputTransducer.LeftFreeField) ?? 0;
+      var freeFieldAngle = FreeFieldSetup?.GetFreeFieldAngle(OutputTransducer.FreeFieldInternal) ?? 0;
       var calibrationInfo = standard.GetAudiometerStandardValue(signalType, transducerType, frequency, filterType, FreeFieldMode.Direct, freeFieldAngle);
       transducerInfo.HlToSplLevels.SetLevel(signalType, frequencyIndex, calibrationInfo.HlSplConversion, filterType);
       // Limits are stored 20 dB below the standard's maximum HL; for example, a maximum of 120 dB
@@ -295,7 +295,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       {
         var frequency = Converter.GetFrequency(i);
         yield return new CalibrationKey(transducerType, SignalType.PureTone, frequency, filterType);
-        yield return new CalibrationKey(transducerType, SignalType.Bc250, frequency, filterType);
+        yield return new CalibrationKey(transducerType, SignalType.WarbleTone, frequency, filterType);
       }
 
       yield return new CalibrationKey(transducerType, SignalType.Narrow, 0, filterType);
