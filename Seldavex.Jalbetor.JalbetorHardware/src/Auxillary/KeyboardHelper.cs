@@ -69,7 +69,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
                 case CenturionKey.Rotary2:
                     return CenturionKey.Rotary2Up;
                 case CenturionKey.Rotary1:
-                    return CenturionKey.Ff;
+                    return CenturionKey.Rotary1Up;
             }
             return CenturionKey.None;
         }
@@ -82,7 +82,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             switch (centurionKey)
             {
                 case CenturionKey.Tone:
-                    return CenturionKey.FSession;
+                    return CenturionKey.ToneDown;
                 case CenturionKey.Patient:
                     return CenturionKey.PatientDown;
                 case CenturionKey.Rotary2:

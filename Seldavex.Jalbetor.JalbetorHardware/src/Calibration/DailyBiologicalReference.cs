@@ -58,12 +58,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 
 		public void Start()
 		{
-			// This sends SetTalkback with the value 2047, as a 16-bit command.
+			// This sends CalibrateBiological with the value 2047, as a 16-bit command.
 			communicationHelper.SendCommand(Command.SetVuMeter, (byte) 3);
 			communicationHelper.SetEventReceiver(Event.UpdateAnalog, OnUpdateAnalog);
 			communicationHelper.SetEventReceiver(Event.OctaveBandMeasured, OnOctaveBandsMeasured);
 			communicationHelper.SetEventReceiver(Event.DailyBiological, OnDailyBiological);
-			communicationHelper.SendCommand16Bit(Command.SetTalkback, 2047, 0);
+			communicationHelper.SendCommand16Bit(Command.CalibrateBiological, 2047, 0);
 			Running = true;
 		}
 

@@ -79,7 +79,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 			{
 				calibrationLevel = value;
 				// The value is sent as tenths of a dB, so 94.0 is sent as 940.
-				communicationHelper.SendCommand16Bit(Command.SetMonitor, microphoneConverter[InputTransducer], value * LevelScale);
+				communicationHelper.SendCommand16Bit(Command.SetInputCalibration, microphoneConverter[InputTransducer], value * LevelScale);
 			}
 		}
 
