@@ -279,13 +279,13 @@ namespace Seldavex.Jalbetor.JalbetorHardware
             return featureChecker.GetValues<T>((int)Pid, Version, methodName).FirstOrDefault();
         }
 
-        private const int AD528 = 0x13;
+        private const int AD528 = (int)Pids.AD528;
 
-        private const int MA33 = 4104;
+        private const int MA33 = (int)Pids.MA33;
 
-        private const int Pilot = 4123;
+        private const int Pilot = (int)Pids.Pilot;
 
-        private const int RA360 = 49155;
+        private const int RA360 = (int)Pids.RA360;
 
         private const SignalType Off = 0;
     }

@@ -72,7 +72,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware
       CommunicationHelper = new CommunicationHelper
       {
         Communication = communication,
-        EventBit = 8192
+        EventBit = 0x2000
       };
 
       componentsFactory = new ComponentsFactory(CommunicationHelper, hardwareFeatures, interfaceProvider);
@@ -345,7 +345,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware
       // JalbetorHardware and every other id yields GeneralHardware.
       if(typeof(T)==typeof(HardwareId))
       {
-        return (T)(object)(ProductId == 19 ? HardwareId.JalbetorHardware : HardwareId.GeneralHardware);
+        return (T)(object)(ProductId == (int)Pids.AD528 ? HardwareId.JalbetorHardware : HardwareId.GeneralHardware);
       }
       return interfaceProvider.GetInterface<T>();
     }

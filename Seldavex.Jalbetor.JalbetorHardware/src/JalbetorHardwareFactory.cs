@@ -8,7 +8,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware
     /// <summary>
     /// The default pid 19 is the one GetInterface reports as HardwareId.JalbetorHardware.
     /// </summary>
-    public static IGeneralHardware CreateHardware(int pid = 19)
+    public static IGeneralHardware CreateHardware(int pid = (int)Pids.AD528)
     {
       return new JalbetorHardware(pid);
     }

@@ -30,11 +30,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             {
                 var function = GetDownFunction((CenturionKey)key);
 
-                if (function != 0)
+                if (function != CenturionKey.None)
                     communicationHelper.SendCommand16Bit(Command.PutCommand, function, 0);
             }
             else
-                communicationHelper.SendCommand(Command.PutCommand, (short) 0x1000, key);
+                communicationHelper.SendCommand(Command.PutCommand, (short)CenturionKey.KeyDownFunction, key);
         }
 
         /// <summary>
@@ -46,11 +46,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             {
                 var function = GetUpFunction((CenturionKey)key);
 
-                if (function != 0)
+                if (function != CenturionKey.None)
                     communicationHelper.SendCommand16Bit(Command.PutCommand, function, 0);
             }
             else
-                communicationHelper.SendCommand(Command.PutCommand, (short) 0x1001, key);
+                communicationHelper.SendCommand(Command.PutCommand, (short)CenturionKey.KeyUpFunction, key);
         }
 
 

@@ -59,7 +59,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 		public void Start()
 		{
 			// This sends CalibrateBiological with the value 2047, as a 16-bit command.
-			communicationHelper.SendCommand(Command.SetVuMeter, (byte) 3);
+			communicationHelper.SendCommand(Command.SetVuMeter, Constants.VuMeasureBoth);
 			communicationHelper.SetEventReceiver(Event.UpdateAnalog, OnUpdateAnalog);
 			communicationHelper.SetEventReceiver(Event.OctaveBandMeasured, OnOctaveBandsMeasured);
 			communicationHelper.SetEventReceiver(Event.DailyBiological, OnDailyBiological);
@@ -70,7 +70,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 		public void Stop()
 		{
 			Running = false;
-			communicationHelper.SendCommand(Command.SetVuMeter, (byte) 0);
+			communicationHelper.SendCommand(Command.SetVuMeter, Constants.VuMeasureNone);
 			UnsubscribeEvents();
 		}
 

@@ -42,7 +42,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 
 		public void Start()
 		{
-			communicationHelper.SendCommand(Command.SetVuMeter, (byte) 3);
+			communicationHelper.SendCommand(Command.SetVuMeter, Constants.VuMeasureBoth);
 			communicationHelper.SendCommand(Command.SetMeasureInput, microphoneConverter[InputTransducer], true);
 			communicationHelper.SetEventReceiver(Event.OctaveBandMeasured, OnOctaveBandMeasured);
 
@@ -52,7 +52,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 		public void Stop()
 		{
 			Running = false;
-			communicationHelper.SendCommand(Command.SetVuMeter, (byte) 0);
+			communicationHelper.SendCommand(Command.SetVuMeter, Constants.VuMeasureNone);
 			communicationHelper.SendCommand(Command.SetMeasureInput, (byte) 0, (byte) 0);
 			communicationHelper.RemoveEventReceiver(Event.OctaveBandMeasured);
 		}

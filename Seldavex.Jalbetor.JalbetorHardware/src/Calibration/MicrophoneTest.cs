@@ -32,7 +32,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 
 		public void Start()
 		{
-			communicationHelper.SendCommand(Command.SetVuMeter, (byte) 2);
+			communicationHelper.SendCommand(Command.SetVuMeter, Constants.VuMeasureOctaveBand);
 			communicationHelper.SetEventReceiver(Event.OctaveBandMeasured, OnOctaveBandMeasured);
 			// Setting the property pushes the stored input and gain state to the device again on
 			// start.
@@ -44,7 +44,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 		public void Stop()
 		{
 			Running = false;
-			communicationHelper.SendCommand(Command.SetVuMeter, (byte) 0);
+			communicationHelper.SendCommand(Command.SetVuMeter, Constants.VuMeasureNone);
 			communicationHelper.SendCommand(Command.SetMeasureInput, (byte) 0, (byte) 0);
 			communicationHelper.RemoveEventReceiver(Event.OctaveBandMeasured);
 		}

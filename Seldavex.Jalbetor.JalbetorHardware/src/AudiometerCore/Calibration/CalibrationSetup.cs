@@ -291,7 +291,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       // This yields 19 frequency indices with two signals each (38 keys), plus Narrow, plus 2
       // peaked crescendo keys: 41 in total, or 45 with a linear filter. LoadFreeField matches
       // maximum levels to keys by position, so the order here must not change.
-      for (var i = 0; i < 19; i++)
+      for (var i = 0; i < CalibrationLevels.FrequencyCount; i++)
       {
         var frequency = Converter.GetFrequency(i);
         yield return new CalibrationKey(transducerType, SignalType.PureTone, frequency, filterType);

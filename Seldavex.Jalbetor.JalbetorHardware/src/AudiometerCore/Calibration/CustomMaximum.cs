@@ -215,7 +215,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         public int MeasurementId
         {
             // Fixed measurement id used by the measurement logic.
-            get { return 1073807363; }
+            get { return 0x40010003; }
         }
 
         public Type GetInterfaceType
@@ -271,7 +271,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         void Mute()
         {
             // Mutes by choosing no output with maximum attenuation, 1200 tenths of a dB.
-            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, PhysicalOutput.Off, (short)(120 * 10), (byte)0, (byte)16);
+            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, PhysicalOutput.Off, (short)(RangeMax * 10), (byte)0, (byte)16);
         }
 
         PhysicalOutput GetHardwareOutput()
