@@ -77,9 +77,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware
             return interfaceProvider.RegisterInterface(newObject);
         }
 
-        private void Add<T>(Func<object> contructorFunc)
+        private void Add<T>(Func<object> constructorFunc)
         {
-            constructors.Add(typeof(T), contructorFunc);
+            constructors.Add(typeof(T), constructorFunc);
         }
 
         private T Get<T>()

@@ -236,7 +236,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware
         /// </summary>
         internal string GetTransducerFilters()
         {
-            string filename;
+            string filterData;
             // MA33, Pilot and RA360 share the pilot filter data; any other model throws.
             switch (Pid)
             {
@@ -244,19 +244,19 @@ namespace Seldavex.Jalbetor.JalbetorHardware
                 case Pids.Pilot:
                 case Pids.RA360:
                 {
-                    filename = Resources.PilotTransducerFilters;
+                    filterData = Resources.PilotTransducerFilters;
                     break;
                 }
                 case Pids.AD528:
                 {
-                    filename = Resources.TransducerFilters;
+                    filterData = Resources.TransducerFilters;
                     break;
                 }
                 default:
                     throw new NotSupportedException();
             }
 
-            return filename;
+            return filterData;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
         /// number rather than a byte offset. Any nonzero device error code makes the whole read
         /// return an empty array, and partial data is dropped.
         /// </summary>
-        public byte[] GetBlock(int slot, int length, Action<int> procentDone = null)
+        public byte[] GetBlock(int slot, int length, Action<int> percentDone = null)
         {
             var index = 0;
 
@@ -38,13 +38,13 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
 
             while (index < length)
             {
-                var p = new Parameters();
-                p.Write<ushort>(slot);
-                p.Write<ushort>(index/ReadBlockSize);
+                var parameters = new Parameters();
+                parameters.Write<ushort>(slot);
+                parameters.Write<ushort>(index/ReadBlockSize);
 
-                var result = communicationHelper.SendCommandGetData(Command.ReadLanguagePack, ref p);
+                var result = communicationHelper.SendCommandGetData(Command.ReadLanguagePack, ref parameters);
 
-                var errorCode = p.ReadUInt16();
+                var errorCode = parameters.ReadUInt16();
 
                 if (errorCode != 0)
                     return new byte[0];
@@ -58,8 +58,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
                 index += ReadBlockSize;
 
                 // index moves forward by a full chunk each time, past length on a short last chunk.
-                if (procentDone != null)
-                    procentDone(((int) (Math.Min(index, length)*100.0/length)));
+                if (percentDone != null)
+                    percentDone(((int) (Math.Min(index, length)*100.0/length)));
             }
 
             return dataBuffer;
@@ -70,7 +70,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
         /// Writes in chunks of WriteBlockSize, each tagged with the slot and the chunk number. An
         /// empty data array sends nothing.
         /// </summary>
-        public void SetBlock(int slot, byte[] data, Action<int> precentDone = null)
+        public void SetBlock(int slot, byte[] data, Action<int> percentDone = null)
         {
             var index = 0;
 
@@ -90,8 +90,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
 
                 index += dataToSend;
 
-                if (precentDone != null)
-                    precentDone((int) (index*100.0/data.Length));
+                if (percentDone != null)
+                    percentDone((int) (index*100.0/data.Length));
             }
         }
     }

@@ -40,12 +40,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
         {
             SerialNumber = new string(serialNumber.Take(28).ToArray());
 
-            var p = new Parameters();
+            var parameters = new Parameters();
 
             foreach (var c in SerialNumber)
-                p.Write<byte>(c);
+                parameters.Write<byte>(c);
 
-            communicationHelper.SendCommand(Command.SetSerialNumber, p);
+            communicationHelper.SendCommand(Command.SetSerialNumber, parameters);
 
             UpdateSerial();
         }

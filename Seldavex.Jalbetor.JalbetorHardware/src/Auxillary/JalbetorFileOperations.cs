@@ -107,7 +107,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
 
             return TextHelper.ReadLines(stream)
                 .Select(line => new {line, split = line.Split('\t')})
-                .Select(a => new {fp = a, filename = a.split[1].TrimEnd(' ')})
+                .Select(a => new {parts = a, filename = a.split[1].TrimEnd(' ')})
 
                 //Remove "."
                 .Where(a => a.filename != ".")
@@ -116,13 +116,13 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
                 .Where(a => a.filename != "..")
 
                 //Expand into isFile
-                .Select(a => new {fa = a, isFile = a.fp.split.LastOrDefault() != "<DIR>"})
+                .Select(a => new {entry = a, isFile = a.parts.split.LastOrDefault() != "<DIR>"})
 
                 //Filter results
                 .Where(a => a.isFile == returnFiles)
 
                 //Return filename
-                .Select(a => a.fa.filename);
+                .Select(a => a.entry.filename);
         }
 
 

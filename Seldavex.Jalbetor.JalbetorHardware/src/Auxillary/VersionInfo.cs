@@ -73,12 +73,12 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             hardwareFeatures.Version = FirmwareVersion;
         }
 
-        private static string ReadString(ref Parameters para, int length)
+        private static string ReadString(ref Parameters parameters, int length)
         {
             var buffer = new byte[length];
             for (var i = 0; i < buffer.Length; i++)
             {
-                buffer[i] = para.ReadByte();
+                buffer[i] = parameters.ReadByte();
             }
             return Encoding.ASCII.GetString(buffer);
         }

@@ -90,11 +90,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Calibration
 			CalibrationChanged();
 		}
 
-		public XmlDocument Export(ImportExportOption values)
+		public XmlDocument Export(ImportExportOption options)
 		{
 			var target = XmlHelper.CreateDocument("JalbetorCalibration");
 
-			Export(target.DocumentElement, values);
+			Export(target.DocumentElement, options);
 			
 			return target;
 		}

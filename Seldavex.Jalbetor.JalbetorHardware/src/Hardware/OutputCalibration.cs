@@ -131,10 +131,10 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Hardware
         private static void ReadValues(ref Parameters parameters, out short offset, out float gain)
         {
             offset = parameters.ReadInt16(); // Baseline
-            var tempValue = parameters.ReadInt16(); // dBreinigung
+            var valueAtMinus60Db = parameters.ReadInt16(); // dBreinigung
             // Gain is the baseline-to-second-reading span over 1575. Example: 2000 and 425 give
             // 1575/1575 = 1.
-            gain = (offset - tempValue) / GainReference;
+            gain = (offset - valueAtMinus60Db) / GainReference;
         }
     }
 }

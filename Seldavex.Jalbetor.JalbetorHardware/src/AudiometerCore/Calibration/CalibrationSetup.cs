@@ -135,8 +135,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
           // Lists every type any output supports, each once, with None placed first so "no
           // transducer" stays selectable even after the firmware filter.
           return FilterSupported(
-            supportedTransducers.SelectMany(n =>
-              n.Value).Distinct().Prepend(TransducerType.None));
+            supportedTransducers.SelectMany(pair =>
+              pair.Value).Distinct().Prepend(TransducerType.None));
         default:
           return new TransducerType[0];
       }
@@ -155,18 +155,18 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       // plug and share one info.
       var transducerInfos = new SimpleDictionary<TransducerPlugs, TransducerInfo>(
         transducerSetups.Select(pair=>new {pair, plugs = hardwareFeatures.GetHardwareTransducer(pair.Key)}).Select(
-          a =>
+          entry =>
             new KeyValuePair<TransducerPlugs, TransducerInfo>(
-              a.plugs,
-              CreateTransducerInfoFromStandard(a.pair.Value.TransducerType, a.plugs))));
+              entry.plugs,
+              CreateTransducerInfoFromStandard(entry.pair.Value.TransducerType, entry.plugs))));
 
       // The serials are set per output on the shared plug info, so one info ends up holding both
       // the left and the right serial.
-      foreach (var outputTransducer in transducerSetups)
+      foreach (var transducerSetup in transducerSetups)
       {
-        var outputTransducerKey = outputTransducer.Key;
-        var transducerPlugs = hardwareFeatures.GetHardwareTransducer(outputTransducerKey);
-        transducerInfos[transducerPlugs].SetSerialNumber(outputTransducerKey, outputTransducer.Value.Serial);
+        var outputTransducer = transducerSetup.Key;
+        var transducerPlugs = hardwareFeatures.GetHardwareTransducer(outputTransducer);
+        transducerInfos[transducerPlugs].SetSerialNumber(outputTransducer, transducerSetup.Value.Serial);
       }
       // The manager's infos are replaced only here. Everything built above works on clones.
       calibrationManager.SetTransducerInfos(transducerInfos);
@@ -181,14 +181,14 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
 
     private void OnCalibrationChanged()
     {
-      foreach (var transducerOutput in SupportedOutputs)
+      foreach (var outputTransducer in SupportedOutputs)
       {
-        var info = calibrationManager.GetTransducerInfo(hardwareFeatures.GetHardwareTransducer(transducerOutput));
+        var info = calibrationManager.GetTransducerInfo(hardwareFeatures.GetHardwareTransducer(outputTransducer));
 
-        transducerSetups[transducerOutput].TransducerType = TransducerTypeConverter.Convert(info.HardwareTransducerType);
+        transducerSetups[outputTransducer].TransducerType = TransducerTypeConverter.Convert(info.HardwareTransducerType);
 
         // A null result from IsLeftSide is treated as the right side.
-        transducerSetups[transducerOutput].Serial = AudiometerStandard.IsLeftSide(transducerOutput)==true?
+        transducerSetups[outputTransducer].Serial = AudiometerStandard.IsLeftSide(outputTransducer)==true?
           info.SerialNumberLeft:info.SerialNumberRight;
       }
 
@@ -218,7 +218,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
     {
       // Cloned so the manager's stored info stays unchanged until Apply hands the new set over.
       var transducerInfo = calibrationManager.GetTransducerInfo(plugs).Clone();
-      var converted = transducerInfo.SetTransducerType(transducerType);
+      var typeChanged = transducerInfo.SetTransducerType(transducerType);
 
       // A plug with no hardware transducer gets a cleared info and no levels at all.
       if (transducerInfo.HardwareTransducerType==HardwareTransducerType.None)
@@ -236,9 +236,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         SetValues(ref transducerInfo, transducerType, calibrationKey.Signal, calibrationKey.Frequency, calibrationKey.Filter);
       }
 
-      // Default calibration data is read only when SetTransducerType reports that the type was
-      // converted.
-      if (!converted)
+      // Default calibration data is read only when SetTransducerType reports that the type
+      // changed.
+      if (!typeChanged)
       {
         return transducerInfo;
       }
@@ -349,7 +349,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       return FilterSupported(supportedTransducers[outputTransducer]).Prepend(TransducerType.None);
     }
 
-    private IEnumerable<TransducerType> FilterSupported(IEnumerable<TransducerType> supportedTransducer)
+    private IEnumerable<TransducerType> FilterSupported(IEnumerable<TransducerType> transducerTypes)
     {
       var firmwareVersion = versionInfo.FirmwareVersion;
       // Only entries for this device's Pid count. A type is dropped when its minimum firmware is
@@ -358,7 +358,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       var notSupported = minimalFirmware
         .Where(tuple => tuple.Item1==hardwareFeatures.Pid)
         .Where(tuple => tuple.Item3>firmwareVersion).Select(tuple => tuple.Item2);
-      return supportedTransducer.Except(notSupported);
+      return transducerTypes.Except(notSupported);
     }
 
   }

@@ -44,11 +44,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         #endregion
 
         #region Constructor
-        public CustomMaximum(CommunicationHelper communicationHelper, IMeasurementLogic newMeasurementLogic, IAudiometerStandard standard, ICalibrationSetup calibrationSetup, ICustomStandard customStandard, Seldavex.Jalbetor.JalbetorHardware.Calibration.CalibrationManager calibrationManager, HardwareFeatures hardwareFeatures)
+        public CustomMaximum(CommunicationHelper communicationHelper, IMeasurementLogic measurementLogic, IAudiometerStandard standard, ICalibrationSetup calibrationSetup, ICustomStandard customStandard, Seldavex.Jalbetor.JalbetorHardware.Calibration.CalibrationManager calibrationManager, HardwareFeatures hardwareFeatures)
         {
             Standard = standard;
             this.communicationHelper = communicationHelper;
-            measurementLogic = newMeasurementLogic;
+            this.measurementLogic = measurementLogic;
             this.calibrationSetup = calibrationSetup;
             this.customStandard = customStandard;
             this.hardwareFeatures = hardwareFeatures;
