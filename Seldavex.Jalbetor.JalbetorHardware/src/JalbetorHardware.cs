@@ -97,11 +97,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware
       // The custom free-field standard is loaded from a freshly created, empty document. It is
       // also the last correction in the standard's list.
       customStandard = new CustomFreeFieldStandard(new MaxLevelsChangeObserver()) {UseExactHlLevel = true};
-      System.Xml.XmlDocument customFreeFieldStandardXml = XmlHelper.CreateDocument("CustomFreeFieldStandard");
-      customStandard.Load(customFreeFieldStandardXml.DocumentElement);
+      customStandard.Load(XmlHelper.CreateDocument("CustomFreeFieldStandard").DocumentElement);
 
-      CalibrationConditions calibrationConditions = new CalibrationConditions(null);
-      IAudiometerStandard standard = new AudiometerStandard(audiometerStandardDoc, calibrationConditions)
+      IAudiometerStandard standard = new AudiometerStandard(audiometerStandardDoc, new CalibrationConditions(null))
       {
         StandardCorrections=GetStandardCorrections().ToArray(),
         SupportedSignals=

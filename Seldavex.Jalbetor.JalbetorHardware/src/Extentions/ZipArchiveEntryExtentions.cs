@@ -8,8 +8,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Extentions
     {
         public static byte[] Read(this ZipArchiveEntry entry)
         {
-            var stream = entry.Open();
-            return stream.SafeReadAndClose();
+            return entry.Open().SafeReadAndClose();
         }
 
         /// <summary>
@@ -17,16 +16,14 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Extentions
         /// </summary>
         public static void Write(this ZipArchiveEntry entry, byte[] data)
         {
-            var stream = entry.Open();
-            stream.WriteAndClose(data);
+            entry.Open().WriteAndClose(data);
         }
 
         public static string GetFullName(this ZipArchiveEntry entry)
         {
             // Zip names use forward slashes; they are converted to the separator Path.Combine uses
             // (a backslash on Windows), so they compare equal to the device paths combined from it.
-            var path = entry.FullName;
-            return path.Replace('/', Path.DirectorySeparatorChar);
+            return entry.FullName.Replace('/', Path.DirectorySeparatorChar);
         }
     }
 }

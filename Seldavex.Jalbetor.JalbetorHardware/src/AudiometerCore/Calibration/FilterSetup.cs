@@ -93,7 +93,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         /// </summary>
         static BiquadFilter ReadBiquadFilter(XmlElement filterElement)
         {
-            BiquadFilter filter = new BiquadFilter
+            return new BiquadFilter
             {
                 a1 = filterElement.ReadValue("a1", 0.0f),
                 a2 = filterElement.ReadValue("a2", 0.0f),
@@ -101,7 +101,6 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
                 b1 = filterElement.ReadValue("b1", 0.0f),
                 b2 = filterElement.ReadValue("b2", 0.0f)
             };
-            return filter;
         }
     }
 }
