@@ -89,8 +89,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             parameters.Write<ushort>(Converter.GetFrequencyIndex(Frequency));
             // Levels go to the device as tenths of a dB; this sends the headroom between maximum
             // and calibration level, e.g. (100 - 70) * 10 = 300.
-            parameters.Write<short>((maxLevelHl - calibrationLevelHl) * 10);
-            parameters.Write<ushort>(calibrationValue * 10);
+            parameters.Write<short>((maxLevelHl - calibrationLevelHl) * Constants.LevelScale);
+            parameters.Write<ushort>(calibrationValue * Constants.LevelScale);
             communicationHelper.SendCommand(Command.SetTransducerCalibration, parameters);
         }
 
@@ -108,8 +108,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
                 // have been calculated before setting this.
                 double theoreticalMaxLevel = GetTheoreticalMax();
                 var parameters = new Parameters();
-                parameters.Write<short>(calibrationValue * 10);
-                parameters.Write<short>(theoreticalMaxLevel * 10);
+                parameters.Write<short>(calibrationValue * Constants.LevelScale);
+                parameters.Write<short>(theoreticalMaxLevel * Constants.LevelScale);
                 communicationHelper.SendCommand(Command.SetTransducerCalibrationLevel, parameters);
                 // The new theoretical maximum is persisted per output, signal, frequency and
                 // filter so CalculateValues derives the same calibration value next time.

@@ -265,13 +265,13 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             }
             // The level goes out in tenths of dB of attenuation; for example, a level of -60 is
             // sent as 600.
-            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, GetHardwareOutput(), (short)(-level * 10), (byte)0, (byte)32);
+            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, GetHardwareOutput(), (short)(-level * Constants.LevelScale), (byte)0, (byte)32);
         }
 
         void Mute()
         {
             // Mutes by choosing no output with maximum attenuation, 1200 tenths of a dB.
-            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, PhysicalOutput.Off, (short)(RangeMax * 10), (byte)0, (byte)16);
+            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, PhysicalOutput.Off, (short)(RangeMax * Constants.LevelScale), (byte)0, (byte)16);
         }
 
         PhysicalOutput GetHardwareOutput()
