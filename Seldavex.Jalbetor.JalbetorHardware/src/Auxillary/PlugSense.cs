@@ -32,9 +32,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
                 PlugRemoved(plugName);
         }
 
-        public bool IsPlugInserted(string outputTransducer)
+        public bool IsPlugInserted(string plugName)
         {
-            return states[outputTransducer];
+            return states[plugName];
         }
 
         #endregion
