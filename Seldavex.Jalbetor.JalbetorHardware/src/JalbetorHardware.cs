@@ -72,7 +72,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware
       CommunicationHelper = new CommunicationHelper
       {
         Communication = communication,
-        EventBit = 8192
+        EventBit = 0x2000
       };
 
       componentsFactory = new ComponentsFactory(CommunicationHelper, hardwareFeatures, interfaceProvider);
@@ -97,11 +97,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware
       // The custom free-field standard is loaded from a freshly created, empty document. It is
       // also the last correction in the standard's list.
       customStandard = new CustomFreeFieldStandard(new MaxLevelsChangeObserver()) {UseExactHlLevel = true};
-      System.Xml.XmlDocument customFreeFieldStandardXml = XmlHelper.CreateDocument("CustomFreeFieldStandard");
-      customStandard.Load(customFreeFieldStandardXml.DocumentElement);
+      customStandard.Load(XmlHelper.CreateDocument("CustomFreeFieldStandard").DocumentElement);
 
-      CalibrationConditions calibrationConditions = new CalibrationConditions(null);
-      IAudiometerStandard standard = new AudiometerStandard(audiometerStandardDoc, calibrationConditions)
+      IAudiometerStandard standard = new AudiometerStandard(audiometerStandardDoc, new CalibrationConditions(null))
       {
         StandardCorrections=GetStandardCorrections().ToArray(),
         SupportedSignals=
@@ -345,7 +343,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware
       // JalbetorHardware and every other id yields GeneralHardware.
       if(typeof(T)==typeof(HardwareId))
       {
-        return (T)(object)(ProductId == 19 ? HardwareId.JalbetorHardware : HardwareId.GeneralHardware);
+        return (T)(object)(ProductId == (int)Pids.AD528 ? HardwareId.JalbetorHardware : HardwareId.GeneralHardware);
       }
       return interfaceProvider.GetInterface<T>();
     }

@@ -30,11 +30,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             {
                 var function = GetDownFunction((CenturionKey)key);
 
-                if (function != 0)
+                if (function != CenturionKey.None)
                     communicationHelper.SendCommand16Bit(Command.PutCommand, function, 0);
             }
             else
-                communicationHelper.SendCommand(Command.PutCommand, (short) 0x1000, key);
+                communicationHelper.SendCommand(Command.PutCommand, (short)CenturionKey.KeyDownFunction, key);
         }
 
         /// <summary>
@@ -46,11 +46,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             {
                 var function = GetUpFunction((CenturionKey)key);
 
-                if (function != 0)
+                if (function != CenturionKey.None)
                     communicationHelper.SendCommand16Bit(Command.PutCommand, function, 0);
             }
             else
-                communicationHelper.SendCommand(Command.PutCommand, (short) 0x1001, key);
+                communicationHelper.SendCommand(Command.PutCommand, (short)CenturionKey.KeyUpFunction, key);
         }
 
 
@@ -69,7 +69,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
                 case CenturionKey.Rotary2:
                     return CenturionKey.Rotary2Up;
                 case CenturionKey.Rotary1:
-                    return CenturionKey.Ff;
+                    return CenturionKey.Rotary1Up;
             }
             return CenturionKey.None;
         }
@@ -82,7 +82,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.Auxillary
             switch (centurionKey)
             {
                 case CenturionKey.Tone:
-                    return CenturionKey.FSession;
+                    return CenturionKey.ToneDown;
                 case CenturionKey.Patient:
                     return CenturionKey.PatientDown;
                 case CenturionKey.Rotary2:

@@ -33,20 +33,19 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             this.calibrationManager = calibrationManager;
             this.hardwareFeatures = hardwareFeatures;
             // Maps each transducer to the device output code; unmapped transducers fall back to
-            // Off. Ear2Ear and MiniSpeakerRight share code 8.
+            // Off.
             outputConverter = new SimpleDictionary<OutputTransducer, PhysicalOutput>
             {
                 DefaultValueCreator = () => PhysicalOutput.Off,
-                [OutputTransducer.TDH39] = (PhysicalOutput) 0,
-                [OutputTransducer.TDH39Diffuse] = (PhysicalOutput) 1,
-                [OutputTransducer.TDH39Right] = (PhysicalOutput)3,
-                [OutputTransducer.TDH39Left] = (PhysicalOutput)2,
-                [OutputTransducer.Ear2Ear] =(PhysicalOutput)8,
-                [OutputTransducer.MiniSpeakerLeft] =(PhysicalOutput)9,
-                [OutputTransducer.MiniSpeakerRight] = (PhysicalOutput)8
+                [OutputTransducer.PhoneLeft] = PhysicalOutput.Left,
+                [OutputTransducer.PhoneRight] = PhysicalOutput.Right,
+                [OutputTransducer.MaskingLeft] = PhysicalOutput.InsertMasking,
+                [OutputTransducer.Bone] = PhysicalOutput.Bone,
+                [OutputTransducer.InsertLeft] = PhysicalOutput.LeftInsert,
+                [OutputTransducer.InsertRight] = PhysicalOutput.RightInsert
             };
-            outputConverter[OutputTransducer.Tdh49] = (PhysicalOutput) 4;
-            outputConverter[OutputTransducer.Tdh49Diffuse] = (PhysicalOutput) 5;
+            outputConverter[OutputTransducer.FreeFieldInternal] = PhysicalOutput.FF1;
+            outputConverter[OutputTransducer.FreeFieldExternal] = PhysicalOutput.FF2;
         }
 
         #region IAudiometerCalibration
@@ -90,8 +89,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             parameters.Write<ushort>(Converter.GetFrequencyIndex(Frequency));
             // Levels go to the device as tenths of a dB; this sends the headroom between maximum
             // and calibration level, e.g. (100 - 70) * 10 = 300.
-            parameters.Write<short>((maxLevelHl - calibrationLevelHl) * 10);
-            parameters.Write<ushort>(calibrationValue * 10);
+            parameters.Write<short>((maxLevelHl - calibrationLevelHl) * Constants.LevelScale);
+            parameters.Write<ushort>(calibrationValue * Constants.LevelScale);
             communicationHelper.SendCommand(Command.SetTransducerCalibration, parameters);
         }
 
@@ -109,8 +108,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
                 // have been calculated before setting this.
                 double theoreticalMaxLevel = GetTheoreticalMax();
                 var parameters = new Parameters();
-                parameters.Write<short>(calibrationValue * 10);
-                parameters.Write<short>(theoreticalMaxLevel * 10);
+                parameters.Write<short>(calibrationValue * Constants.LevelScale);
+                parameters.Write<short>(theoreticalMaxLevel * Constants.LevelScale);
                 communicationHelper.SendCommand(Command.SetTransducerCalibrationLevel, parameters);
                 // The new theoretical maximum is persisted per output, signal, frequency and
                 // filter so CalculateValues derives the same calibration value next time.

@@ -41,8 +41,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       defaultCalibrationReader = new DefaultCalibrationReader();
       filterSetup = new FilterSetup(communicationHelper, hardwareFeatures);
       supportedSignals = hardwareFeatures.GetSupportedSignals().ToList();
-      // The transducer types each output group of a product takes: phones (LeftPhone), inserts
-      // (LeftEarphone), insert masking (PhoneLink), bone (Bc) and free field (LeftFreeField).
+      // The transducer types each output group of a product takes: phones (PhoneLeft), inserts
+      // (InsertLeft), insert masking (MaskingLeft), bone (Bone) and free field (FreeFieldInternal).
       var none = new TransducerType[0];
       transducers = new Dictionary<Pids, Dictionary<OutputTransducer, TransducerType[]>>
       {
@@ -78,8 +78,8 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       AddIfSupported(OutputTransducer.Bone);
       AddIfSupported(OutputTransducer.FreeFieldInternal);
       AddIfSupported(OutputTransducer.FreeFieldExternal);
-      if (SupportedOutputs.Contains(OutputTransducer.LeftFreeField))
-        FreeFieldSetup = new FreeFieldSetup(transducerSetups[OutputTransducer.LeftFreeField]);
+      if (SupportedOutputs.Contains(OutputTransducer.FreeFieldInternal))
+        FreeFieldSetup = new FreeFieldSetup(transducerSetups[OutputTransducer.FreeFieldInternal]);
       calibrationManager.CalibrationChanged += OnCalibrationChanged;
     }
 
@@ -88,11 +88,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
     {
       return new Dictionary<OutputTransducer, TransducerType[]>
       {
-        [OutputTransducer.LeftPhone] = phones,
-        [OutputTransducer.LeftEarphone] = inserts,
-        [OutputTransducer.PhoneLink] = insertMasking,
-        [OutputTransducer.Bc] = bone,
-        [OutputTransducer.LeftFreeField] = freeField
+        [OutputTransducer.PhoneLeft] = phones,
+        [OutputTransducer.InsertLeft] = inserts,
+        [OutputTransducer.MaskingLeft] = insertMasking,
+        [OutputTransducer.Bone] = bone,
+        [OutputTransducer.FreeFieldInternal] = freeField
       };
     }
     /// <summary>
@@ -116,27 +116,27 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
     {
       switch (outputTransducer)
       {
-        case OutputTransducer.LeftPhone:
-        case OutputTransducer.RightPhone:
+        case OutputTransducer.PhoneLeft:
+        case OutputTransducer.PhoneRight:
           // Left and right phones share one list, so only the left entry is looked up; the same
-          // holds for earphones and free field.
-          return GetSupported(OutputTransducer.LeftPhone);
-        case OutputTransducer.LeftEarphone:
-        case OutputTransducer.RightEarphone:
-          return GetSupported(OutputTransducer.LeftEarphone);
-        case OutputTransducer.PhoneLink:
-          return GetSupported(OutputTransducer.PhoneLink);
-        case OutputTransducer.Bc:
-          return GetSupported(OutputTransducer.Bc);
-        case OutputTransducer.LeftFreeField:
-        case OutputTransducer.RightFreeField:
-          return GetSupported(OutputTransducer.LeftFreeField);
+          // holds for inserts and free field.
+          return GetSupported(OutputTransducer.PhoneLeft);
+        case OutputTransducer.InsertLeft:
+        case OutputTransducer.InsertRight:
+          return GetSupported(OutputTransducer.InsertLeft);
+        case OutputTransducer.MaskingLeft:
+          return GetSupported(OutputTransducer.MaskingLeft);
+        case OutputTransducer.Bone:
+          return GetSupported(OutputTransducer.Bone);
+        case OutputTransducer.FreeFieldInternal:
+        case OutputTransducer.FreeFieldExternal:
+          return GetSupported(OutputTransducer.FreeFieldInternal);
         case OutputTransducer.None:
           // Lists every type any output supports, each once, with None placed first so "no
           // transducer" stays selectable even after the firmware filter.
           return FilterSupported(
-            supportedTransducers.SelectMany(n =>
-              n.Value).Distinct().Prepend(TransducerType.None));
+            supportedTransducers.SelectMany(pair =>
+              pair.Value).Distinct().Prepend(TransducerType.None));
         default:
           return new TransducerType[0];
       }
@@ -155,23 +155,23 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       // plug and share one info.
       var transducerInfos = new SimpleDictionary<TransducerPlugs, TransducerInfo>(
         transducerSetups.Select(pair=>new {pair, plugs = hardwareFeatures.GetHardwareTransducer(pair.Key)}).Select(
-          a =>
+          entry =>
             new KeyValuePair<TransducerPlugs, TransducerInfo>(
-              a.plugs,
-              CreateTransducerInfoFromStandard(a.pair.Value.TransducerType, a.plugs))));
+              entry.plugs,
+              CreateTransducerInfoFromStandard(entry.pair.Value.TransducerType, entry.plugs))));
 
       // The serials are set per output on the shared plug info, so one info ends up holding both
       // the left and the right serial.
-      foreach (var outputTransducer in transducerSetups)
+      foreach (var transducerSetup in transducerSetups)
       {
-        var outputTransducerKey = outputTransducer.Key;
-        var transducerPlugs = hardwareFeatures.GetHardwareTransducer(outputTransducerKey);
-        transducerInfos[transducerPlugs].SetSerialNumber(outputTransducerKey, outputTransducer.Value.Serial);
+        var outputTransducer = transducerSetup.Key;
+        var transducerPlugs = hardwareFeatures.GetHardwareTransducer(outputTransducer);
+        transducerInfos[transducerPlugs].SetSerialNumber(outputTransducer, transducerSetup.Value.Serial);
       }
       // The manager's infos are replaced only here. Everything built above works on clones.
       calibrationManager.SetTransducerInfos(transducerInfos);
       calibrationManager.SendCalibration();
-      filterSetup.SendFilter(transducerSetups[OutputTransducer.LeftPhone].TransducerType, TransducerPlugs.Phone);
+      filterSetup.SendFilter(transducerSetups[OutputTransducer.PhoneLeft].TransducerType, TransducerPlugs.Phone);
     }
 
     public void LoadPreCalibration(IEnumerable<OutputTransducer> outputs)
@@ -181,14 +181,14 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
 
     private void OnCalibrationChanged()
     {
-      foreach (var transducerOutput in SupportedOutputs)
+      foreach (var outputTransducer in SupportedOutputs)
       {
-        var info = calibrationManager.GetTransducerInfo(hardwareFeatures.GetHardwareTransducer(transducerOutput));
+        var info = calibrationManager.GetTransducerInfo(hardwareFeatures.GetHardwareTransducer(outputTransducer));
 
-        transducerSetups[transducerOutput].TransducerType = TransducerTypeConverter.Convert(info.HardwareTransducerType);
+        transducerSetups[outputTransducer].TransducerType = TransducerTypeConverter.Convert(info.HardwareTransducerType);
 
         // A null result from IsLeftSide is treated as the right side.
-        transducerSetups[transducerOutput].Serial = AudiometerStandard.IsLeftSide(transducerOutput)==true?
+        transducerSetups[outputTransducer].Serial = AudiometerStandard.IsLeftSide(outputTransducer)==true?
           info.SerialNumberLeft:info.SerialNumberRight;
       }
 
@@ -204,7 +204,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       var frequencyIndex = Converter.GetFrequencyIndex(frequency);
       // The angle is taken from the left free-field output. It is 0 when there is no free-field
       // setup, and the mode is always Direct.
-      var freeFieldAngle = FreeFieldSetup?.GetFreeFieldAngle(OutputTransducer.LeftFreeField) ?? 0;
+      var freeFieldAngle = FreeFieldSetup?.GetFreeFieldAngle(OutputTransducer.FreeFieldInternal) ?? 0;
       var calibrationInfo = standard.GetAudiometerStandardValue(signalType, transducerType, frequency, filterType, FreeFieldMode.Direct, freeFieldAngle);
       transducerInfo.HlToSplLevels.SetLevel(signalType, frequencyIndex, calibrationInfo.HlSplConversion, filterType);
       // Limits are stored 20 dB below the standard's maximum HL; for example, a maximum of 120 dB
@@ -218,7 +218,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
     {
       // Cloned so the manager's stored info stays unchanged until Apply hands the new set over.
       var transducerInfo = calibrationManager.GetTransducerInfo(plugs).Clone();
-      var converted = transducerInfo.SetTransducerType(transducerType);
+      var typeChanged = transducerInfo.SetTransducerType(transducerType);
 
       // A plug with no hardware transducer gets a cleared info and no levels at all.
       if (transducerInfo.HardwareTransducerType==HardwareTransducerType.None)
@@ -236,9 +236,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         SetValues(ref transducerInfo, transducerType, calibrationKey.Signal, calibrationKey.Frequency, calibrationKey.Filter);
       }
 
-      // Default calibration data is read only when SetTransducerType reports that the type was
-      // converted.
-      if (!converted)
+      // Default calibration data is read only when SetTransducerType reports that the type
+      // changed.
+      if (!typeChanged)
       {
         return transducerInfo;
       }
@@ -291,11 +291,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       // This yields 19 frequency indices with two signals each (38 keys), plus Narrow, plus 2
       // peaked crescendo keys: 41 in total, or 45 with a linear filter. LoadFreeField matches
       // maximum levels to keys by position, so the order here must not change.
-      for (var i = 0; i < 19; i++)
+      for (var i = 0; i < CalibrationLevels.FrequencyCount; i++)
       {
         var frequency = Converter.GetFrequency(i);
         yield return new CalibrationKey(transducerType, SignalType.PureTone, frequency, filterType);
-        yield return new CalibrationKey(transducerType, SignalType.Bc250, frequency, filterType);
+        yield return new CalibrationKey(transducerType, SignalType.WarbleTone, frequency, filterType);
       }
 
       yield return new CalibrationKey(transducerType, SignalType.Narrow, 0, filterType);
@@ -349,7 +349,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       return FilterSupported(supportedTransducers[outputTransducer]).Prepend(TransducerType.None);
     }
 
-    private IEnumerable<TransducerType> FilterSupported(IEnumerable<TransducerType> supportedTransducer)
+    private IEnumerable<TransducerType> FilterSupported(IEnumerable<TransducerType> transducerTypes)
     {
       var firmwareVersion = versionInfo.FirmwareVersion;
       // Only entries for this device's Pid count. A type is dropped when its minimum firmware is
@@ -358,7 +358,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
       var notSupported = minimalFirmware
         .Where(tuple => tuple.Item1==hardwareFeatures.Pid)
         .Where(tuple => tuple.Item3>firmwareVersion).Select(tuple => tuple.Item2);
-      return supportedTransducer.Except(notSupported);
+      return transducerTypes.Except(notSupported);
     }
 
   }

@@ -44,11 +44,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         #endregion
 
         #region Constructor
-        public CustomMaximum(CommunicationHelper communicationHelper, IMeasurementLogic newMeasurementLogic, IAudiometerStandard standard, ICalibrationSetup calibrationSetup, ICustomStandard customStandard, Seldavex.Jalbetor.JalbetorHardware.Calibration.CalibrationManager calibrationManager, HardwareFeatures hardwareFeatures)
+        public CustomMaximum(CommunicationHelper communicationHelper, IMeasurementLogic measurementLogic, IAudiometerStandard standard, ICalibrationSetup calibrationSetup, ICustomStandard customStandard, Seldavex.Jalbetor.JalbetorHardware.Calibration.CalibrationManager calibrationManager, HardwareFeatures hardwareFeatures)
         {
             Standard = standard;
             this.communicationHelper = communicationHelper;
-            measurementLogic = newMeasurementLogic;
+            this.measurementLogic = measurementLogic;
             this.calibrationSetup = calibrationSetup;
             this.customStandard = customStandard;
             this.hardwareFeatures = hardwareFeatures;
@@ -215,7 +215,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         public int MeasurementId
         {
             // Fixed measurement id used by the measurement logic.
-            get { return 1073807363; }
+            get { return 0x40010003; }
         }
 
         public Type GetInterfaceType
@@ -265,13 +265,13 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             }
             // The level goes out in tenths of dB of attenuation; for example, a level of -60 is
             // sent as 600.
-            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, GetHardwareOutput(), (short)(-level * 10), (byte)0, (byte)32);
+            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, GetHardwareOutput(), (short)(-level * Constants.LevelScale), (byte)0, (byte)32);
         }
 
         void Mute()
         {
             // Mutes by choosing no output with maximum attenuation, 1200 tenths of a dB.
-            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, PhysicalOutput.Off, (short)(120 * 10), (byte)0, (byte)16);
+            communicationHelper.SendCommand(Command.TestHardware, (short)1, (byte)1, (byte)0, PhysicalOutput.Off, (short)(RangeMax * Constants.LevelScale), (byte)0, (byte)16);
         }
 
         PhysicalOutput GetHardwareOutput()
