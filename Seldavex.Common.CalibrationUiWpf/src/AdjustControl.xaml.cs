@@ -222,15 +222,15 @@ namespace Seldavex.Common.CalibrationUiWpf
                 BindingValue = newValue;
         }
 
-        public void SetLimits( params double[] array )
+        public void SetLimits( params double[] limits )
         {
             // Only exactly two values set the limits and show the control. Null or any other count
             // hides it.
-            bool visibility = ( array != null && array.Length == 2 );
+            bool visibility = ( limits != null && limits.Length == 2 );
             if( visibility )
             {
-                Minimum = array[0];
-                Maximum = array[1];
+                Minimum = limits[0];
+                Maximum = limits[1];
             }
             this.SetVisible( visibility );
         }

@@ -37,10 +37,10 @@ namespace Seldavex.Common.CalibrationUiWpf
         public T Activate<T>(IGeneralHardware hardware) where T : class, IMeasurement
         {
             Hardware = hardware;
-            var temp = hardware.CreateMeasurement<T>();
-            measurement = temp;
+            var newMeasurement = hardware.CreateMeasurement<T>();
+            measurement = newMeasurement;
             IsActive = true;
-            return temp;
+            return newMeasurement;
         }
 
         /// <summary>

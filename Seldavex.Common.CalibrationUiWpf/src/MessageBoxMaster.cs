@@ -33,9 +33,9 @@ namespace Seldavex.Common.CalibrationUiWpf
             lock (dialogList) dialogList.Add(dialog);
             // Show blocks until the dialog closes, so the entry is in the list only while it is
             // visible.
-            var rs = dialog.Show();
+            var result = dialog.Show();
             lock (dialogList) dialogList.Remove(dialog);
-            return rs;
+            return result;
         }
 
         public static IMessageDialog CreateMessageDialog(string message, string caption = "",
@@ -51,9 +51,9 @@ namespace Seldavex.Common.CalibrationUiWpf
             var dialog = DialogManager
                 .CreateCustomContentDialog(content, caption, ConvertButtons(dialogButtons), ConvertIcon(dialogIcon));
             lock (dialogList) dialogList.Add(dialog);
-            var rs = dialog.Show();
+            var result = dialog.Show();
             lock (dialogList) dialogList.Remove(dialog);
-            return rs;
+            return result;
         }
 
         /// <summary>
@@ -85,14 +85,14 @@ namespace Seldavex.Common.CalibrationUiWpf
         /// Blocks the caller in Show while backgroundAction runs on a worker, which can update the
         /// text through the dialog passed to it.
         /// </summary>
-        public static void ShowSplash<T>(Action<DynamicMessageDialog, T> backgroundAction, T obj, string message, string caption = "")
+        public static void ShowSplash<T>(Action<DynamicMessageDialog, T> backgroundAction, T argument, string message, string caption = "")
         {
             var dialog = new DynamicMessageDialog(DialogManager, message, caption, ConvertButtons(null), ConvertIcon(MessageBoxImage.Asterisk));
             var task = new Task(() =>
             {
                 try
                 {
-                    backgroundAction(dialog, obj);
+                    backgroundAction(dialog, argument);
                 }
                 finally
                 {

@@ -105,8 +105,8 @@ namespace Seldavex.Common.CalibrationUiWpf
 
         private void OnValueChanged()
         {
-            var rValue = Value;
-            var progress = double.IsNaN(rValue) ? 0 : rValue / resolution + offset;
+            var currentValue = Value;
+            var progress = double.IsNaN(currentValue) ? 0 : currentValue / resolution + offset;
 
             if (progress > progressBar.Maximum)
                 progress = progressBar.Maximum;
@@ -117,7 +117,7 @@ namespace Seldavex.Common.CalibrationUiWpf
 
             try
             {
-                label.Content = string.Format(labelString, double.IsNaN(rValue) ? "-" : (object)rValue);
+                label.Content = string.Format(labelString, double.IsNaN(currentValue) ? "-" : (object)currentValue);
             }
             catch (FormatException)
             {

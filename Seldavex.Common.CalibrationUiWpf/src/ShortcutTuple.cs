@@ -6,7 +6,7 @@ namespace Seldavex.Common.CalibrationUiWpf
     public class ShortcutTuple : System.Tuple<ModifierKeys, Key>
     {
         /// <summary>Creates a new ShortcutTuple.</summary>
-        public ShortcutTuple(ModifierKeys item1, Key item2) : base(item1, item2)
+        public ShortcutTuple(ModifierKeys modifiers, Key key) : base(modifiers, key)
         {  
 
         }

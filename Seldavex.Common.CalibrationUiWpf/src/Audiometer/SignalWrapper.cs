@@ -16,7 +16,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
         /// Starting with an empty handler keeps the event non-null, so OnPropertyChanged can invoke
         /// it without a null check.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged = (d, e) => { };
+        public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
         public SignalWrapper(CalibrationInfo info, bool linearized)
         {

@@ -35,7 +35,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
         private bool stereo = true;
 
         public event MenuControl.ValuesChangedDelegate ValuesChanged = () => { };
-        public event Action<OutputTransducer, TransducerType> CalibrationChanged = (d, e) => { };
+        public event Action<OutputTransducer, TransducerType> CalibrationChanged = (output, transducerType) => { };
 
         public SingleTransducerSetupControl()
         {

@@ -57,9 +57,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
             // Activate may run more than once, so the list is cleared before refilling to avoid
             // duplicates.
             this.comboBoxToneStandard.Items.Clear();
-            foreach (var t in this.standard.ToneStandards)
+            foreach (var toneStandard in this.standard.ToneStandards)
             {
-                this.comboBoxToneStandard.Items.Add(t);
+                this.comboBoxToneStandard.Items.Add(toneStandard);
             }
 
             string currentTone = this.standard.CurrentToneStandard;
@@ -96,9 +96,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
 
             this.panelSpeech.SetVisible(this.standard.SpeechStandards.Any());
             this.comboBoxSpeechStandard.Items.Clear();
-            foreach (var t in this.standard.SpeechStandards)
+            foreach (var speechStandard in this.standard.SpeechStandards)
             {
-                this.comboBoxSpeechStandard.Items.Add(t);
+                this.comboBoxSpeechStandard.Items.Add(speechStandard);
             }
 
             string currentSpeech = this.standard.CurrentSpeechStandard;

@@ -116,12 +116,12 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                 // is empty without a free field setup: with no angle selected, 0 is used.
                 angle = comboBoxAngle.SelectedItem as Int32? ?? 0;
             }
-            var args = new TypeFreeFieldMode(transducerType, freeFieldMode, angle);
+            var cacheKey = new TypeFreeFieldMode(transducerType, freeFieldMode, angle);
             listView.Items.Clear();
             // The linear flag is taken over all infos of the selection, including signals hidden
             // by the filter below.
-            var linearized = calibrationInfos[args].Any(info => info.Filter == FilterType.LINEAR);
-            listView.Items.AddRange(calibrationInfos[args].Where(IsSignalVisible).Select(info => new SignalWrapper(info, linearized)));
+            var linearized = calibrationInfos[cacheKey].Any(info => info.Filter == FilterType.LINEAR);
+            listView.Items.AddRange(calibrationInfos[cacheKey].Where(IsSignalVisible).Select(info => new SignalWrapper(info, linearized)));
             freeFieldPanel.SetVisible(IsFreeField(transducerType));
         }
 

@@ -203,9 +203,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                 standard.GetCalibrationInfo(transducerSetup.TransducerType, FreeFieldMode.Plug, freeFieldAngle)
                     .Where(info => info.Signal != SignalType.HfcsPure)
                     .Select(info => new {info, frequency = info.Frequency})
-                    .Where(d => !highFrequencyOnly || d.frequency == 0 || d.frequency >= 8000)
-                    .Where(d => !onlyStandardFrequencies || StandardFrequencies.Contains(d.info.Frequency))
-                    .Select(d => new SignalWrapper(d.info, linearized) {IsMarked = IsMarked(d.info)})
+                    .Where(entry => !highFrequencyOnly || entry.frequency == 0 || entry.frequency >= 8000)
+                    .Where(entry => !onlyStandardFrequencies || StandardFrequencies.Contains(entry.info.Frequency))
+                    .Select(entry => new SignalWrapper(entry.info, linearized) {IsMarked = IsMarked(entry.info)})
                 );
             // Raises OnSignalChanged for the first signal; an empty list leaves SelectedItem null,
             // which that handler ignores.
@@ -336,11 +336,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
         private void OnDampingChanged(object sender, EventArgs e)
         {
             if (updating || measurement == null || currentSignalWrapper == null) return;
-            var newGain = adjustControlDamping.Value;
+            var newCalibrationValue = adjustControlDamping.Value;
             // Differences of 0.0001 or less are ignored, so slider rounding is not recorded as an
             // edit.
-            if (Math.Abs(newGain - measurement.CalibrationValue) <= 0.0001) return;
-            measurement.CalibrationValue = newGain;
+            if (Math.Abs(newCalibrationValue - measurement.CalibrationValue) <= 0.0001) return;
+            measurement.CalibrationValue = newCalibrationValue;
             // A value edited by hand is no longer shown as marked.
             ChangedValues.Remove(currentSignalWrapper.CreateCalibrationKey(currentOutputTransducer));
             currentSignalWrapper.IsMarked = false;

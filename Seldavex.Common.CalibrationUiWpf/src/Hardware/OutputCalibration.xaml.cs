@@ -250,10 +250,10 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
 
         public void AdjustChange(int step)
         {
-            var guard = GetActiveSlider();
+            var slider = GetActiveSlider();
             // The step is scaled by the slider's own step size: step -2 with StepSize 0.5 moves
             // the value down by 1.
-            guard.Value += step * guard.StepSize;
+            slider.Value += step * slider.StepSize;
         }
         #endregion
 

@@ -182,10 +182,10 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
         {
             // Any running sweep is stopped before the transducer is switched.
             Stop();
-            InputTransducer i = (InputTransducer)comboBoxType.SelectedItem;
-            measurement.InputTransducer = i;
+            InputTransducer inputTransducer = (InputTransducer)comboBoxType.SelectedItem;
+            measurement.InputTransducer = inputTransducer;
 
-            switch (i)
+            switch (inputTransducer)
             {
                 case InputTransducer.MicrophonePreRecordedInsituLeft:
                 case InputTransducer.MicrophonePreRecordedInsituRight:

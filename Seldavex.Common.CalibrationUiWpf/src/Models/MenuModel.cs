@@ -28,7 +28,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Models
         /// Receives the old and new control. Returning false cancels the selection change. By
         /// default every change is allowed.
         /// </summary>
-        public Func<ICalibrationControl, ICalibrationControl, bool> PreMenuChangeFunc { private get; set; } = (d, e) => true;
+        public Func<ICalibrationControl, ICalibrationControl, bool> PreMenuChangeFunc { private get; set; } = (oldControl, newControl) => true;
 
         public ObservableCollectionWithCurrent<ICalibrationGroup> CalibrationGroups { get; } = new ObservableCollectionWithCurrent<ICalibrationGroup>();
 
@@ -170,7 +170,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Models
         public void EnableControl<T>(bool isEnabled) where T : ICalibrationControl
         {
             // Matches with "is", so subclasses and implementers of T are affected too.
-            this.CalibrationControls.Where(item => item.CalibrationControl is T).ForEach(control => control.IsEnabled = isEnabled);
+            this.CalibrationControls.Where(item => item.CalibrationControl is T).ForEach(item => item.IsEnabled = isEnabled);
         }
    }
 }

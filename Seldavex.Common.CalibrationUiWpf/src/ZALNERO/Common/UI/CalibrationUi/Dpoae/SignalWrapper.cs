@@ -30,17 +30,17 @@ namespace ZALNERO.Common.UI.CalibrationUi.Dpoae
 
         public override string ToString()
         {
-            string temp;
+            string format;
             switch (signal)
             {
                 case SignalType.Tone:
-                    temp = "Tone {0} Hz";
+                    format = "Tone {0} Hz";
                     break;
                 // Only tones have a display format; any other signal type makes ToString throw.
                 default:
                     throw new ArgumentException();
             }
-            return string.Format(temp, frequency);
+            return string.Format(format, frequency);
         }
     }
 }
