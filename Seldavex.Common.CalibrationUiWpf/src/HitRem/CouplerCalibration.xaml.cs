@@ -145,9 +145,9 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
             SetCurveData();
         }
 
-        private static void SetupYAxes(bool highLevel, YAxis yAxis)
+        private static void SetupYAxes(bool lowLevel, YAxis yAxis)
         {
-            var yAxesLabels = GetYAxesLabels(highLevel).ToArray();
+            var yAxesLabels = GetYAxesLabels(lowLevel).ToArray();
             // Invariant culture keeps the labels as plain integers joined by spaces, such as "-12
             // -10 … 8".
             yAxis.AxesLabels = string.Join(" ", yAxesLabels.Select(value => value.ToString(CultureInfo.InvariantCulture)));
@@ -155,9 +155,9 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
             yAxis.Max = yAxesLabels.Last();
         }
 
-        private static IEnumerable<int> GetYAxesLabels(bool highLevel)
+        private static IEnumerable<int> GetYAxesLabels(bool lowLevel)
         {
-            if (!highLevel)
+            if (!lowLevel)
             {
                 return EnumerableTools.RangeMinMax(-12, 8, 2);
             }

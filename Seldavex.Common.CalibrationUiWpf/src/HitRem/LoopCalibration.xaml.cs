@@ -15,7 +15,7 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
         private readonly CalibrationController calibrationController = new CalibrationController();
         private readonly string title;
         private readonly InputTransducer inputTransducer;
-        private readonly short defaulValue;
+        private readonly short defaultValue;
 
         #endregion Fields
 
@@ -30,16 +30,16 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
         /// InitializeComponent so the Visibility binding reads its final value.
         /// </summary>
         public LoopCalibration(InputTransducer inputTransducer, string plugName = null, bool canUncalibrate = true, short minimum = 9000, short maximum = 16000,
-                               short defaulValue = 12500)
+                               short defaultValue = 12500)
         {
             CanUncalibrate = canUncalibrate;
             DataContext = this;
             InitializeComponent();
             adjustControl.Minimum = minimum;
             adjustControl.Maximum = maximum;
-            adjustControl.Value = defaulValue;
+            adjustControl.Value = defaultValue;
             this.inputTransducer = inputTransducer;
-            this.defaulValue = defaulValue;
+            this.defaultValue = defaultValue;
             switch (inputTransducer)
             {
                 case InputTransducer.LoopTestbox:
@@ -127,7 +127,7 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
                 // unless given, rather than from 0.
                 if (measurement.CalibrationValue == 0 || double.IsNaN(measurement.CalibrationValue))
                 {
-                    measurement.CalibrationValue = defaulValue;
+                    measurement.CalibrationValue = defaultValue;
                 }
                 adjustControl.Value = measurement.CalibrationValue;
                 measurement.Start();
