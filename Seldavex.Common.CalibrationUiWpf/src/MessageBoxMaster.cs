@@ -41,9 +41,8 @@ namespace Seldavex.Common.CalibrationUiWpf
         public static IMessageDialog CreateMessageDialog(string message, string caption = "",
             MessageBoxButton? dialogButtons = MessageBoxButton.OK, MessageBoxImage dialogIcon = MessageBoxImage.None)
         {
-            var dialog = DialogManager
+            return DialogManager
                 .CreateMessageDialog(message, caption, ConvertButtons(dialogButtons), ConvertIcon(dialogIcon));
-            return dialog;
         }
         public static MessageBoxResult ShowCustom(UIElement content, string caption = "",
             MessageBoxButton dialogButtons = MessageBoxButton.OK, MessageBoxImage dialogIcon = MessageBoxImage.None)

@@ -9,9 +9,7 @@ namespace Seldavex.Common.CalibrationUiWpf
     {
         public static ImageSource GetImage(string filename)
         {
-            var bitmapImage = new BitmapImage(new Uri("pack://application:,,,/CalibrationUiWpf;component/Resources/" + filename, UriKind.Absolute));
-
-            return bitmapImage;
+            return new BitmapImage(new Uri("pack://application:,,,/CalibrationUiWpf;component/Resources/" + filename, UriKind.Absolute));
         }
     }
 }

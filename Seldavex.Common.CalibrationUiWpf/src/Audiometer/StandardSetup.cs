@@ -62,10 +62,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                 this.comboBoxToneStandard.Items.Add(toneStandard);
             }
 
-            string currentTone = this.standard.CurrentToneStandard;
             // This fires the selection handler, which sees the value already in the standard and
             // returns, so activation is not reported as a change.
-            this.comboBoxToneStandard.SelectedItem = currentTone;
+            this.comboBoxToneStandard.SelectedItem = this.standard.CurrentToneStandard;
 
             // This feature key must stay identical to the one checked in
             // comboBoxLevel_SelectedIndexChanged.
@@ -79,8 +78,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                                                        PreferredCalibrationLevel.Db60Hl, PreferredCalibrationLevel.PeakDbSpl
                                                    });
 
-                var currentLevel = this.standard.PreferredCalibrationLevel;
-                this.comboBoxLevel.SetSelectedEnumWrapper(currentLevel);
+                this.comboBoxLevel.SetSelectedEnumWrapper(this.standard.PreferredCalibrationLevel);
             }
             else
             {
@@ -101,11 +99,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
                 this.comboBoxSpeechStandard.Items.Add(speechStandard);
             }
 
-            string currentSpeech = this.standard.CurrentSpeechStandard;
-            this.comboBoxSpeechStandard.SelectedItem = currentSpeech;
+            this.comboBoxSpeechStandard.SelectedItem = this.standard.CurrentSpeechStandard;
 
-            LevelMode mode = this.standard.CalibrationMethod;
-            this.comboBoxMethod.SelectedItem = mode;
+            this.comboBoxMethod.SelectedItem = this.standard.CalibrationMethod;
         }
 
         public void Deactivate()
@@ -172,12 +168,8 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
 
         private void ShowStandard(bool isTone)
         {
-            StandardWindow window;
-
             // ShowDialog blocks until the details window closes.
-            window = new StandardWindow(this.GetSupportedTransducerTypes(), this.standard, isTone, this.calibrationSetup.FreeFieldSetup, this.showWhiteNoiseSpeech);
-
-            window.ShowDialog();
+            new StandardWindow(this.GetSupportedTransducerTypes(), this.standard, isTone, this.calibrationSetup.FreeFieldSetup, this.showWhiteNoiseSpeech).ShowDialog();
         }
 
         private IEnumerable<TransducerType> GetSupportedTransducerTypes()

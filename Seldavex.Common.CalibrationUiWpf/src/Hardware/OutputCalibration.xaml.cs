@@ -244,8 +244,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
         public void Navigate(bool goForward)
         {
             // The state combo is passed first, then the output combo.
-            var comboBoxes = new[] { comboBoxState, comboBoxOutput };
-            CalibrationController.Navigate(goForward, comboBoxes);
+            CalibrationController.Navigate(goForward, comboBoxState, comboBoxOutput);
         }
 
         public void AdjustChange(int step)
@@ -276,8 +275,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
             adjustControlLevel.IsMarked = false;
             adjustControlGain.IsMarked = false;
 
-            var slider = GetActiveSlider();
-            slider.IsMarked = true;
+            GetActiveSlider().IsMarked = true;
         }
 
         private AdjustControl GetActiveSlider()

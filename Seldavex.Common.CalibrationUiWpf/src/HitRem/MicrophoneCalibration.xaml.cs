@@ -88,8 +88,7 @@ namespace Seldavex.Common.CalibrationUiWpf.HitRem
         private void SetStandardInstructions(string title)
         {
             this.title = title;
-            string title2 = title.Replace("&", "&&");
-            instructionsControl.Text = string.Format(Properties.Resources.HitRemInstr_Mic, title2);
+            instructionsControl.Text = string.Format(Properties.Resources.HitRemInstr_Mic, title.Replace("&", "&&"));
         }
 
         /// <summary>
