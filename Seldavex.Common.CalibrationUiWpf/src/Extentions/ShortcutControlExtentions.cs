@@ -67,11 +67,11 @@ namespace Seldavex.Common.CalibrationUiWpf.Extentions
 					return -1;
 
 				case Key.Up:
-				case Key.Prior:
+				case Key.PageUp:
 					return 10;
 
 				case Key.Down:
-				case Key.Next:
+				case Key.PageDown:
 					return -10;
 
 				default:
