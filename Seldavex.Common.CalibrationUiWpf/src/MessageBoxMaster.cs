@@ -33,17 +33,16 @@ namespace Seldavex.Common.CalibrationUiWpf
             lock (dialogList) dialogList.Add(dialog);
             // Show blocks until the dialog closes, so the entry is in the list only while it is
             // visible.
-            var rs = dialog.Show();
+            var result = dialog.Show();
             lock (dialogList) dialogList.Remove(dialog);
-            return rs;
+            return result;
         }
 
         public static IMessageDialog CreateMessageDialog(string message, string caption = "",
             MessageBoxButton? dialogButtons = MessageBoxButton.OK, MessageBoxImage dialogIcon = MessageBoxImage.None)
         {
-            var dialog = DialogManager
+            return DialogManager
                 .CreateMessageDialog(message, caption, ConvertButtons(dialogButtons), ConvertIcon(dialogIcon));
-            return dialog;
         }
         public static MessageBoxResult ShowCustom(UIElement content, string caption = "",
             MessageBoxButton dialogButtons = MessageBoxButton.OK, MessageBoxImage dialogIcon = MessageBoxImage.None)
@@ -51,9 +50,9 @@ namespace Seldavex.Common.CalibrationUiWpf
             var dialog = DialogManager
                 .CreateCustomContentDialog(content, caption, ConvertButtons(dialogButtons), ConvertIcon(dialogIcon));
             lock (dialogList) dialogList.Add(dialog);
-            var rs = dialog.Show();
+            var result = dialog.Show();
             lock (dialogList) dialogList.Remove(dialog);
-            return rs;
+            return result;
         }
 
         /// <summary>
@@ -85,14 +84,14 @@ namespace Seldavex.Common.CalibrationUiWpf
         /// Blocks the caller in Show while backgroundAction runs on a worker, which can update the
         /// text through the dialog passed to it.
         /// </summary>
-        public static void ShowSplash<T>(Action<DynamicMessageDialog, T> backgroundAction, T obj, string message, string caption = "")
+        public static void ShowSplash<T>(Action<DynamicMessageDialog, T> backgroundAction, T argument, string message, string caption = "")
         {
             var dialog = new DynamicMessageDialog(DialogManager, message, caption, ConvertButtons(null), ConvertIcon(MessageBoxImage.Asterisk));
             var task = new Task(() =>
             {
                 try
                 {
-                    backgroundAction(dialog, obj);
+                    backgroundAction(dialog, argument);
                 }
                 finally
                 {

@@ -244,16 +244,15 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
         public void Navigate(bool goForward)
         {
             // The state combo is passed first, then the output combo.
-            var comboBoxes = new[] { comboBoxState, comboBoxOutput };
-            CalibrationController.Navigate(goForward, comboBoxes);
+            CalibrationController.Navigate(goForward, comboBoxState, comboBoxOutput);
         }
 
         public void AdjustChange(int step)
         {
-            var guard = GetActiveSlider();
+            var slider = GetActiveSlider();
             // The step is scaled by the slider's own step size: step -2 with StepSize 0.5 moves
             // the value down by 1.
-            guard.Value += step * guard.StepSize;
+            slider.Value += step * slider.StepSize;
         }
         #endregion
 
@@ -276,8 +275,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Hardware
             adjustControlLevel.IsMarked = false;
             adjustControlGain.IsMarked = false;
 
-            var slider = GetActiveSlider();
-            slider.IsMarked = true;
+            GetActiveSlider().IsMarked = true;
         }
 
         private AdjustControl GetActiveSlider()
