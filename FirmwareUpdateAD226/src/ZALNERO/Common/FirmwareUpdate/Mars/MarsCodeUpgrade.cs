@@ -25,7 +25,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
         private long progressPosition;
         private long progressLength;
 
-        public event Action<double> ProgressChanged = b => { };
+        public event Action<double> ProgressChanged = p => { };
 
         public MarsCodeUpgrade(CommunicationHelper communicationHelper)
         {
@@ -72,15 +72,15 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
                 data.Position = 0;
                 data2 = ReadHexFile(data, 0x80000000, 2 * 1024 * 1024);
                 data2.Position = 0;
-                var first64 = data2.GetBuffer();
+                var versionText = data2.GetBuffer();
                 // If the high region is empty, the version text is instead read as 25 bytes
                 // starting at offset 256 of the low image.
-                if (first64.Length == 0)
+                if (versionText.Length == 0)
                 {
                     data1.Position = 256;
-                    first64 = data1.Read(25);
+                    versionText = data1.Read(25);
                 }
-                FileFirmwareVersion = GetVersion(first64);
+                FileFirmwareVersion = GetVersion(versionText);
                 return;
             }
             data1 = new MemoryStream(length);
@@ -142,7 +142,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
         }
 
         /// <summary>
-        /// Needs at least 25 ASCII bytes: date text in bytes 0-19, minor in byte 21 and revision in
+        /// Needs at least 25 ASCII bytes: date text in bytes 0-19, major in byte 21 and minor in
         /// bytes 23-24. It returns null if the buffer is shorter or the date does not parse. Digits
         /// that fail to parse become 0.
         /// </summary>
@@ -154,10 +154,10 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             const DateTimeStyles dateTimeStyles = DateTimeStyles.AssumeLocal;
             if (!DateTime.TryParse(new string(Encoding.ASCII.GetChars(buffer, 0, 20)), NumberFormatInfo.InvariantInfo, dateTimeStyles, out dateTime))
                 return null;
-            int minor, revision;
-            int.TryParse(new string(Encoding.ASCII.GetChars(buffer, 21, 1)), out minor);
-            int.TryParse(new string(Encoding.ASCII.GetChars(buffer, 23, 2)), out revision);
-            return VersionHelper.GetVersionFromFirmware(minor, revision, dateTime);
+            int major, minor;
+            int.TryParse(new string(Encoding.ASCII.GetChars(buffer, 21, 1)), out major);
+            int.TryParse(new string(Encoding.ASCII.GetChars(buffer, 23, 2)), out minor);
+            return VersionHelper.GetVersionFromFirmware(major, minor, dateTime);
         }
 
         private MemoryStream ReadHexFile(Stream data, uint offset, uint maxLength)
@@ -240,16 +240,16 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             return (uint)crc;
         }
 
-        private Stream GetCodeStream(CodeType mcuCode)
+        private Stream GetCodeStream(CodeType codeType)
         {
-            switch (mcuCode)
+            switch (codeType)
             {
                 case CodeType.McuCode:
                     return data1;
                 case CodeType.McuCode2:
                     return data2;
             }
-            throw new ArgumentOutOfRangeException("mcuCode", mcuCode, null);
+            throw new ArgumentOutOfRangeException("codeType", codeType, null);
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
         /// <summary>How long a reset may take, to leave the bus or to come back on it.</summary>
         private static readonly TimeSpan RestartTimeout = TimeSpan.FromSeconds(20);
 
-        public event Action<double> ProgressChanged = b => { };
+        public event Action<double> ProgressChanged = p => { };
 
         public MarsCodeUpgradeBootLoader(CommunicationHelper communicationHelper, int productId, IMarsFirmwareUpgrade master)
         {
