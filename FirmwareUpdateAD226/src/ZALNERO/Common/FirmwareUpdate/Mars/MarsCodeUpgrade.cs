@@ -151,8 +151,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             if (buffer.Length < 25)
                 return null;
             DateTime dateTime;
-            const DateTimeStyles dateTimeStyles = DateTimeStyles.AssumeLocal;
-            if (!DateTime.TryParse(new string(Encoding.ASCII.GetChars(buffer, 0, 20)), NumberFormatInfo.InvariantInfo, dateTimeStyles, out dateTime))
+            if (!DateTime.TryParse(new string(Encoding.ASCII.GetChars(buffer, 0, 20)), NumberFormatInfo.InvariantInfo, DateTimeStyles.AssumeLocal, out dateTime))
                 return null;
             int major, minor;
             int.TryParse(new string(Encoding.ASCII.GetChars(buffer, 21, 1)), out major);
@@ -204,7 +203,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             if (length > data.Length)
                 length = (int)data.Length;
             var memoryStream = new MemoryStream(length);
-            data.Copy(memoryStream, (int)length);
+            data.Copy(memoryStream, length);
             data.Position = 0;
             var buffer = memoryStream.GetBuffer();
             for (int i = 0; i < length; i++)
@@ -237,7 +236,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Mars
             stream.Position = 0;
             var crc = new Crc32().GetCrc32(stream);
             stream.Position = 0;
-            return (uint)crc;
+            return crc;
         }
 
         private Stream GetCodeStream(CodeType codeType)
