@@ -153,7 +153,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
 
         private void FindFileVersions(JalbetorHardware hardware)
         {
-            var version = FirmwareUpgrader.CheckFirmwareVersion(hardware);
+            FirmwareUpgrader.CheckFirmwareVersion(hardware);
 
             // read firmware versions
             labelFirmwareVersion.Content = hardware.GetVersion(upgrade => upgrade.HardwareFirmwareVersion);
@@ -216,7 +216,7 @@ namespace Seldavex.Jalbetor.JalbetorFirmwareUpgrade
 
                 thread.Start();
             }
-            catch (DeviceNotFoundException deviceEx)
+            catch (DeviceNotFoundException)
             {
                 MessageBoxShow(Properties.Resources.DeviceNoConnected, DialogButtons.Ok, DialogIcon.Warning);
                 buttonDetect_Click(null, null);
