@@ -96,11 +96,11 @@ namespace ZALNERO.Common.FirmwareUpdate.Common
         /// </summary>
         internal static uint HexStrToInt(Stream data, int length)
         {
-            var tmp = new byte[length];
-            data.Read(tmp, 0, length);
+            var digits = new byte[length];
+            data.Read(digits, 0, length);
             uint result = 0;
             for (int i = 0; i < length; i++)
-                result = (result << 4) | GetValue(tmp[i]);
+                result = (result << 4) | GetValue(digits[i]);
 
             return result;
         }
@@ -110,15 +110,15 @@ namespace ZALNERO.Common.FirmwareUpdate.Common
         /// </summary>
         internal static byte[] HexStrToByteArray(Stream data, int length)
         {
-            var src = new byte[length];
-            data.Read(src, 0, length);
+            var digits = new byte[length];
+            data.Read(digits, 0, length);
 
             var result = new byte[length / 2];
 
             int j = 0;
             for (int i = 0; i < length;)
             {
-                result[j++] = (byte)((GetValue(src[i++]) << 4) | GetValue(src[i++]));
+                result[j++] = (byte)((GetValue(digits[i++]) << 4) | GetValue(digits[i++]));
             }
 
             return result;
@@ -127,9 +127,9 @@ namespace ZALNERO.Common.FirmwareUpdate.Common
         /// <summary>
         /// Indexes from '0', so '0'-'9' map to 0-9 and 'A'-'F' (or 'a'-'f') map to 10-15.
         /// </summary>
-        private static byte GetValue(byte text)
+        private static byte GetValue(byte character)
         {
-            var value = CharToHex[(byte)(char.ToUpperInvariant((char)text) - '0')];
+            var value = CharToHex[(byte)(char.ToUpperInvariant((char)character) - '0')];
             return value;
         }
     }
