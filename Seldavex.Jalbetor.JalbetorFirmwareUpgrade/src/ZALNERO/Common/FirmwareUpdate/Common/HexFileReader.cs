@@ -129,8 +129,7 @@ namespace ZALNERO.Common.FirmwareUpdate.Common
         /// </summary>
         private static byte GetValue(byte character)
         {
-            var value = CharToHex[(byte)(char.ToUpperInvariant((char)character) - '0')];
-            return value;
+            return CharToHex[(byte)(char.ToUpperInvariant((char)character) - '0')];
         }
     }
 }
