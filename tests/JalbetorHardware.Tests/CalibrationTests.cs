@@ -49,7 +49,7 @@ namespace JalbetorHardware.Tests
             var setup = hardware.GetInterface<ICalibrationSetup>();
             Assert.Equal(TransducerType.TDH39, setup.GetTransducerSetup(OutputTransducer.PhoneLeft).TransducerType);
             Assert.Equal("TDH39-R-1002", setup.GetTransducerSetup(OutputTransducer.PhoneRight).Serial);
-            Assert.Equal(TransducerType.FreeFieldLine, setup.GetTransducerSetup(OutputTransducer.FreeFieldRight).TransducerType);
+            Assert.Equal(TransducerType.FreeFieldLine, setup.GetTransducerSetup(OutputTransducer.FreeFieldExternal).TransducerType);
             Assert.Equal(TransducerType.Undefined, setup.GetTransducerSetup(OutputTransducer.Bone).TransducerType);
             var information = hardware.GetInterface<ICalibrationInformation>();
             Assert.Equal(new DateTime(2023, 3, 1), information.LastCalibrationDate);
@@ -262,7 +262,7 @@ namespace JalbetorHardware.Tests
             var hardware = Connect(JalbetorDevice.AD528);
             var maximum = hardware.CreateMeasurement<ICustomMaximum>();
             maximum.Start();
-            maximum.Output = OutputTransducer.FreeFieldLeft;
+            maximum.Output = OutputTransducer.FreeFieldInternal;
             maximum.Frequency = 1000;
             maximum.Level = -30;
             var channel = unit.Channels[0];
@@ -291,7 +291,7 @@ namespace JalbetorHardware.Tests
             var unit = Unit(JalbetorDevice.AD528);
             var hardware = Connect(JalbetorDevice.AD528);
             var maximum = hardware.CreateMeasurement<ICustomMaximum>();
-            maximum.Output = OutputTransducer.FreeFieldLeft;
+            maximum.Output = OutputTransducer.FreeFieldInternal;
             maximum.Frequency = 500;
             maximum.Maximum = 72;
             maximum.Active = true;
@@ -301,7 +301,7 @@ namespace JalbetorHardware.Tests
 
             hardware = Connect(JalbetorDevice.AD528);
             maximum = hardware.CreateMeasurement<ICustomMaximum>();
-            maximum.Output = OutputTransducer.FreeFieldLeft;
+            maximum.Output = OutputTransducer.FreeFieldInternal;
             maximum.Frequency = 500;
             Assert.Equal(72, maximum.Maximum);
             Assert.True(maximum.Active);

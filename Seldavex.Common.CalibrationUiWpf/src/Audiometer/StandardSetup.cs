@@ -174,7 +174,7 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
 
         private IEnumerable<TransducerType> GetSupportedTransducerTypes()
         {
-            return this.calibrationSetup.GetSupportedTransducerTypes(OutputTransducer.Right);
+            return this.calibrationSetup.GetSupportedTransducerTypes(OutputTransducer.PhoneRight);
         }
 
         private void comboBoxLevel_SelectedIndexChanged(object sender, SelectionChangedEventArgs e)

@@ -219,9 +219,9 @@ namespace Seldavex.Common.CalibrationUiWpf.Audiometer
 
         private void OnOutputChanged(object sender, SelectionChangedEventArgs e)
         {
-            currentOutputTransducer = comboBoxOutput.GetSelectedItem(OutputTransducer.Undefined);
+            currentOutputTransducer = comboBoxOutput.GetSelectedItem(OutputTransducer.None);
             // Clearing the items in Activate raises this handler with nothing selected.
-            if (currentOutputTransducer == OutputTransducer.Undefined) return;
+            if (currentOutputTransducer == OutputTransducer.None) return;
             // Must be set before SetupSignalList, which reads measurement.Output to apply the
             // high-frequency filter.
             measurement.Output = currentOutputTransducer;

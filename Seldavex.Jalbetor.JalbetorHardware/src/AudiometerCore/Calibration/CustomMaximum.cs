@@ -54,7 +54,7 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             this.hardwareFeatures = hardwareFeatures;
             // Theoretical free-field maxima, used only by ValidateValue.
             calibrationValues = calibrationManager.GetTransducerInfo(TransducerPlugs.FreeField).TheoreticalMaxLevels;
-            Output = OutputTransducer.Off;
+            Output = OutputTransducer.None;
             Signal = SignalType.WarbleTone;
             Frequency = 125;
         }
@@ -79,9 +79,9 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
             }
             set
             {
-                // Only the two free-field speakers or Off can be chosen; any other output throws
+                // Only the two free-field speakers or None can be chosen; any other output throws
                 // before any state changes.
-                if ((value != OutputTransducer.Off) && (value != OutputTransducer.FreeFieldLeft) && (value != OutputTransducer.FreeFieldRight))
+                if ((value != OutputTransducer.None) && (value != OutputTransducer.FreeFieldInternal) && (value != OutputTransducer.FreeFieldExternal))
                 {
                     throw new ArgumentOutOfRangeException("value");
                 }
@@ -278,11 +278,11 @@ namespace Seldavex.Jalbetor.JalbetorHardware.AudiometerCore.Calibration
         {
             switch (Output)
             {
-                case OutputTransducer.Off:
+                case OutputTransducer.None:
                     return PhysicalOutput.Off;
-                case OutputTransducer.FreeFieldLeft:
+                case OutputTransducer.FreeFieldInternal:
                     return PhysicalOutput.FF1;
-                case OutputTransducer.FreeFieldRight:
+                case OutputTransducer.FreeFieldExternal:
                     return PhysicalOutput.FF2;
                 default:
                     throw new NotSupportedException(String.Format("Output {0} not supported", Output));

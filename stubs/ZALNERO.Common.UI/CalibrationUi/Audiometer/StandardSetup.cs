@@ -124,7 +124,7 @@ namespace ZALNERO.Common.UI.CalibrationUi.Audiometer
         private void ShowStandard(bool isTone)
         {
             // The right phone's list holds every transducer type the device's earphones take.
-            using (var window = new StandardWindow(calibrationSetup.GetSupportedTransducerTypes(OutputTransducer.Right), standard, isTone))
+            using (var window = new StandardWindow(calibrationSetup.GetSupportedTransducerTypes(OutputTransducer.PhoneRight), standard, isTone))
             {
                 window.ShowDialog(this);
             }

@@ -7,21 +7,20 @@ using System.Collections.Generic;
 
 namespace ZALNERO.Common.GeneralHardware.Audiometer
 {
-    /// <summary>An audiometer output. Each line holds the names the callers use for one output.</summary>
+    /// <summary>An audiometer output.</summary>
     public enum OutputTransducer
     {
-        None = 0, Off = 0,
-        PhoneLeft = 1, LeftPhone = 1, TDH39 = 1,
-        PhoneRight = 2, RightPhone = 2, TDH39Diffuse = 2, Right = 2,
-        Bone = 3, Bc = 3, TDH39Left = 3,
-        MaskingLeft = 4, PhoneLink = 4, TDH39Right = 4,
-        InsertLeft = 5, LeftEarphone = 5, Ear2Ear = 5, MiniSpeakerRight = 5,
-        InsertRight = 6, RightEarphone = 6, MiniSpeakerLeft = 6,
-        FreeFieldInternal = 7, LeftFreeField = 7, FreeFieldLeft = 7, Tdh49 = 7,
-        FreeFieldExternal = 8, RightFreeField = 8, FreeFieldRight = 8, Tdh49Diffuse = 8,
+        None = 0,
+        PhoneLeft = 1,
+        PhoneRight = 2,
+        Bone = 3,
+        MaskingLeft = 4,
+        InsertLeft = 5,
+        InsertRight = 6,
+        FreeFieldInternal = 7,
+        FreeFieldExternal = 8,
         Headset1 = 9,
         Headset2 = 10,
-        Undefined = 0,
         FreeField = 11,
         SpecialNBCS = 12,
         FREE_FIELD_SPEAKER_0 = 13,
@@ -35,7 +34,7 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
     {
         None = 0,
         Tone = 1, PureTone = 1,
-        Warble = 2, WarbleTone = 2, Bc250 = 2,
+        Warble = 2, WarbleTone = 2,
         Narrow = 3,
         Crescendo = 4,
         NarrowCrescendo = 5,
